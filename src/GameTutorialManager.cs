@@ -27,9 +27,9 @@ public class CpuCardsQueue {
         for (int i = 0; i < 3; i++) {
             PlayersCardQueue.Add(new Queue<Card>());
         }
-        // Any rules type other than Tutorial or CrazyEights keeps three empty queues, and Peek or
+        // Any rules type other than Makao or CrazyEights keeps three empty queues, and Peek or
         // Dequeue on those throws.
-        if (GameRulesController.GetCurrentGameRules()._rulesType == RulesType.Tutorial) {
+        if (GameRulesController.GetCurrentGameRules()._rulesType == RulesType.Makao) {
             PlayersCardQueue[0] = new Queue<Card>(new Card[] {
             new Card(Rank.EIGHT, Suit.CLUB),
             new Card(Rank.FIVE, Suit.HEART),
@@ -135,7 +135,7 @@ public class GameTutorialManager : TutorialManager {
     /// </summary>
     public Queue<Card> GetTutorialDeck() {
         Queue<Card> newQueue = new Queue<Card>();
-        if (GameRulesController.GetCurrentGameRules()._rulesType == RulesType.Tutorial) {
+        if (GameRulesController.GetCurrentGameRules()._rulesType == RulesType.Makao) {
             newQueue = new Queue<Card>(new Card[] {
                         new Card(Rank.QUEEN, Suit.HEART),
                         new Card(Rank.JACK, Suit.SPADE),

@@ -252,9 +252,9 @@ public class Loader : MonoBehaviour
         CurrTime = result.Time - System.TimeSpan.FromSeconds(Time.realtimeSinceStartup);
         Debug.Log(CurrTime);
 
-        // The tutorial runs for Macau or Crazy Eights rules when it was never completed and no
+        // The tutorial runs for Makao or Crazy Eights rules when it was never completed and no
         // match was played, or when forced by the Tutorial flag.
-        if(((GameRulesController.GetCurrentGameRules()._rulesType == RulesType.Macau ||
+        if(((GameRulesController.GetCurrentGameRules()._rulesType == RulesType.Makao ||
             GameRulesController.GetCurrentGameRules()._rulesType == RulesType.CrazyEights) && !PlayerPrefs.HasKey("TUTORIAL_COMPLETED")
             && ProfileManager.GetCurrentProfile().Statistics.MatchCount == 0) || Tutorial)
         {

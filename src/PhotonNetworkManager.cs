@@ -119,7 +119,7 @@ public class PhotonNetworkManager : Photon.PunBehaviour {
         base.OnJoinedLobby();
         Debug.Log("@OnJoinedLobby");
         // Quick PvP starts matchmaking once the lobby is joined, because autoJoinLobby is on.
-        if (!PhotonNetwork.offlineMode && GameManager.CurrGame != null && GameManager.CurrGame.Type == GameType.MULTIPLAYER && ((PvP)GameManager.CurrGame).Mode == PvP.PvPMode.QUIK)
+        if (!PhotonNetwork.offlineMode && GameManager.CurrGame != null && GameManager.CurrGame.Type == GameType.MULTIPLAYER && ((PvP)GameManager.CurrGame).Mode == PvP.ModeType.Random)
         {
             AutoMatchmaching();
         }
@@ -164,7 +164,7 @@ public class PhotonNetworkManager : Photon.PunBehaviour {
         // online.
         if (!PhotonNetwork.offlineMode && GameManager.CurrGame.Type == GameType.MULTIPLAYER)
         {
-            if(((PvP)GameManager.CurrGame).Mode == PvP.PvPMode.QUIK)
+            if(((PvP)GameManager.CurrGame).Mode == PvP.ModeType.Random)
             {
                 Debug.Log("@AutoMatchmaching");
                 AutoMatchmaching();

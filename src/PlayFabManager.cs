@@ -151,7 +151,7 @@ public class PlayFabManager : Singleton<PlayFabManager>
         }, new Action<AddUsernamePasswordResult>(this.OnAddUsernamePasswordSuccess), Singleton<PopUpManager>.Instance.ShowPlayFabError);
     }
 
-    public void WritePlayerEvent(string eventName, Dictionary<string, object> body, Action<WriteEventResponse> OnSuccess) {
+    public void WritePlayerEvent(string eventName, Dictionary<string, object> body, Action<WriteEventResponse> OnSuccess = null) {
         if (!IsClientLoggedIn())
             return;
 

@@ -98,7 +98,7 @@ public class ScrCampaign : Scr {
             bool isLast = i == stagesCount - 1;
             _stagesBtn[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(currX, currY);
 
-            Difficulty diff = (isLast ? Difficulty.Heroic : Difficulty.Normal);
+            Difficulty diff = (isLast ? Difficulty.Hard : Difficulty.Easy);
             List <Opponent> opponents = new List<Opponent>();
 
             List<CostumePreset> rewards = new List<CostumePreset>();

@@ -20,7 +20,7 @@ public class ScrHelp : Scr
 	public override void OnBack()
 	{
 		base.OnBack();
-		if (GameRulesController.GetCurrentGameRules()._rulesType == RulesType.LastCard || GameRulesController.GetCurrentGameRules()._rulesType == RulesType.CrazyEights)
+		if (GameRulesController.GetCurrentGameRules()._rulesType == RulesType.Makao || GameRulesController.GetCurrentGameRules()._rulesType == RulesType.CrazyEights)
 		{
 			Singleton<PopUpManager>.Instance.ShowConfirm(UIStrings.TUTORIAL, UIStrings.WANNA_PLAY_TUTORIAL, OnTutorial, BackToMenu, false);
 		}

@@ -88,7 +88,7 @@ public class ScrInfo : Scr
                     GameRulesController.SetRules(SystemLanguage.Polish);
                     PlayerPrefs.SetString("CURRENT_RULES", SystemLanguage.Polish.ToString());
                 }
-                else if (GameRulesController.GetCurrentGameRules()._rulesType == RulesType.LastCard)
+                else if (GameRulesController.GetCurrentGameRules()._rulesType == RulesType.Makao)
                 {
                     GameRulesController.SetRules(SystemLanguage.English);
                     PlayerPrefs.SetString("CURRENT_RULES", SystemLanguage.English.ToString());

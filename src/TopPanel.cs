@@ -45,7 +45,7 @@ public class TopPanel : Singleton<TopPanel> {
     /// "9999..." or other non-numeric text parses as 0 and the whole balance counts as the gain. A
     /// loss or no change just rewrites the label.
     /// </summary>
-    public void RefreshCoinsText(CurrencyType type, Vector2 source) {
+    public void RefreshCoinsText(CurrencyType type, Vector2 source = default) {
 
         int currentCoins = 0;
         int delta = 0;

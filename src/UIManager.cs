@@ -426,7 +426,7 @@ public class UIManager : Photon.PunBehaviour
 
                     break;
                 case QuestType.WIN_QUICK_MATCH:
-                    if (GameManager.CurrGame.Type == GameType.QUICK_PLAY)
+                    if (GameManager.CurrGame.Type == GameType.QUICKGAME)
                     {
                         if (quest.currProgress < quest.cap)
                         {
@@ -894,7 +894,7 @@ public class UIManager : Photon.PunBehaviour
     {
         // Leaving during play counts as a loss with score 0 and is saved before the server is
         // told. _hotQuit then suppresses the ad.
-        if (GameManager.CurrGame.GetResult() == GameResult.None)
+        if (GameManager.CurrGame.GetResult() == GameResult.Unknown)
         {
             Profile profile = ProfileManager.GetCurrentProfile();
             GameResult result = GameResult.Lost;
@@ -964,7 +964,7 @@ public class UIManager : Photon.PunBehaviour
             return;
         }
 
-        if (GameManager.CurrGame.GetResult() == GameResult.None)
+        if (GameManager.CurrGame.GetResult() == GameResult.Unknown)
         {
             // The leaving flag keeps several departures from stacking opponent-left popups.
             if (!leaving)

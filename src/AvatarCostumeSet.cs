@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// One costume preset: the image of every avatar part, kept on the preset's prefab.
+/// </summary>
+public class AvatarCostumeSet : MonoBehaviour
+{
+    public List<PrefabManager.SkinSet> Skins = new List<PrefabManager.SkinSet>();
+
+    public CostumePreset Preset { get; private set; }
+
+    public void SetPreset(CostumePreset preset)
+    {
+        Preset = preset;
+    }
+
+    /// <summary>
+    /// Null when the preset has no image for that part.
+    /// </summary>
+    public Sprite GetSpriteByType(CostumePart part)
+    {
+        PrefabManager.SkinSet skin = Skins.Find(x => x.Type == part);
+        if (skin == null || skin.Image == null)
+        {
+            return null;
+        }
+
+        return skin.Image.sprite;
+    }
+}

@@ -1,0 +1,64 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A costume on sale in the shop, with a buy button per currency it is sold for.
+/// </summary>
+public class AvatarItemUI : MonoBehaviour
+{
+    public Button SilverCostBtn;
+    public Button GoldCostBtn;
+    public AvatarController Controller;
+
+    [SerializeField] private TextMeshProUGUI _silverCostText;
+    [SerializeField] private TextMeshProUGUI _goldCostText;
+    [SerializeField] private Image _background;
+    [SerializeField] private GameObject _unlockedMark;
+
+    public CostumePreset _costume { get; private set; }
+
+    /// <summary>
+    /// A cost of -1 means the costume is not sold for that currency, and its button is hidden.
+    /// </summary>
+    public void Init(AvatarCostumeSet costume, int id, int rarity, int silverCost, int goldCost)
+    {
+        _costume = costume.Preset;
+        Controller.SetupAvatar(costume);
+        _background.sprite = PrefabManager.GetAvatarBackgroundByRarity(rarity);
+
+        SilverCostBtn.gameObject.SetActive(silverCost >= 0);
+        GoldCostBtn.gameObject.SetActive(goldCost >= 0);
+        _silverCostText.text = silverCost.ToString();
+        _goldCostText.text = goldCost.ToString();
+        _unlockedMark.SetActive(false);
+    }
+
+    /// <summary>
+    /// An owned costume can't be bought again.
+    /// </summary>
+    public void Unlock()
+    {
+        SilverCostBtn.gameObject.SetActive(false);
+        GoldCostBtn.gameObject.SetActive(false);
+        _unlockedMark.SetActive(true);
+    }
+
+    public void OnSilverClick()
+    {
+        Press(SilverCostBtn);
+    }
+
+    public void OnGoldClick()
+    {
+        Press(GoldCostBtn);
+    }
+
+    private void Press(Button button)
+    {
+        if (button.gameObject.activeSelf && button.interactable)
+        {
+            button.onClick.Invoke();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+public enum RectPosition
+{
+    NONE,
+    UP,
+    DOWN
+}

@@ -1,0 +1,7 @@
+public enum RulesType
+{
+    Makao,
+    CrazyEights,
+    Prsi,
+    MauMau
+}

@@ -1,0 +1,6 @@
+public enum SceneNames
+{
+    Loader,
+    Menu,
+    Game
+}

@@ -1,0 +1,5 @@
+public enum SortingType
+{
+    ByRank,
+    BySuit
+}

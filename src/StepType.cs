@@ -1,0 +1,6 @@
+public enum StepType
+{
+    BASIC,
+    PRESS,
+    PLAY
+}

@@ -1,0 +1,8 @@
+public enum Suit
+{
+    HEART,
+    DIAMOND,
+    CLUB,
+    SPADE,
+    ALL
+}

@@ -1,0 +1,21 @@
+public enum TutorialType
+{
+    INTRODUCTION,
+    SORT,
+    DISCARD,
+    TIP,
+    ACCEPT,
+    DEMAND,
+    PANEL,
+    ICON,
+    DRAW,
+    TAKE,
+    SCROLLING,
+    COMBINE,
+    REVERSE,
+    CLEAR,
+    BLOCK,
+    FREE,
+    LIFELINE,
+    FINISH
+}

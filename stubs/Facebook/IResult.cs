@@ -1,0 +1,24 @@
+// Stand-in for the Facebook SDK for Unity's result interfaces (Facebook.Unity.IResult and kin).
+using System.Collections.Generic;
+
+namespace Facebook.Unity
+{
+    public interface IResult
+    {
+        string Error { get; }
+
+        bool Cancelled { get; }
+
+        string RawResult { get; }
+
+        IDictionary<string, object> ResultDictionary { get; }
+    }
+
+    public interface ILoginResult : IResult
+    {
+    }
+
+    public interface IGraphResult : IResult
+    {
+    }
+}

@@ -1,0 +1,98 @@
+// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction): plain headless replacement, not the real engine.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        private readonly List<Delegate> _listeners = new List<Delegate>();
+        private object _owner;
+
+        // Instantiate copies field values; a clone's component gets its own event, as Unity's runtime
+        // listeners are not copied.
+        internal static T Of<T>(ref T evt, object owner) where T : UnityEventBase, new()
+        {
+            if (evt == null || (evt._owner != null && evt._owner != owner))
+            {
+                evt = new T();
+            }
+            evt._owner = owner;
+            return evt;
+        }
+
+        protected void AddDelegate(Delegate listener)
+        {
+            _listeners.Add(listener);
+        }
+
+        protected void RemoveDelegate(Delegate listener)
+        {
+            _listeners.Remove(listener);
+        }
+
+        protected Delegate[] Snapshot()
+        {
+            return _listeners.ToArray();
+        }
+
+        public void RemoveAllListeners()
+        {
+            _listeners.Clear();
+        }
+
+        public int ListenerCount
+        {
+            get { return _listeners.Count; }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call)
+        {
+            AddDelegate(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            RemoveDelegate(call);
+        }
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in Snapshot())
+            {
+                call();
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call)
+        {
+            AddDelegate(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            RemoveDelegate(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in Snapshot())
+            {
+                call(arg0);
+            }
+        }
+    }
+}
