@@ -94,6 +94,10 @@ public static class GameHost
             .Where(m => m.Name == methodName && args.Length <= m.GetParameters().Length
                 && args.Length >= m.GetParameters().Count(p => !p.IsOptional))
             .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+        if (method == null && args.Length == 0 && typeof(Component).IsAssignableFrom(type))
+        {
+            return Press(type, index, methodName);
+        }
         if (method == null)
         {
             return "error: unknown method " + type.Name + "." + methodName + " for " + args.Length + " arguments";
@@ -116,6 +120,25 @@ public static class GameHost
         object result = method.Invoke(instance, values);
         EngineHost.Run(CommandTime);
         return result != null && !(result is System.Collections.IEnumerator) ? result.ToString() : string.Empty;
+    }
+
+    // A button wired in code: `onClick` is the object's own button, another name a Button field of it.
+    private static string Press(Type type, int index, string member)
+    {
+        Component target = Objects(type).Skip(index).FirstOrDefault();
+        if (target == null)
+        {
+            return "error: no active " + type.Name + "#" + index;
+        }
+        UnityEngine.UI.Button button = member == "onClick" ? target.GetComponent<UnityEngine.UI.Button>()
+            : Wiring.Get(target, member) as UnityEngine.UI.Button;
+        if (button == null || !button.gameObject.activeInHierarchy || !button.interactable)
+        {
+            return "error: no button to press at " + type.Name + "#" + index + "." + member;
+        }
+        button.onClick.Invoke();
+        EngineHost.Run(CommandTime);
+        return string.Empty;
     }
 
     private static object Convert(string text, Type type)
@@ -237,12 +260,17 @@ public static class GameHost
         {
             output.AppendLine("popup: " + popup.GetPopupType());
         }
+        if (Loader.Instance != null && Loader.IsLoadingIndicatorActive())
+        {
+            output.AppendLine("loading indicator");
+        }
         foreach (GameObject go in Hierarchy().Where(o => o.activeInHierarchy && Shown(o)))
         {
             foreach (Component c in go.GetComponents<Component>())
             {
                 string text = c is TMPro.TextMeshProUGUI tmp && tmp.enabled ? tmp.text
-                    : c is UnityEngine.UI.Text label && label.enabled ? label.text : null;
+                    : c is UnityEngine.UI.Text label && label.enabled ? label.text
+                    : c is UnityEngine.UI.Image image && image.enabled && Wiring.ArtName(image.overrideSprite) != null ? "[" + Wiring.ArtName(image.overrideSprite) + "]" : null;
                 if (!string.IsNullOrEmpty(text))
                 {
                     output.AppendLine(Path(go) + ": " + text.Replace("\n", " | "));

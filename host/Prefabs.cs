@@ -60,12 +60,12 @@ public static class Prefabs
         IList logos = Wiring.List(manager, "LogoSprites");
         foreach (RulesType rules in Enum.GetValues(typeof(RulesType)))
         {
-            logos.Add(new GameLogo { Rules = rules, Logo = Wiring.Sprite() });
+            logos.Add(new GameLogo { Rules = rules, Logo = Wiring.NamedArt(rules + "Logo") });
         }
 
         for (int i = 0; i < (int)FunctionType.Count; i++)
         {
-            manager.FunctionImages.Add(new PrefabManager.FunctionIcon { Type = (FunctionType)i, Image = Wiring.Sprite() });
+            manager.FunctionImages.Add(new PrefabManager.FunctionIcon { Type = (FunctionType)i, Image = Wiring.NamedArt(((FunctionType)i).ToString()) });
         }
 
         manager.CustomDecks = new System.Collections.Generic.List<CustomDeck>();
@@ -74,9 +74,9 @@ public static class Prefabs
             var deck = new CustomDeck { Preset = (DeckPreset)d, Front = Wiring.NewTexture() };
             for (int s = 0; s <= (int)Suit.ALL; s++)
             {
-                deck.SuitImages.Add(new DeckSuitImg { suit = (Suit)s, img = Wiring.NewTexture() });
+                deck.SuitImages.Add(new DeckSuitImg { suit = (Suit)s, img = Wiring.NamedTexture(((Suit)s).ToString()) });
             }
-            for (int r = 0; r < (int)Rank.COUNT; r++)
+            for (int r = (int)Rank.JACK; r <= (int)Rank.ACE; r++)
             {
                 deck.RankImages.Add(new DeckRankImg { rank = (Rank)r, img = Wiring.NewTexture() });
             }

@@ -167,15 +167,41 @@ public static class Scenes
                     Toggle toggle = Wiring.Make<Toggle>(presets, ((CostumePart)i).ToString());
                     toggles.Add(Wiring.Data(toggleType, "Toggle", toggle, "Type", (CostumePart)i));
                 }
+                Wiring.Fill(profile);
+                var catalogItem = ((GameObject)Wiring.Get(profile, "AvatarCatalogPrefab")).GetComponent<CatalogItem>();
+                ((TMPro.TextMeshProUGUI)Wiring.Get(catalogItem, "_question")).text = "?";
                 break;
             case ScrFriends friends:
                 Tabs(friends, ScrTab.TabType.FRIENDLIST, ScrTab.TabType.ROOMLIST);
+                go.transform.Find("Tabs/FRIENDLIST").GetComponent<Toggle>().onValueChanged.AddListener(friends.OnFriendListClick);
+                go.transform.Find("Tabs/ROOMLIST").GetComponent<Toggle>().onValueChanged.AddListener(friends.OnRoomListClick);
+                break;
+            case ScrLogin login:
+                // The choice buttons sit on the select panel, which the login form replaces.
+                login._selectPanel = Wiring.UIObject(go, "SelectPanel");
+                foreach (string name in new[] { "_fbLabel", "_loginLabel", "_registerLabel" })
+                {
+                    Wiring.Set(login, name, Wiring.Label(login._selectPanel, name));
+                }
                 break;
             case ScrLeague league:
                 Tabs(league, ScrTab.TabType.PLAY_LEAUGE, ScrTab.TabType.LEADERBOARD);
                 break;
             case ScrTop50 top50:
                 Tabs(top50, ScrTab.TabType.TOP_50, ScrTab.TabType.AROUND);
+                go.transform.Find("Tabs/TOP_50").GetComponent<Toggle>().onValueChanged.AddListener(top50.OnClickTop50);
+                go.transform.Find("Tabs/AROUND").GetComponent<Toggle>().onValueChanged.AddListener(top50.OnClickAroundMe);
+                break;
+            case ScrCampaign campaign:
+                var stars = new Sprite[4];
+                for (int i = 0; i < stars.Length; i++)
+                {
+                    stars[i] = Wiring.NamedArt("Stars" + i);
+                }
+                Wiring.Set(campaign, "_stars", stars);
+                Wiring.Fill(campaign);
+                var stage = (GameObject)Wiring.Get(campaign, "_stagePrefab");
+                ((Image)Wiring.Get(stage.GetComponent<StageButton>(), "_lockImage")).sprite = Wiring.NamedArt("Locked");
                 break;
             case ScrHelp help:
                 GameObject rules = Wiring.Child(go, "Rules");
@@ -261,10 +287,11 @@ public static class Scenes
         }
         Wiring.Set(manager, "_encouragementMessages", messages);
 
-        Wiring.Make<GameTutorialManager>(ui, "GameTutorialManager");
+        TutorialSteps.Fill(Wiring.Make<GameTutorialManager>(ui, "GameTutorialManager"));
         Wiring.FillTree(ui);
         Wiring.FillTree(gameplay);
         Wiring.FillTree(players);
+        manager._panels.ForEach(p => p.Indicator.sprite = Wiring.NamedArt("Turn"));
 
         Activate(cameraObject, ui, players, gameplay);
     }

@@ -41,8 +41,8 @@ public static class Wiring
         { "AvatarItemUI", new[] { "Image" } },
         { "StageButton", new[] { "Image", "Button" } },
         { "LeaderboardItem", new[] { "Image" } },
-        { "FriendItem", new[] { "Image" } },
-        { "RoomItem", new[] { "Image" } },
+        { "FriendItem", new[] { "Image", "Button" } },
+        { "RoomItem", new[] { "Image", "Button" } },
         { "CardObject", new[] { "Image" } },
     };
 
@@ -70,12 +70,16 @@ public static class Wiring
     private static Texture2D _texture;
     private static Sprite _sprite;
     private static readonly Dictionary<string, UnityEngine.Object> Templates = new Dictionary<string, UnityEngine.Object>();
+    private static readonly HashSet<Sprite> NamedSprites = new HashSet<Sprite>();
+    private static readonly HashSet<Texture2D> NamedTextures = new HashSet<Texture2D>();
 
     public static GameObject PrefabRoot { get; private set; }
 
     public static void Reset()
     {
         Templates.Clear();
+        NamedSprites.Clear();
+        NamedTextures.Clear();
         _texture = null;
         _sprite = null;
         PrefabRoot = new GameObject("[Prefabs]");
@@ -139,6 +143,30 @@ public static class Wiring
     public static Sprite Sprite(Texture2D texture)
     {
         return UnityEngine.Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one * 0.5f);
+    }
+
+    // Art whose look tells the state (stars, locks): `screen` shows its name where an image shows it.
+    public static Sprite NamedArt(string name)
+    {
+        Sprite sprite = Sprite(Texture());
+        sprite.name = name;
+        NamedSprites.Add(sprite);
+        return sprite;
+    }
+
+    // A texture the game makes its sprites from (a suit): `screen` shows its name too.
+    public static Texture2D NamedTexture(string name)
+    {
+        Texture2D texture = NewTexture();
+        texture.name = name;
+        NamedTextures.Add(texture);
+        return texture;
+    }
+
+    public static string ArtName(Sprite sprite)
+    {
+        return sprite == null ? null : NamedSprites.Contains(sprite) ? sprite.name
+            : NamedTextures.Contains(sprite.texture) ? sprite.texture.name : null;
     }
 
     public static GameObject Root(string name)
@@ -242,6 +270,10 @@ public static class Wiring
                 if (Get(c, "content") == null)
                 {
                     Set(c, "content", Child(c.gameObject, "Content").transform);
+                }
+                if (Get(c, "viewport") == null)
+                {
+                    Set(c, "viewport", Child(c.gameObject, "Viewport").transform);
                 }
                 break;
         }

@@ -24,11 +24,14 @@ public class AvatarItemUI : MonoBehaviour
     public void Init(AvatarCostumeSet costume, int id, int rarity, int silverCost, int goldCost)
     {
         _costume = costume.Preset;
+        name = costume.Preset.ToString();
         Controller.SetupAvatar(costume);
         _background.sprite = PrefabManager.GetAvatarBackgroundByRarity(rarity);
 
         SilverCostBtn.gameObject.SetActive(silverCost >= 0);
         GoldCostBtn.gameObject.SetActive(goldCost >= 0);
+        _silverCostText.gameObject.SetActive(silverCost >= 0);
+        _goldCostText.gameObject.SetActive(goldCost >= 0);
         _silverCostText.text = silverCost.ToString();
         _goldCostText.text = goldCost.ToString();
         _unlockedMark.SetActive(false);
@@ -41,6 +44,8 @@ public class AvatarItemUI : MonoBehaviour
     {
         SilverCostBtn.gameObject.SetActive(false);
         GoldCostBtn.gameObject.SetActive(false);
+        _silverCostText.gameObject.SetActive(false);
+        _goldCostText.gameObject.SetActive(false);
         _unlockedMark.SetActive(true);
     }
 

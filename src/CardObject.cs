@@ -19,6 +19,7 @@ public class CardObject : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         {Suit.DIAMOND, "\u2666"},
         {Suit.CLUB, "\u2663"},
         {Suit.SPADE, "\u2660"},
+        {Suit.ALL, ""},
     };
 
     [SerializeField] private Image _image;

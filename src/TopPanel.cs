@@ -124,7 +124,7 @@ public class TopPanel : Singleton<TopPanel> {
 
 	public void RefreshAvatar() {
         Avatar.LoadFromProfile();
-		AvatarMiniButton.GetComponentInChildren<TextMeshProUGUI>().text = ProfileManager.GetCurrentProfile().GetPlayerName();
+		AvatarMiniButton.GetComponentInChildren<TextMeshProUGUI>(true).text = ProfileManager.GetCurrentProfile().GetPlayerName();
     }
     /// <summary>
     /// The _miniBtnShown guard stops a second call from restarting the show animation while the

@@ -20,7 +20,8 @@ namespace PlayFab.Internal
         // Periodic statistics count their periods from this Monday.
         private static readonly DateTime _resetEpoch = new DateTime(2018, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         private static readonly JsonSerializer _argsSerializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new StringEnumConverter() } });
-        private static readonly Random _random = new Random();
+        private static Random _random;
+        private static double _lastClock;
         private static TitleConfig _config;
         private static TitleState _state;
         private static string _path;
@@ -37,6 +38,18 @@ namespace PlayFab.Internal
             }
         }
 
+        // The title's clock runs with the game's simulated clock: real time plus all simulated time this title has seen.
+        private static DateTime Now
+        {
+            get
+            {
+                double t = Time.RealTime;
+                _state.ClockOffset += t >= _lastClock ? t - _lastClock : t;
+                _lastClock = t;
+                return DateTime.UtcNow.AddSeconds(_state.ClockOffset);
+            }
+        }
+
         private static Account Player => _player ?? throw Fail(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method");
 
         // A new persistentDataPath is a new title (and no one logged in).
@@ -49,6 +62,9 @@ namespace PlayFab.Internal
             }
             _path = path;
             _player = null;
+            _lastClock = Time.RealTime;
+            // Fixed seed: a fresh title draws the same ids, quests and campaigns, so runs repeat.
+            _random = new Random(1);
             _state = File.Exists(path) ? JsonConvert.DeserializeObject<TitleState>(File.ReadAllText(path)) : new TitleState();
         }
 
@@ -205,7 +221,7 @@ namespace PlayFab.Internal
                 id = _random.Next().ToString("X8") + _random.Next().ToString("X8");
             }
             while (_state.Accounts.Any(a => a.PlayFabId == id));
-            var account = new Account { PlayFabId = id, Created = DateTime.UtcNow };
+            var account = new Account { PlayFabId = id, Created = Now };
             foreach (var currency in Config.Currencies)
             {
                 account.Currencies[currency.Key] = currency.Value.Start;
@@ -222,7 +238,7 @@ namespace PlayFab.Internal
         {
             _player = account;
             DateTime? last = account.LastLogin;
-            account.LastLogin = DateTime.UtcNow;
+            account.LastLogin = Now;
             return new LoginResult { PlayFabId = account.PlayFabId, SessionTicket = account.PlayFabId + "-" + Guid.NewGuid().ToString("N"), NewlyCreated = created, LastLoginTime = last };
         }
 
@@ -332,7 +348,7 @@ namespace PlayFab.Internal
                 return;
             }
             int balance = a.Currencies.GetValueOrDefault(code);
-            DateTime now = DateTime.UtcNow;
+            DateTime now = Now;
             if (balance >= c.RechargeMax)
             {
                 a.RechargeStart.Remove(code);
@@ -376,7 +392,7 @@ namespace PlayFab.Internal
         private static Dictionary<string, VirtualCurrencyRechargeTime> RechargeTimes(Account a)
         {
             var times = new Dictionary<string, VirtualCurrencyRechargeTime>();
-            DateTime now = DateTime.UtcNow;
+            DateTime now = Now;
             foreach (var c in Config.Currencies.Where(c => c.Value.RechargeMax > 0))
             {
                 Recharge(a, c.Key);
@@ -429,7 +445,7 @@ namespace PlayFab.Internal
                 ItemClass = entry.ItemClass,
                 CatalogVersion = catalog,
                 DisplayName = entry.DisplayName ?? itemId,
-                PurchaseDate = DateTime.UtcNow,
+                PurchaseDate = Now,
                 UnitCurrency = currency,
                 UnitPrice = price,
                 BundleContents = new List<string>(),
@@ -499,7 +515,7 @@ namespace PlayFab.Internal
         #region Statistics, leaderboards, friends, data
         private static uint Period(string name)
         {
-            return Config.StatisticResetDays.TryGetValue(name, out int days) ? (uint)((DateTime.UtcNow - _resetEpoch).TotalDays / days) : 0;
+            return Config.StatisticResetDays.TryGetValue(name, out int days) ? (uint)((Now - _resetEpoch).TotalDays / days) : 0;
         }
 
         private static DateTime? NextReset(string name)
@@ -613,7 +629,7 @@ namespace PlayFab.Internal
         public static GetTimeResult GetTime()
         {
             _ = Player;
-            return new GetTimeResult { Time = DateTime.UtcNow };
+            return new GetTimeResult { Time = Now };
         }
 
         public static WriteEventResponse WriteEvent()
@@ -641,7 +657,7 @@ namespace PlayFab.Internal
 
         private static void SetData(Account a, string key, JToken value)
         {
-            a.ReadOnlyData[key] = new UserDataRecord { Value = value.Type == JTokenType.String ? (string)value : value.ToString(Formatting.None), LastUpdated = DateTime.UtcNow };
+            a.ReadOnlyData[key] = new UserDataRecord { Value = value.Type == JTokenType.String ? (string)value : value.ToString(Formatting.None), LastUpdated = Now };
         }
         #endregion
 
@@ -901,6 +917,7 @@ namespace PlayFab.Internal
     {
         public List<Account> Accounts = new List<Account>();
         public int NextItemId;
+        public double ClockOffset;
     }
 
     internal class Account

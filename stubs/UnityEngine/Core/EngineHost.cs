@@ -267,7 +267,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in _behaviours.ToArray())
             {
-                if (b._started && Runs(b))
+                if (b._started && FindMethod(b.GetType(), method, 0) != null && Runs(b))
                 {
                     Call(b, method);
                 }

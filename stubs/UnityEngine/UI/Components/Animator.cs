@@ -5,28 +5,16 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        private List<string> _triggers;
-        private int _triggersOwner;
+        private readonly List<string> _triggers = new List<string>();
 
-        // Triggers set so far; a clone made by Instantiate starts with none.
         public IReadOnlyList<string> Triggers
         {
-            get { return OwnTriggers(); }
+            get { return _triggers; }
         }
 
         public void SetTrigger(string name)
         {
-            OwnTriggers().Add(name);
-        }
-
-        private List<string> OwnTriggers()
-        {
-            if (_triggers == null || _triggersOwner != GetInstanceID())
-            {
-                _triggers = new List<string>();
-                _triggersOwner = GetInstanceID();
-            }
-            return _triggers;
+            _triggers.Add(name);
         }
 
         public void StopPlayback()

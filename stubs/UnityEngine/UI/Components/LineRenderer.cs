@@ -17,10 +17,5 @@ namespace UnityEngine
             System.Array.Copy(positions, copy, System.Math.Min(positions.Length, copy.Length));
             _positions = copy;
         }
-
-        public Vector3 GetPosition(int index)
-        {
-            return _positions[index];
-        }
     }
 }

@@ -37,10 +37,5 @@ namespace UnityEngine
         {
             _floats[name] = value;
         }
-
-        public int GetInt(string name)
-        {
-            return (int)GetFloat(name);
-        }
     }
 }

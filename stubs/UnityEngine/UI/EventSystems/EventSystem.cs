@@ -16,11 +16,6 @@ namespace UnityEngine.EventSystems
                 _systems.RemoveAll(s => s == null);
                 return _systems.Count > 0 ? _systems[0] : null;
             }
-            set
-            {
-                _systems.Remove(value);
-                _systems.Insert(0, value);
-            }
         }
 
         protected virtual void OnEnable()

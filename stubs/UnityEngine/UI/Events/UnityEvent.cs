@@ -12,17 +12,17 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> _listeners = new List<Delegate>();
-        private object _owner;
+        private int _ownerId;
 
         // Instantiate copies field values; a clone's component gets its own event, as Unity's runtime
         // listeners are not copied.
-        internal static T Of<T>(ref T evt, object owner) where T : UnityEventBase, new()
+        internal static T Of<T>(ref T evt, Object owner) where T : UnityEventBase, new()
         {
-            if (evt == null || (evt._owner != null && evt._owner != owner))
+            if (evt == null || (evt._ownerId != 0 && evt._ownerId != owner.GetInstanceID()))
             {
                 evt = new T();
             }
-            evt._owner = owner;
+            evt._ownerId = owner.GetInstanceID();
             return evt;
         }
 
@@ -44,11 +44,6 @@ namespace UnityEngine.Events
         public void RemoveAllListeners()
         {
             _listeners.Clear();
-        }
-
-        public int ListenerCount
-        {
-            get { return _listeners.Count; }
         }
     }
 

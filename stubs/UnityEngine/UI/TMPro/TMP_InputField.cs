@@ -13,23 +13,12 @@ namespace TMPro
         {
         }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         [SerializeField] private string _text = string.Empty;
         private OnChangeEvent _onValueChanged;
-        private SubmitEvent _onEndEdit;
 
         public OnChangeEvent onValueChanged
         {
             get { return UnityEventBase.Of(ref _onValueChanged, this); }
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get { return UnityEventBase.Of(ref _onEndEdit, this); }
         }
 
         public string text

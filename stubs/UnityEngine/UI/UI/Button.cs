@@ -16,7 +16,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return UnityEventBase.Of(ref _onClick, this); }
-            set { _onClick = value; }
         }
     }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine.UI
         [SerializeField] private bool _raycastTarget = true;
         private Material _material;
 
-        public static Material defaultGraphicMaterial
+        private static Material defaultGraphicMaterial
         {
             get { return _defaultMaterial ?? (_defaultMaterial = new Material(Shader.Find("UI/Default"))); }
         }
@@ -56,6 +56,5 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 }

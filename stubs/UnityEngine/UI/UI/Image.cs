@@ -3,11 +3,7 @@ namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         [SerializeField] private Sprite _sprite;
-        [SerializeField] private Type _type;
-        [SerializeField] private bool _preserveAspect;
         [SerializeField] private float _fillAmount = 1f;
         private Sprite _overrideSprite;
 
@@ -21,18 +17,6 @@ namespace UnityEngine.UI
         {
             get { return _overrideSprite != null ? _overrideSprite : _sprite; }
             set { _overrideSprite = value; }
-        }
-
-        public Type type
-        {
-            get { return _type; }
-            set { _type = value; }
-        }
-
-        public bool preserveAspect
-        {
-            get { return _preserveAspect; }
-            set { _preserveAspect = value; }
         }
 
         public float fillAmount

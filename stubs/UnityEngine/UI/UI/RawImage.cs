@@ -3,6 +3,5 @@ namespace UnityEngine.UI
 {
     public class RawImage : MaskableGraphic
     {
-        public Texture texture;
     }
 }

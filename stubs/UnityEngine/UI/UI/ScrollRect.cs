@@ -7,7 +7,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private RectTransform _content;
         [SerializeField] private RectTransform _viewport;
-        private Vector2 _normalizedPosition = new Vector2(0f, 1f);
+        private float _verticalNormalizedPosition = 1f;
 
         public RectTransform content
         {
@@ -21,25 +21,10 @@ namespace UnityEngine.UI
             set { _viewport = value; }
         }
 
-        public Vector2 normalizedPosition
-        {
-            get { return _normalizedPosition; }
-            set
-            {
-                _normalizedPosition = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y));
-            }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return _normalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, _normalizedPosition.y); }
-        }
-
         public float verticalNormalizedPosition
         {
-            get { return _normalizedPosition.y; }
-            set { normalizedPosition = new Vector2(_normalizedPosition.x, value); }
+            get { return _verticalNormalizedPosition; }
+            set { _verticalNormalizedPosition = Mathf.Clamp01(value); }
         }
     }
 }

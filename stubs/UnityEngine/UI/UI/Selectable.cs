@@ -30,7 +30,6 @@ namespace UnityEngine.UI
         public Image image
         {
             get { return targetGraphic as Image; }
-            set { _targetGraphic = value; }
         }
     }
 }

@@ -44,28 +44,18 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return _isOn; }
-            set { Set(value, true); }
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
-        }
-
-        private void Set(bool value, bool sendCallback)
-        {
-            if (_isOn == value)
+            set
             {
-                return;
-            }
-            _isOn = value;
-            if (_group != null && (_isOn || (!_group.AnyTogglesOn() && !_group.allowSwitchOff)))
-            {
-                _isOn = true;
-                _group.NotifyToggleOn(this, sendCallback);
-            }
-            if (sendCallback)
-            {
+                if (_isOn == value)
+                {
+                    return;
+                }
+                _isOn = value;
+                if (_group != null && (_isOn || (!_group.AnyTogglesOn() && !_group.allowSwitchOff)))
+                {
+                    _isOn = true;
+                    _group.NotifyToggleOn(this);
+                }
                 onValueChanged.Invoke(_isOn);
             }
         }

@@ -24,21 +24,13 @@ namespace UnityEngine.UI
             _toggles.Remove(toggle);
         }
 
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        public void NotifyToggleOn(Toggle toggle)
         {
             foreach (Toggle other in _toggles.ToArray())
             {
-                if (other == toggle || other == null)
-                {
-                    continue;
-                }
-                if (sendCallback)
+                if (other != toggle && other != null)
                 {
                     other.isOn = false;
-                }
-                else
-                {
-                    other.SetIsOnWithoutNotify(false);
                 }
             }
         }
@@ -48,23 +40,15 @@ namespace UnityEngine.UI
             return _toggles.Any(t => t != null && t.isOn);
         }
 
-        public void SetAllTogglesOff(bool sendCallback = true)
+        public void SetAllTogglesOff()
         {
             bool oldAllowSwitchOff = allowSwitchOff;
             allowSwitchOff = true;
             foreach (Toggle toggle in _toggles.ToArray())
             {
-                if (toggle == null)
-                {
-                    continue;
-                }
-                if (sendCallback)
+                if (toggle != null)
                 {
                     toggle.isOn = false;
-                }
-                else
-                {
-                    toggle.SetIsOnWithoutNotify(false);
                 }
             }
             allowSwitchOff = oldAllowSwitchOff;

@@ -1,0 +1,61 @@
+using Xunit;
+
+public class QuestsTests
+{
+    // Through the game's own progress call: every quest complete but the quick-game one, a win short.
+    private static void SetQuestProgress()
+    {
+        foreach (Quest q in ProfileManager.GetCurrentProfile().CurrentQuests)
+        {
+            int progress = q.QuestType == QuestType.WIN_QUICK_MATCH ? q.cap - 1 : q.cap;
+            PlayFabManager.Instance.UpdateChallengeProgress(new Quest { type = q.type, requirements = q.requirements, cap = q.cap, currProgress = progress }, null);
+        }
+        PlayFabManager.Instance.GetPlayerInfo(null);
+        Play.Do("wait 1");
+    }
+
+    [Fact]
+    public void AQuickGameWinCompletesAQuestThatFillsTheRewardBox()
+    {
+        Play.StartAtMenu();
+        Assert.Contains(ProfileManager.GetCurrentProfile().CurrentQuests, q => q.QuestType == QuestType.WIN_QUICK_MATCH);
+        SetQuestProgress();
+        Play.Do("click TopPanel.OnQuestsClick", "wait 1", "click QuestPanel#0.onClick", "wait 1", "click QuestPanel#0.onClick", "wait 1");
+        string screen = Play.Screen();
+        Assert.Contains("_progressText: 4/5", screen);
+        Assert.Contains("_rewardProgressText: 2/3", screen);
+
+        Play.Do("click ScrQuests.OnBack", "wait 1");
+        Play.SeedMatch(3);
+        Play.Do("click ScrMain.OnSkirmish", "wait 10");
+        Assert.Equal(GameResult.Won, Play.PlayMatchToEnd());
+        Play.Do("click ScrWinner.OnHomeClick", "wait 5", "click TopPanel.OnQuestsClick", "wait 1");
+        Assert.Contains("_progressText: 5/5", Play.Screen());
+
+        Play.Do("click QuestPanel#0.onClick", "wait 1");
+        Assert.Contains("_rewardProgressText: 3/3", Play.Screen());
+        uint silver = ProfileManager.GetCurrentProfile().SilverCoins;
+        uint gold = ProfileManager.GetCurrentProfile().GoldCoins;
+        Play.Do("click ScrQuests.OnRewardClick", "wait 4");
+        screen = Play.Screen();
+        Assert.Contains("Body: + 300", screen);
+        Play.Do("click GrantPopup.ShowNextPopup", "click GrantPopup.ShowNextPopup", "wait 3");
+        screen = Play.Screen();
+        Assert.Contains("SilverCoins: " + (silver + 300), screen);
+        Assert.Contains("GoldCoins: " + (gold + 2), screen);
+    }
+
+    [Fact]
+    public void ALostGameMovesNoQuestAndAnOpenQuestCannotBeCollected()
+    {
+        Play.StartAtMenu();
+        Play.SeedMatch(1);
+        Play.Do("click ScrMain.OnSkirmish", "wait 10");
+        Assert.Equal(GameResult.Lost, Play.PlayMatchToEnd());
+        Play.Do("click ScrWinner.OnHomeClick", "wait 5", "click TopPanel.OnQuestsClick", "wait 1");
+        string screen = Play.Screen();
+        Assert.DoesNotContain("_progressText: 1/", screen);
+        Assert.StartsWith("error: no button", Play.Do("click QuestPanel#0.onClick"));
+        Assert.StartsWith("error: no button", Play.Do("click ScrQuests._rewardButton"));
+    }
+}

@@ -1,0 +1,73 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class QuickGameTests
+{
+    [Fact]
+    public void AQuickGameAgainstThreeCpusPlaysToItsResultAndBackToTheMenu()
+    {
+        Play.StartAtMenu();
+        Play.SeedMatch(4);
+        Play.Do("click ScrMain.OnSkirmish", "wait 10");
+        string table = Play.Screen();
+        Assert.Contains("scene: Game", table);
+        Assert.Equal(4, Regex.Matches(table, "Panel\\d/PlayerPanelText").Count);
+        Assert.Equal(5, Regex.Matches(table, "Panel0/Hand/").Count);
+        Assert.Contains("Indicator: [Turn]", table);
+        Assert.Contains("DiscardPile/", table);
+
+        Assert.Equal(GameResult.Won, Play.PlayMatchToEnd());
+        string board = Play.Screen();
+        Assert.Matches("Nick: 1\\s+Player", board);
+        Assert.Equal(4, Regex.Matches(board, "ScoreBoardRow\\(Clone\\)/Nick").Count);
+
+        Play.Do("click ScrWinner.OnHomeClick", "wait 3");
+        Assert.Contains("screen: Main", Play.Screen());
+        Profile profile = ProfileManager.GetCurrentProfile();
+        Assert.Equal(1, profile.Statistics.MatchCount);
+        Assert.Equal(1, profile.Statistics.Won);
+        Assert.Equal(GameConstants.POINTS_TAB[0], profile.Exp);
+    }
+
+    [Fact]
+    public void AnIllegalCardGoesBackAndCardsOfTheSameRankFollowAndStackTheirSkip()
+    {
+        Play.StartAtMenu();
+        Play.SeedMatch(4);
+        Play.Do("click ScrMain.OnSkirmish", "wait 10");
+        Assert.EndsWith("DiscardPile/TEN_DIAMOND/_label: 10♦", Pile(Play.Screen()));
+
+        Play.Do("click UIManager.OnCardDrop SIX SPADE");
+        string refused = Play.Screen();
+        Assert.Contains("Panel0/Hand/SIX_SPADE", refused);
+        Assert.Contains("Panel0/Indicator: [Turn]", refused);
+        Assert.EndsWith("10♦", Pile(refused));
+
+        Play.Do("click UIManager.OnCardDrop FOUR DIAMOND", "click UIManager.OnCardDrop FOUR HEART", "wait 1");
+        string played = Play.Screen();
+        Assert.EndsWith("DiscardPile/FOUR_HEART/_label: 4♥", Pile(played));
+        Assert.Equal(3, Regex.Matches(played, "Panel0/Hand/").Count);
+        Assert.Contains("[SkipTurn]", played);
+        Assert.Contains("_counterText: 2", played);
+    }
+
+    [Fact]
+    public void LeavingAMatchCountsAsALossWithNoExp()
+    {
+        Play.StartAtMenu();
+        Play.SeedMatch(4);
+        Play.Do("click ScrMain.OnSkirmish", "wait 10", "click UIManager.OnExit", "wait 3");
+        Assert.Contains("screen: Main", Play.Screen());
+        Profile profile = ProfileManager.GetCurrentProfile();
+        Assert.Equal(1, profile.Statistics.MatchCount);
+        Assert.Equal(0, profile.Statistics.Won);
+        Assert.Equal(0, profile.Exp);
+    }
+
+    private static string Pile(string screen)
+    {
+        return string.Join("\n", screen.Split('\n').Where(l => l.Contains("/DiscardPile/")));
+    }
+}
