@@ -48,9 +48,7 @@ public class CampaignTests
         Assert.Contains("Hot Restart", Play.Log);
         Assert.Contains("Panel0/CardsCounter: 5", Play.Screen());
 
-        GameResult result = Play.PlayMatchToEnd();
-        System.IO.File.WriteAllText("/tmp/campaign/lose.txt", Play.Log + "\n" + Play.Screen());
-        Assert.Equal(GameResult.Lost, result);
+        Assert.Equal(GameResult.Lost, Play.PlayMatchToEnd());
         Play.Do("click ScrWinner.OnHomeClick", "wait 8");
         Assert.Equal(0, ProfileManager.GetCurrentProfile().CurrentCampaign.currProgress);
         Assert.Equal("_number: 1", Stage(0));

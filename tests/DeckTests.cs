@@ -6,29 +6,83 @@ using Xunit;
 
 public class DeckTests
 {
-    [Fact]
-    public void Scratch()
+    private static T Field<T>(object target, string name)
     {
-        var sb = new System.Text.StringBuilder();
-        for (int seed = 1; seed <= 20; seed++)
+        return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+    }
+
+    // Where each card is, as the match holds it and as the table shows it; empty when every card is in one place on both.
+    private static List<string> Misplaced()
+    {
+        var model = new List<(string, Card)>();
+        model.AddRange(Field<Queue<Card>>(Gameplay.Instance, "_cardDeck").Select(c => ("deck", c)));
+        model.AddRange(Field<Stack<Card>>(Gameplay.Instance, "_discardPile").Select(c => ("pile", c)));
+        model.AddRange(PlayerManager.GetAllPlayers().SelectMany(p => p.CardsInHand.Select(c => ("hand" + p.Object.Id, c))));
+
+        var table = new List<(string, CardObject)>();
+        table.AddRange(Field<List<CardObject>>(Object.FindObjectOfType<Deck>(), "_cards").Select(c => ("deck", c)));
+        table.AddRange(Field<List<CardObject>>(Object.FindObjectOfType<DiscardPile>(), "_cards").Select(c => ("pile", c)));
+        foreach (Panel panel in Object.FindObjectsOfType<Panel>().Where(p => p.PlayerId >= 0))
         {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
-            Play.StartAtMenu();
-            Play.SeedMatch(seed);
-            Play.Do("click ScrMain.OnSkirmish", "wait 6");
-            int last = 0; int reshuffles = 0;
-            System.Action hook = () =>
-            {
-                if (Gameplay.Instance == null) return;
-                var q = (Queue<Card>)typeof(Gameplay).GetField("_cardDeck", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Gameplay.Instance);
-                if (q != null) { if (last == 0 && q.Count > 0) reshuffles++; last = q.Count; }
-            };
-            EngineHost.OnFrame += hook;
-            GameResult r = GameResult.Unknown;
-            try { r = Play.PlayMatchToEnd(300); } catch (System.Exception) { }
-            EngineHost.OnFrame -= hook;
-            sb.AppendLine(seed + " " + r + " " + (reshuffles - 1) + " " + sw.ElapsedMilliseconds + " " + Play.Log.Split('\n').Count(l => l.Contains("Round:")) + " players " + PlayerManager.HowManyPlayers());
+            table.AddRange(Field<List<CardObject>>(panel, "_cards").Select(c => ("hand" + panel.PlayerId, c)));
         }
-        System.IO.File.WriteAllText("/tmp/campaign/deck.txt", sb.ToString());
+
+        var wrong = new List<string>();
+        for (int r = 0; r < 13; r++)
+        {
+            for (int s = 0; s < 4; s++)
+            {
+                var inModel = model.Where(x => x.Item2.Rank == (Rank)r && x.Item2.Suit == (Suit)s).Select(x => x.Item1).ToList();
+                var onTable = table.Where(x => x.Item2.Rank == (Rank)r && x.Item2.Suit == (Suit)s).Select(x => x.Item1).ToList();
+                if (inModel.Count != 1 || onTable.Count != 1 || inModel[0] != onTable[0])
+                {
+                    wrong.Add((Rank)r + "_" + (Suit)s + ": " + string.Join(",", inModel) + " / " + string.Join(",", onTable));
+                }
+            }
+        }
+        return wrong;
+    }
+
+    [Fact]
+    public void EveryCardIsInOnePlaceThroughTheDealAndAReshuffle()
+    {
+        Play.StartAtMenu();
+        Play.SeedMatch(12);
+        Play.Do("click ScrMain.OnSkirmish");
+        var checks = new List<string>();
+        Queue<Card> dealt = null;
+        int reshuffles = 0;
+        bool checkNext = true;
+        System.Action check = () =>
+        {
+            if (Gameplay.Instance == null || PlayerManager.HowManyPlayers() == 0)
+            {
+                return;
+            }
+            Queue<Card> deck = Field<Queue<Card>>(Gameplay.Instance, "_cardDeck");
+            if (checks.Count > 0 && deck != dealt)
+            {
+                reshuffles++;
+                checkNext = true;
+            }
+            dealt = deck;
+            bool humanWaits = Field<GameState>(Gameplay.Instance, "_currGameState") == GameState.PUT
+                && PlayerManager.GetCurrentPlayerId() == PlayerManager.GetLocalPlayer().Id;
+            if (checkNext && humanWaits && Field<Stack<Card>>(Gameplay.Instance, "_discardPile").Count > 0)
+            {
+                checkNext = false;
+                checks.Add(reshuffles + ": " + string.Join("; ", Misplaced()));
+            }
+        };
+        EngineHost.OnFrame += check;
+        try
+        {
+            Play.PlayMatchToEnd();
+        }
+        finally
+        {
+            EngineHost.OnFrame -= check;
+        }
+        Assert.Equal(new[] { "0: ", "1: " }, checks.Take(2));
     }
 }

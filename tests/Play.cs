@@ -28,6 +28,8 @@ public static class Play
         EngineHost.Language = language;
         // Idle loops draw their waits from the start on, so a later seed gives the same match only after a seeded start.
         UnityEngine.Random.InitState(0);
+        // A new process has no match; one left by an earlier test would read as a return from it.
+        GameManager.ClearCurrGame();
         GameHost.Start(dataPath);
         return dataPath;
     }
