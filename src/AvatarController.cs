@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Shows an avatar: one image per costume part, in the order Hair, Eyes, Mouth, Glass, Face.
-/// </summary>
+// Shows an avatar: one image per costume part, in the order Hair, Eyes, Mouth, Glass, Face.
 [RequireComponent(typeof(AvatarAnimController))]
 public class AvatarController : MonoBehaviour
 {
@@ -115,9 +113,7 @@ public class AvatarController : MonoBehaviour
         AnimController.PlayAnimation(animation, loop);
     }
 
-    /// <summary>
-    /// Puts the preset on one part; false when the preset has no image for that part.
-    /// </summary>
+    // Puts the preset on one part; false when the preset has no image for that part.
     public bool TrySetSkin(CostumePreset preset, CostumePart part)
     {
         if (PrefabManager.GetCostumePart(preset, part) == null)

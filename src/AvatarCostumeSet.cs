@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// One costume preset: the image of every avatar part, kept on the preset's prefab.
-/// </summary>
+// One costume preset: the image of every avatar part, kept on the preset's prefab.
 public class AvatarCostumeSet : MonoBehaviour
 {
     public List<PrefabManager.SkinSet> Skins = new List<PrefabManager.SkinSet>();
@@ -15,9 +13,7 @@ public class AvatarCostumeSet : MonoBehaviour
         Preset = preset;
     }
 
-    /// <summary>
-    /// Null when the preset has no image for that part.
-    /// </summary>
+    // Null when the preset has no image for that part.
     public Sprite GetSpriteByType(CostumePart part)
     {
         PrefabManager.SkinSet skin = Skins.Find(x => x.Type == part);

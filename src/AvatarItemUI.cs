@@ -2,9 +2,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// A costume on sale in the shop, with a buy button per currency it is sold for.
-/// </summary>
+// A costume on sale in the shop, with a buy button per currency it is sold for.
 public class AvatarItemUI : MonoBehaviour
 {
     public Button SilverCostBtn;
@@ -18,9 +16,7 @@ public class AvatarItemUI : MonoBehaviour
 
     public CostumePreset _costume { get; private set; }
 
-    /// <summary>
-    /// A cost of -1 means the costume is not sold for that currency, and its button is hidden.
-    /// </summary>
+    // A cost of -1 means the costume is not sold for that currency, and its button is hidden.
     public void Init(AvatarCostumeSet costume, int id, int rarity, int silverCost, int goldCost)
     {
         _costume = costume.Preset;
@@ -37,9 +33,7 @@ public class AvatarItemUI : MonoBehaviour
         _unlockedMark.SetActive(false);
     }
 
-    /// <summary>
-    /// An owned costume can't be bought again.
-    /// </summary>
+    // An owned costume can't be bought again.
     public void Unlock()
     {
         SilverCostBtn.gameObject.SetActive(false);
@@ -47,23 +41,5 @@ public class AvatarItemUI : MonoBehaviour
         _silverCostText.gameObject.SetActive(false);
         _goldCostText.gameObject.SetActive(false);
         _unlockedMark.SetActive(true);
-    }
-
-    public void OnSilverClick()
-    {
-        Press(SilverCostBtn);
-    }
-
-    public void OnGoldClick()
-    {
-        Press(GoldCostBtn);
-    }
-
-    private void Press(Button button)
-    {
-        if (button.gameObject.activeSelf && button.interactable)
-        {
-            button.onClick.Invoke();
-        }
     }
 }

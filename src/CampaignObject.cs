@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// The player's current campaign as stored in the CURRENT_CAMPAIGN user data.
-/// </summary>
+// The player's current campaign as stored in the CURRENT_CAMPAIGN user data.
 [Serializable]
 public class CampaignObject
 {

@@ -5,10 +5,8 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Throws a handful of coins that bounce at the source and fly to the destination, then calls
-/// back once the last one has landed.
-/// </summary>
+// Throws a handful of coins that bounce at the source and fly to the destination, then calls
+// back once the last one has landed.
 public class CoinsAnimationManager : MonoBehaviour
 {
     [SerializeField] private int _maxItems = 10;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Shows the picture of a granted currency.
-/// </summary>
+// Shows the picture of a granted currency.
 public class CurrencyController : MonoBehaviour
 {
     [Serializable]

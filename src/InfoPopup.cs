@@ -4,9 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// A message with an accept button, and a decline button when a choice is asked.
-/// </summary>
+// A message with an accept button, and a decline button when a choice is asked.
 [RequireComponent(typeof(CanvasRenderer))]
 public class InfoPopup : Popup
 {
@@ -55,9 +53,7 @@ public class InfoPopup : Popup
         return PopupType.Info;
     }
 
-    /// <summary>
-    /// The popup is hidden before the callback runs, so the callback may show it again.
-    /// </summary>
+    // The popup is hidden before the callback runs, so the callback may show it again.
     private void Close(Action callback)
     {
         _acceptCallback = null;

@@ -2,10 +2,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// One leaderboard row: place, name, avatar, value, and a bar as long as the value against the
-/// leader's.
-/// </summary>
+// One leaderboard row: place, name, avatar, value, and a bar as long as the value against the
+// leader's.
 public class LeaderboardItem : MonoBehaviour
 {
     [SerializeField] private TextMeshProUGUI _position;

@@ -3,9 +3,7 @@ using System.Collections;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// Shows the campaign lives, or while there are none the time until the next one.
-/// </summary>
+// Shows the campaign lives, or while there are none the time until the next one.
 public class LivesCounter : MonoBehaviour
 {
     [SerializeField] private TextMeshProUGUI _text;

@@ -6,10 +6,8 @@ using UnityEngine.UI;
 
 namespace hqSignIn
 {
-    /// <summary>
-    /// The log in, register and password reset forms of the login screen. A new name is checked
-    /// here before it is sent; the server checks the rest.
-    /// </summary>
+    // The log in, register and password reset forms of the login screen. A new name is checked
+    // here before it is sent; the server checks the rest.
     public class LoginPanel : MonoBehaviour
     {
         private const int MinNameLength = 3;
@@ -96,9 +94,7 @@ namespace hqSignIn
             Show(LoginScrType.PasswordForgot);
         }
 
-        /// <summary>
-        /// From the reset form back to the log in form, from the others back to the choice.
-        /// </summary>
+        // From the reset form back to the log in form, from the others back to the choice.
         public void OnBackClick()
         {
             AudioManager.PlaySound(Sounds.Click);
@@ -172,10 +168,8 @@ namespace hqSignIn
             }
         }
 
-        /// <summary>
-        /// A guest account gets the name and password, keeping its progress; a named account makes
-        /// a new one and plays on it.
-        /// </summary>
+        // A guest account gets the name and password, keeping its progress; a named account makes
+        // a new one and plays on it.
         private void CreateAccount(string name, string password, string email)
         {
             Loader.ShowLoadingIndicator();

@@ -3,9 +3,7 @@ using System.Collections;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// Counts down to the next campaign and calls back once the time is up.
-/// </summary>
+// Counts down to the next campaign and calls back once the time is up.
 public class NextCampaignCounter : MonoBehaviour
 {
     [SerializeField] private TextMeshProUGUI _text;

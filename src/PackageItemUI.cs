@@ -2,10 +2,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// A coin package in the shop: bought with the other coins on the silver button, with money on
-/// the gold one.
-/// </summary>
+// A coin package in the shop: bought with the other coins on the silver button, with money on
+// the gold one.
 public class PackageItemUI : MonoBehaviour
 {
     public Button SilverCostBtn;
@@ -16,9 +14,7 @@ public class PackageItemUI : MonoBehaviour
     [SerializeField] private TextMeshProUGUI _priceText;
     [SerializeField] private Image _icon;
 
-    /// <summary>
-    /// A cost of -1 means no price in that coin; silver is shown when both are set.
-    /// </summary>
+    // A cost of -1 means no price in that coin; silver is shown when both are set.
     public void SetCost(int silverCost, int goldCost, string price, int amount, CurrencyType type)
     {
         _amountText.text = "+" + amount;
@@ -36,23 +32,5 @@ public class PackageItemUI : MonoBehaviour
     public void Init(int id, Sprite icon)
     {
         _icon.sprite = icon;
-    }
-
-    public void OnSilverClick()
-    {
-        Press(SilverCostBtn);
-    }
-
-    public void OnGoldClick()
-    {
-        Press(GoldCostBtn);
-    }
-
-    private void Press(Button button)
-    {
-        if (button.gameObject.activeSelf && button.interactable)
-        {
-            button.onClick.Invoke();
-        }
     }
 }

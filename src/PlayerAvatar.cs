@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// The costume preset worn on each avatar part. Saved inside the profile, so it keeps only plain
-/// serializable fields.
-/// </summary>
+// The costume preset worn on each avatar part. Saved inside the profile, so it keeps only plain
+// serializable fields.
 [Serializable]
 public class PlayerAvatar
 {
@@ -57,9 +55,7 @@ public class PlayerAvatar
         private set { SetPresetFor(CostumePart.Face, value); }
     }
 
-    /// <summary>
-    /// Every part gets its own random preset.
-    /// </summary>
+    // Every part gets its own random preset.
     public void SetRandom()
     {
         for (int i = 0; i < _parts.Length; i++)
@@ -78,9 +74,7 @@ public class PlayerAvatar
         return _parts[(int)part];
     }
 
-    /// <summary>
-    /// Part name to preset name, the shape AVATAR_PRESET is stored in.
-    /// </summary>
+    // Part name to preset name, the shape AVATAR_PRESET is stored in.
     public Dictionary<string, string> GetCurrPresetDict()
     {
         Dictionary<string, string> dict = new Dictionary<string, string>();

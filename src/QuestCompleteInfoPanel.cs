@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// Tells about each quest completed in the last match, one after another.
-/// </summary>
+// Tells about each quest completed in the last match, one after another.
 public class QuestCompleteInfoPanel : MonoBehaviour
 {
     private const float ShowTime = 2.5f;

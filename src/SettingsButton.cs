@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The settings menu of the top panel: the info and shop buttons and the volume sliders.
-/// </summary>
+// The settings menu of the top panel: the info and shop buttons and the volume sliders.
 public class SettingsButton : MonoBehaviour
 {
     public Button Info;

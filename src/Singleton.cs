@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Gives the scene's single instance of T, creating one when the scene has none.
-/// </summary>
+// Gives the scene's single instance of T, creating one when the scene has none.
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
     private static T _instance;

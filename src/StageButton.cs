@@ -3,10 +3,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// One stage on the campaign map: its number, the stars won on it, and a click only while it is
-/// the stage to play.
-/// </summary>
+// One stage on the campaign map: its number, the stars won on it, and a click only while it is
+// the stage to play.
 public class StageButton : MonoBehaviour
 {
     [SerializeField] private TextMeshProUGUI _number;

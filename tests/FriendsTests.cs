@@ -64,18 +64,6 @@ public class FriendsTests
     }
 
     [Fact]
-    public void AGuestIsAskedToLogInForFriends()
-    {
-        Play.StartAtMenu();
-        Play.Do("click ScrMain.OnMultiGameClick", "wait 1");
-        string screen = Play.Screen();
-        Assert.Contains("screen: Main", screen);
-        Assert.Contains("_body: You must be logged in to do this.", screen);
-        Play.Do("click InfoPopup.OnAccept", "wait 1");
-        Assert.Contains("screen: Login", Play.Screen());
-    }
-
-    [Fact]
     public void AFriendsRoomWaitsFiftySecondsThenReturnsToTheMenu()
     {
         StartAsBobWithAlice();

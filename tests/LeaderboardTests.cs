@@ -3,24 +3,17 @@ using Xunit;
 
 public class LeaderboardTests
 {
-    // Names the guest account as the login screen's register form does.
-    private static void Register(string name)
-    {
-        PlayFabManager.Instance.AddUsernamePassword(name, "secret12", name.ToLower() + "@example.com",
-            () => PlayFabManager.Instance.UpdateUserDisplayName(name, r => ProfileManager.GetCurrentProfile().AppendDisplayName(name), null), null);
-        Play.Do("wait 1");
-    }
-
     [Fact]
     public void AWinLoggedInRaisesTheWeeklyTop50()
     {
         Play.StartAtMenu();
-        Register("Alice");
-        Play.SeedMatch(4);
+        LoginTests.Register("Alice", "alice@example.com", "secret12");
+        Play.SeedMatch(8);
         Play.Do("click ScrMain.OnSkirmish", "wait 10");
         Assert.Equal(GameResult.Won, Play.PlayMatchToEnd());
         Play.Do("click ScrWinner.OnHomeClick", "wait 5");
         string score = Regex.Match(Play.Log, @"Score:(\d+), Won: True").Groups[1].Value;
+        Assert.NotEmpty(score);
 
         Play.Do("click ScrMain.OnStatisticsClick", "wait 2");
         string screen = Play.Screen();

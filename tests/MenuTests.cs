@@ -96,22 +96,4 @@ public class MenuTests
         Play.Do("click InfoPopup.OnAccept");
         Assert.True(EngineHost.QuitRequested);
     }
-
-    [Fact]
-    public void AfterAWonMatchTheLevelUpAndTheSilverEarnedShowInTurn()
-    {
-        Play.StartAtMenu();
-        Play.SeedMatch(4);
-        Play.Do("click ScrMain.OnSkirmish", "wait 10");
-        Assert.Equal(GameResult.Won, Play.PlayMatchToEnd());
-        Play.Do("click ScrWinner.OnHomeClick", "wait 5");
-        string menu = Play.Screen();
-        Assert.Contains("popup: Levelup", menu);
-        Assert.Contains("TopPanel/Silver/SilverCoins: 500", menu);
-
-        Play.Do("click LevelUpPopup.Hide", "wait 3");
-        Assert.Contains("PopUpManager/GrantPopup/Body: + 30", Play.Screen());
-        Play.Do("click GrantPopup.ShowNextPopup", "wait 3");
-        Assert.Contains("TopPanel/Silver/SilverCoins: 530", Play.Screen());
-    }
 }

@@ -2,15 +2,11 @@ using Xunit;
 
 public class MultiplayerTests
 {
-    // The multiplayer screens are for named players only: registers through the login screen first.
+    // The multiplayer screens are for named players only.
     private static void StartRegistered(string name)
     {
         Play.StartAtMenu();
-        Play.Do("click ScrMain.OnMultiGameClick", "wait 1");
-        Assert.Contains("_title: Log in required", Play.Screen());
-        Play.Do("click InfoPopup.OnAccept", "wait 1", "click ScrLogin.OnRegisterClick", "wait 1",
-            "type LoginPanel._nameField " + name, "type LoginPanel._emailField " + name + "@example.com",
-            "type LoginPanel._passwordField secret12", "click LoginPanel.OnConfirmClick", "wait 2");
+        LoginTests.Register(name, name + "@example.com", "secret12");
     }
 
     [Fact]

@@ -23,12 +23,21 @@ public class QuickGameTests
         Assert.Matches("Nick: 1\\s+Player", board);
         Assert.Equal(4, Regex.Matches(board, "ScoreBoardRow\\(Clone\\)/Nick").Count);
 
-        Play.Do("click ScrWinner.OnHomeClick", "wait 3");
-        Assert.Contains("screen: Main", Play.Screen());
+        Play.Do("click ScrWinner.OnHomeClick", "wait 5");
+        string menu = Play.Screen();
+        Assert.Contains("screen: Main", menu);
         Profile profile = ProfileManager.GetCurrentProfile();
         Assert.Equal(1, profile.Statistics.MatchCount);
         Assert.Equal(1, profile.Statistics.Won);
         Assert.Equal(GameConstants.POINTS_TAB[0], profile.Exp);
+
+        // Back from the match: the level-up popup, then the silver earned.
+        Assert.Contains("popup: Levelup", menu);
+        Assert.Contains("TopPanel/Silver/SilverCoins: 500", menu);
+        Play.Do("click LevelUpPopup.Hide", "wait 3");
+        Assert.Contains("PopUpManager/GrantPopup/Body: + 30", Play.Screen());
+        Play.Do("click GrantPopup.ShowNextPopup", "wait 3");
+        Assert.Contains("TopPanel/Silver/SilverCoins: 530", Play.Screen());
     }
 
     [Fact]

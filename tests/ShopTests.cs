@@ -63,7 +63,7 @@ public class ShopTests
         Play.Do("click TopPanel.OnShopClick", "wait 1", "click ScrShop.OnCoinTabClick true", "wait 1");
         Assert.Contains("PackageItemPrefab(Clone)/_currencyCostText: 300", Play.Screen());
 
-        Play.Do("click PackageItemUI#1.OnSilverClick", "click InfoPopup.OnAccept", "wait 2");
+        Play.Do("click PackageItemUI#1.SilverCostBtn", "click InfoPopup.OnAccept", "wait 2");
         Assert.Contains("GrantPopup/Body: + 3", Play.Screen());
         Play.Do("click GrantPopup.ShowNextPopup", "wait 3");
 
@@ -77,7 +77,7 @@ public class ShopTests
     {
         Play.StartAtMenu();
         Play.Do("click TopPanel.OnShopClick", "wait 1", "click ScrShop.OnCoinTabClick true", "wait 1");
-        Play.Do("click PackageItemUI#2.OnGoldClick", "wait 2");
+        Play.Do("click PackageItemUI#2.GoldCostBtn", "wait 2");
 
         Assert.Contains("OnPurchaseFailed: FAIL. Product: 'com.unity3d.makao2017.10gold', PurchaseFailureReason: PurchasingUnavailable", Play.Log);
         string screen = Play.Screen();

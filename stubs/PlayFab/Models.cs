@@ -11,8 +11,6 @@ namespace PlayFab.SharedModels
 
     public class PlayFabResultCommon
     {
-        public PlayFabRequestCommon Request;
-        public object CustomData;
     }
 }
 
@@ -62,9 +60,6 @@ namespace PlayFab.ClientModels
     public class LoginResult : PlayFabResultCommon
     {
         public string SessionTicket;
-        public string PlayFabId;
-        public bool NewlyCreated;
-        public DateTime? LastLoginTime;
     }
 
     public class RegisterPlayFabUserRequest : PlayFabRequestCommon
@@ -79,9 +74,7 @@ namespace PlayFab.ClientModels
 
     public class RegisterPlayFabUserResult : PlayFabResultCommon
     {
-        public string PlayFabId;
         public string SessionTicket;
-        public string Username;
     }
 
     public class AddUsernamePasswordRequest : PlayFabRequestCommon
@@ -100,8 +93,6 @@ namespace PlayFab.ClientModels
     {
         public string AndroidDeviceId;
         public bool? ForceLink;
-        public string AndroidDevice;
-        public string OS;
     }
 
     public class LinkAndroidDeviceIDResult : PlayFabResultCommon
@@ -151,38 +142,17 @@ namespace PlayFab.ClientModels
 
     public class GetAccountInfoRequest : PlayFabRequestCommon
     {
-        public string PlayFabId;
-        public string Username;
-        public string Email;
-        public string TitleDisplayName;
     }
 
     public class GetAccountInfoResult : PlayFabResultCommon
     {
-        public UserAccountInfo AccountInfo;
     }
 
     public class UserAccountInfo
     {
-        public string PlayFabId;
-        public DateTime Created;
         public string Username;
-        public UserTitleInfo TitleInfo;
-        public UserPrivateAccountInfo PrivateInfo;
         public UserAndroidDeviceInfo AndroidDeviceInfo;
         public UserFacebookInfo FacebookInfo;
-    }
-
-    public class UserTitleInfo
-    {
-        public string DisplayName;
-        public string AvatarUrl;
-        public DateTime Created;
-    }
-
-    public class UserPrivateAccountInfo
-    {
-        public string Email;
     }
 
     public class UserAndroidDeviceInfo
@@ -192,8 +162,6 @@ namespace PlayFab.ClientModels
 
     public class UserFacebookInfo
     {
-        public string FacebookId;
-        public string FullName;
     }
 
     public class UpdateUserTitleDisplayNameRequest : PlayFabRequestCommon
@@ -220,12 +188,10 @@ namespace PlayFab.ClientModels
 
     public class WriteEventResponse : PlayFabResultCommon
     {
-        public string EventId;
     }
 
     public class GetPlayerCombinedInfoRequest : PlayFabRequestCommon
     {
-        public string PlayFabId;
         public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
     }
 
@@ -244,7 +210,6 @@ namespace PlayFab.ClientModels
 
     public class GetPlayerCombinedInfoResult : PlayFabResultCommon
     {
-        public string PlayFabId;
         public GetPlayerCombinedInfoResultPayload InfoResultPayload;
     }
 
@@ -254,9 +219,7 @@ namespace PlayFab.ClientModels
         public List<ItemInstance> UserInventory;
         public Dictionary<string, int> UserVirtualCurrency;
         public Dictionary<string, VirtualCurrencyRechargeTime> UserVirtualCurrencyRechargeTimes;
-        public Dictionary<string, UserDataRecord> UserData;
         public Dictionary<string, UserDataRecord> UserReadOnlyData;
-        public Dictionary<string, string> TitleData;
         public List<StatisticValue> PlayerStatistics;
         public PlayerProfileModel PlayerProfile;
     }
@@ -266,7 +229,6 @@ namespace PlayFab.ClientModels
         public string PlayerId;
         public string DisplayName;
         public string AvatarUrl;
-        public string TitleId;
     }
 
     public class PlayerProfileViewConstraints
@@ -278,7 +240,6 @@ namespace PlayFab.ClientModels
     public class UserDataRecord
     {
         public string Value;
-        public DateTime LastUpdated;
     }
 
     public class StatisticValue
@@ -292,17 +253,14 @@ namespace PlayFab.ClientModels
     {
         public int RechargeMax;
         public DateTime RechargeTime;
-        public int SecondsToRecharge;
     }
 
     public class ItemInstance
     {
         public string ItemId;
         public string ItemInstanceId;
-        public string ItemClass;
         public string CatalogVersion;
         public string DisplayName;
-        public DateTime? PurchaseDate;
         public int? RemainingUses;
         public string UnitCurrency;
         public uint UnitPrice;
@@ -314,7 +272,6 @@ namespace PlayFab.ClientModels
     {
         public string ItemId;
         public Dictionary<string, uint> VirtualCurrencyPrices;
-        public uint? DisplayPosition;
     }
 
     public class GetStoreItemsRequest : PlayFabRequestCommon
@@ -325,8 +282,6 @@ namespace PlayFab.ClientModels
 
     public class GetStoreItemsResult : PlayFabResultCommon
     {
-        public string CatalogVersion;
-        public string StoreId;
         public List<StoreItem> Store;
     }
 
@@ -352,8 +307,6 @@ namespace PlayFab.ClientModels
 
     public class ConsumeItemResult : PlayFabResultCommon
     {
-        public string ItemInstanceId;
-        public int RemainingUses;
     }
 
     public class GetUserInventoryRequest : PlayFabRequestCommon
@@ -362,7 +315,6 @@ namespace PlayFab.ClientModels
 
     public class GetUserInventoryResult : PlayFabResultCommon
     {
-        public List<ItemInstance> Inventory;
         public Dictionary<string, int> VirtualCurrency;
         public Dictionary<string, VirtualCurrencyRechargeTime> VirtualCurrencyRechargeTimes;
     }
@@ -381,17 +333,13 @@ namespace PlayFab.ClientModels
 
     public class ModifyUserVirtualCurrencyResult : PlayFabResultCommon
     {
-        public string PlayFabId;
-        public string VirtualCurrency;
         public int BalanceChange;
-        public int Balance;
     }
 
     public class StatisticUpdate
     {
         public string StatisticName;
         public int Value;
-        public uint? Version;
     }
 
     public class UpdatePlayerStatisticsRequest : PlayFabRequestCommon
@@ -414,7 +362,6 @@ namespace PlayFab.ClientModels
     public class GetLeaderboardAroundPlayerRequest : PlayFabRequestCommon
     {
         public string StatisticName;
-        public string PlayFabId;
         public int? MaxResultsCount;
         public PlayerProfileViewConstraints ProfileConstraints;
     }
@@ -423,14 +370,12 @@ namespace PlayFab.ClientModels
     {
         public List<PlayerLeaderboardEntry> Leaderboard;
         public DateTime? NextReset;
-        public int Version;
     }
 
     public class GetLeaderboardAroundPlayerResult : PlayFabResultCommon
     {
         public List<PlayerLeaderboardEntry> Leaderboard;
         public DateTime? NextReset;
-        public int Version;
     }
 
     public class PlayerLeaderboardEntry
@@ -444,10 +389,7 @@ namespace PlayFab.ClientModels
 
     public class AddFriendRequest : PlayFabRequestCommon
     {
-        public string FriendPlayFabId;
         public string FriendUsername;
-        public string FriendEmail;
-        public string FriendTitleDisplayName;
     }
 
     public class AddFriendResult : PlayFabResultCommon
@@ -467,7 +409,6 @@ namespace PlayFab.ClientModels
     public class GetFriendsListRequest : PlayFabRequestCommon
     {
         public bool? IncludeFacebookFriends;
-        public PlayerProfileViewConstraints ProfileConstraints;
     }
 
     public class GetFriendsListResult : PlayFabResultCommon
@@ -479,8 +420,6 @@ namespace PlayFab.ClientModels
     {
         public string FriendPlayFabId;
         public string Username;
-        public string TitleDisplayName;
-        public PlayerProfileModel Profile;
     }
 
     public class GetTimeRequest : PlayFabRequestCommon
@@ -494,28 +433,22 @@ namespace PlayFab.ClientModels
 
     public class GetTitleDataRequest : PlayFabRequestCommon
     {
-        public List<string> Keys;
     }
 
     public class GetTitleDataResult : PlayFabResultCommon
     {
-        public Dictionary<string, string> Data;
     }
 
     public class GetUserDataRequest : PlayFabRequestCommon
     {
-        public List<string> Keys;
     }
 
     public class GetUserDataResult : PlayFabResultCommon
     {
-        public Dictionary<string, UserDataRecord> Data;
-        public uint DataVersion;
     }
 
     public class GetTitleNewsRequest : PlayFabRequestCommon
     {
-        public int? Count;
     }
 
     public class GetTitleNewsResult : PlayFabResultCommon
@@ -528,15 +461,12 @@ namespace PlayFab.ClientModels
         public string NewsId;
         public string Title;
         public string Body;
-        public DateTime Timestamp;
     }
 
     public class ValidateGooglePlayPurchaseRequest : PlayFabRequestCommon
     {
         public string ReceiptJson;
         public string Signature;
-        public string CurrencyCode;
-        public uint? PurchasePrice;
     }
 
     public class ValidateGooglePlayPurchaseResult : PlayFabResultCommon
@@ -560,20 +490,10 @@ namespace PlayFab.ClientModels
         public object FunctionParameter;
         public bool? GeneratePlayStreamEvent;
         public CloudScriptRevisionOption? RevisionSelection;
-        public int? SpecificRevision;
     }
 
     public class ExecuteCloudScriptResult : PlayFabResultCommon
     {
-        public string FunctionName;
         public object FunctionResult;
-        public int Revision;
-        public ScriptExecutionError Error;
-    }
-
-    public class ScriptExecutionError
-    {
-        public string Error;
-        public string Message;
     }
 }

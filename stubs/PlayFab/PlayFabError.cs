@@ -7,8 +7,6 @@ namespace PlayFab
 {
     public enum PlayFabErrorCode
     {
-        Unknown = 1,
-        Success = 0,
         InvalidParams = 1000,
         AccountNotFound = 1001,
         AccountBanned = 1002,
@@ -35,19 +33,15 @@ namespace PlayFab
         ItemNotFound = 1047,
         StoreNotFound = 1050,
         NoRemainingUses = 1065,
-        UsersAlreadyFriends = 1183,
-        StatisticNotFound = 1163
+        UsersAlreadyFriends = 1183
     }
 
     public class PlayFabError
     {
         public string ApiEndpoint;
-        public int HttpCode;
-        public string HttpStatus;
         public PlayFabErrorCode Error;
         public string ErrorMessage;
         public Dictionary<string, List<string>> ErrorDetails;
-        public object CustomData;
 
         public string GenerateErrorReport()
         {

@@ -8,8 +8,7 @@ namespace PlayFab
 {
     public enum PluginContract
     {
-        PlayFab_Serializer,
-        PlayFab_Transport
+        PlayFab_Serializer
     }
 
     public interface IPlayFabPlugin
@@ -19,7 +18,6 @@ namespace PlayFab
     public interface ISerializerPlugin : IPlayFabPlugin
     {
         T DeserializeObject<T>(string serialized);
-        object DeserializeObject(string serialized);
         string SerializeObject(object json);
     }
 
@@ -59,11 +57,6 @@ namespace PlayFab.Json
             return JsonConvert.DeserializeObject<T>(json);
         }
 
-        public static object DeserializeObject(string json)
-        {
-            return ToPlain(JsonConvert.DeserializeObject<JToken>(json, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }));
-        }
-
         public static string SerializeObject(object json)
         {
             return JsonConvert.SerializeObject(json);
@@ -98,11 +91,6 @@ namespace PlayFab.Json
         public T DeserializeObject<T>(string serialized)
         {
             return JsonWrapper.DeserializeObject<T>(serialized);
-        }
-
-        public object DeserializeObject(string serialized)
-        {
-            return JsonWrapper.DeserializeObject(serialized);
         }
 
         public string SerializeObject(object json)

@@ -97,8 +97,7 @@ namespace PlayFab.Internal
                 throw Fail(PlayFabErrorCode.InvalidParams, "AndroidDeviceId is required", "AndroidDeviceId");
             }
             Account account = _state.Accounts.Find(a => a.DeviceId == deviceId);
-            bool created = account == null;
-            if (created)
+            if (account == null)
             {
                 if (!create)
                 {
@@ -107,7 +106,7 @@ namespace PlayFab.Internal
                 account = NewAccount();
                 account.DeviceId = deviceId;
             }
-            return SignIn(account, created);
+            return SignIn(account);
         }
 
         public static LoginResult LoginWithPassword(string username, string email, string password)
@@ -118,7 +117,7 @@ namespace PlayFab.Internal
                 throw email == null ? Fail(PlayFabErrorCode.InvalidUsernameOrPassword, "Invalid username or password")
                     : Fail(PlayFabErrorCode.InvalidEmailOrPassword, "Invalid email address or password");
             }
-            return SignIn(account, false);
+            return SignIn(account);
         }
 
         public static LoginResult LoginWithFacebook()
@@ -138,7 +137,7 @@ namespace PlayFab.Internal
             account.Email = r.Email;
             account.PasswordHash = Hash(r.Password);
             account.DisplayName = r.DisplayName;
-            return new RegisterPlayFabUserResult { PlayFabId = account.PlayFabId, SessionTicket = SignIn(account, true).SessionTicket, Username = r.Username };
+            return new RegisterPlayFabUserResult { SessionTicket = SignIn(account).SessionTicket };
         }
 
         public static AddUsernamePasswordResult AddUsernamePassword(AddUsernamePasswordRequest r)
@@ -206,11 +205,10 @@ namespace PlayFab.Internal
             return new SendAccountRecoveryEmailResult();
         }
 
-        public static GetAccountInfoResult GetAccountInfo(GetAccountInfoRequest r)
+        public static GetAccountInfoResult GetAccountInfo()
         {
-            Account account = r.PlayFabId == null && r.Username == null && r.Email == null && r.TitleDisplayName == null
-                ? Player : Find(r.PlayFabId, r.Username, r.Email, r.TitleDisplayName);
-            return new GetAccountInfoResult { AccountInfo = AccountInfo(account) };
+            _ = Player;
+            return new GetAccountInfoResult();
         }
 
         private static Account NewAccount()
@@ -221,7 +219,7 @@ namespace PlayFab.Internal
                 id = _random.Next().ToString("X8") + _random.Next().ToString("X8");
             }
             while (_state.Accounts.Any(a => a.PlayFabId == id));
-            var account = new Account { PlayFabId = id, Created = Now };
+            var account = new Account { PlayFabId = id };
             foreach (var currency in Config.Currencies)
             {
                 account.Currencies[currency.Key] = currency.Value.Start;
@@ -234,12 +232,10 @@ namespace PlayFab.Internal
             return account;
         }
 
-        private static LoginResult SignIn(Account account, bool created)
+        private static LoginResult SignIn(Account account)
         {
             _player = account;
-            DateTime? last = account.LastLogin;
-            account.LastLogin = Now;
-            return new LoginResult { PlayFabId = account.PlayFabId, SessionTicket = account.PlayFabId + "-" + Guid.NewGuid().ToString("N"), NewlyCreated = created, LastLoginTime = last };
+            return new LoginResult { SessionTicket = account.PlayFabId + "-" + Guid.NewGuid().ToString("N") };
         }
 
         private static void CheckCredentials(string username, string password, string email, bool requireEmail)
@@ -278,21 +274,11 @@ namespace PlayFab.Internal
             }
         }
 
-        private static Account Find(string id, string username, string email, string displayName)
-        {
-            return _state.Accounts.Find(a => a.PlayFabId == id || Same(a.Username, username) || Same(a.Email, email) || Same(a.DisplayName, displayName))
-                ?? throw Fail(PlayFabErrorCode.AccountNotFound, "User not found");
-        }
-
         private static UserAccountInfo AccountInfo(Account a)
         {
             return new UserAccountInfo
             {
-                PlayFabId = a.PlayFabId,
-                Created = a.Created,
                 Username = a.Username,
-                TitleInfo = new UserTitleInfo { DisplayName = a.DisplayName, AvatarUrl = a.AvatarUrl, Created = a.Created },
-                PrivateInfo = new UserPrivateAccountInfo { Email = a.Email },
                 AndroidDeviceInfo = a.DeviceId == null ? null : new UserAndroidDeviceInfo { AndroidDeviceId = a.DeviceId }
             };
         }
@@ -303,8 +289,7 @@ namespace PlayFab.Internal
             {
                 PlayerId = a.PlayFabId,
                 DisplayName = c == null || c.ShowDisplayName ? a.DisplayName : null,
-                AvatarUrl = c == null || c.ShowAvatarUrl ? a.AvatarUrl : null,
-                TitleId = PlayFabSettings.TitleId
+                AvatarUrl = c == null || c.ShowAvatarUrl ? a.AvatarUrl : null
             };
         }
 
@@ -323,13 +308,11 @@ namespace PlayFab.Internal
                 UserInventory = p.GetUserInventory ? Inventory(a) : null,
                 UserVirtualCurrency = p.GetUserVirtualCurrency ? Balances(a) : null,
                 UserVirtualCurrencyRechargeTimes = p.GetUserVirtualCurrency ? RechargeTimes(a) : null,
-                UserData = p.GetUserData ? new Dictionary<string, UserDataRecord>() : null,
                 UserReadOnlyData = p.GetUserReadOnlyData ? new Dictionary<string, UserDataRecord>(a.ReadOnlyData) : null,
-                TitleData = p.GetTitleData ? new Dictionary<string, string>(Config.TitleData) : null,
                 PlayerStatistics = p.GetPlayerStatistics ? a.Statistics.Keys.Select(n => Stat(a, n)).Where(s => s != null).ToList() : null,
                 PlayerProfile = p.GetPlayerProfile ? Profile(a, null) : null
             };
-            return new GetPlayerCombinedInfoResult { PlayFabId = a.PlayFabId, InfoResultPayload = payload };
+            return new GetPlayerCombinedInfoResult { InfoResultPayload = payload };
         }
         #endregion
 
@@ -397,7 +380,7 @@ namespace PlayFab.Internal
             {
                 Recharge(a, c.Key);
                 int seconds = a.RechargeStart.TryGetValue(c.Key, out DateTime start) ? (int)Math.Ceiling(c.Value.RechargeTime - (now - start).TotalSeconds) : 0;
-                times[c.Key] = new VirtualCurrencyRechargeTime { RechargeMax = c.Value.RechargeMax, SecondsToRecharge = seconds, RechargeTime = now.AddSeconds(seconds) };
+                times[c.Key] = new VirtualCurrencyRechargeTime { RechargeMax = c.Value.RechargeMax, RechargeTime = now.AddSeconds(seconds) };
             }
             return times;
         }
@@ -408,13 +391,13 @@ namespace PlayFab.Internal
             {
                 throw Fail(PlayFabErrorCode.InvalidParams, "Amount must be positive", "Amount");
             }
-            int balance = Modify(Player, code, sign * amount);
-            return new ModifyUserVirtualCurrencyResult { PlayFabId = Player.PlayFabId, VirtualCurrency = code, BalanceChange = sign * amount, Balance = balance };
+            Modify(Player, code, sign * amount);
+            return new ModifyUserVirtualCurrencyResult { BalanceChange = sign * amount };
         }
 
         public static GetUserInventoryResult GetInventory()
         {
-            return new GetUserInventoryResult { Inventory = Inventory(Player), VirtualCurrency = Balances(Player), VirtualCurrencyRechargeTimes = RechargeTimes(Player) };
+            return new GetUserInventoryResult { VirtualCurrency = Balances(Player), VirtualCurrencyRechargeTimes = RechargeTimes(Player) };
         }
 
         private static List<ItemInstance> Inventory(Account a)
@@ -442,10 +425,8 @@ namespace PlayFab.Internal
             {
                 ItemId = itemId,
                 ItemInstanceId = (++_state.NextItemId).ToString("X16"),
-                ItemClass = entry.ItemClass,
                 CatalogVersion = catalog,
                 DisplayName = entry.DisplayName ?? itemId,
-                PurchaseDate = Now,
                 UnitCurrency = currency,
                 UnitPrice = price,
                 BundleContents = new List<string>(),
@@ -469,9 +450,7 @@ namespace PlayFab.Internal
             StoreConfig store = FindStore(catalog, storeId);
             return new GetStoreItemsResult
             {
-                CatalogVersion = catalog,
-                StoreId = storeId,
-                Store = store.Items.Select((id, i) => new StoreItem { ItemId = id, DisplayPosition = (uint)i, VirtualCurrencyPrices = new Dictionary<string, uint>(FindItem(catalog, id).Prices) }).ToList()
+                Store = store.Items.Select(id => new StoreItem { ItemId = id, VirtualCurrencyPrices = new Dictionary<string, uint>(FindItem(catalog, id).Prices) }).ToList()
             };
         }
 
@@ -508,7 +487,7 @@ namespace PlayFab.Internal
             {
                 a.Inventory.Remove(item);
             }
-            return new ConsumeItemResult { ItemInstanceId = instanceId, RemainingUses = item.RemainingUses.Value };
+            return new ConsumeItemResult();
         }
         #endregion
 
@@ -571,7 +550,7 @@ namespace PlayFab.Internal
         public static GetLeaderboardResult GetLeaderboard(GetLeaderboardRequest r)
         {
             List<PlayerLeaderboardEntry> board = Leaderboard(r.StatisticName, r.ProfileConstraints, out DateTime? reset);
-            return new GetLeaderboardResult { Leaderboard = board.Skip(r.StartPosition).Take(r.MaxResultsCount ?? 10).ToList(), NextReset = reset, Version = (int)Period(r.StatisticName) };
+            return new GetLeaderboardResult { Leaderboard = board.Skip(r.StartPosition).Take(r.MaxResultsCount ?? 10).ToList(), NextReset = reset };
         }
 
         public static GetLeaderboardAroundPlayerResult GetLeaderboardAroundPlayer(GetLeaderboardAroundPlayerRequest r)
@@ -580,13 +559,13 @@ namespace PlayFab.Internal
             int count = r.MaxResultsCount ?? 10;
             int index = board.FindIndex(e => e.PlayFabId == Player.PlayFabId);
             int start = Math.Max(0, Math.Min(index - count / 2, board.Count - count));
-            return new GetLeaderboardAroundPlayerResult { Leaderboard = board.Skip(start).Take(count).ToList(), NextReset = reset, Version = (int)Period(r.StatisticName) };
+            return new GetLeaderboardAroundPlayerResult { Leaderboard = board.Skip(start).Take(count).ToList(), NextReset = reset };
         }
 
         public static AddFriendResult AddFriend(AddFriendRequest r)
         {
             Account a = Player;
-            Account friend = Find(r.FriendPlayFabId, r.FriendUsername, r.FriendEmail, r.FriendTitleDisplayName);
+            Account friend = _state.Accounts.Find(f => Same(f.Username, r.FriendUsername)) ?? throw Fail(PlayFabErrorCode.AccountNotFound, "User not found");
             if (a.Friends.Contains(friend.PlayFabId))
             {
                 throw Fail(PlayFabErrorCode.UsersAlreadyFriends, "Users are already friends");
@@ -604,26 +583,22 @@ namespace PlayFab.Internal
             return new RemoveFriendResult();
         }
 
-        public static GetFriendsListResult GetFriends(PlayerProfileViewConstraints c)
+        public static GetFriendsListResult GetFriends()
         {
             var friends = Player.Friends.Select(id => _state.Accounts.Find(a => a.PlayFabId == id)).Where(f => f != null);
-            return new GetFriendsListResult { Friends = friends.Select(f => new FriendInfo { FriendPlayFabId = f.PlayFabId, Username = f.Username, TitleDisplayName = f.DisplayName, Profile = Profile(f, c) }).ToList() };
+            return new GetFriendsListResult { Friends = friends.Select(f => new FriendInfo { FriendPlayFabId = f.PlayFabId, Username = f.Username }).ToList() };
         }
 
-        private static Dictionary<string, T> Filter<T>(Dictionary<string, T> data, List<string> keys)
-        {
-            return data.Where(d => keys == null || keys.Count == 0 || keys.Contains(d.Key)).ToDictionary(d => d.Key, d => d.Value);
-        }
-
-        public static GetUserDataResult GetReadOnlyData(List<string> keys)
-        {
-            return new GetUserDataResult { Data = Filter(Player.ReadOnlyData, keys) };
-        }
-
-        public static GetTitleDataResult GetTitleData(List<string> keys)
+        public static GetUserDataResult GetReadOnlyData()
         {
             _ = Player;
-            return new GetTitleDataResult { Data = Filter(Config.TitleData, keys) };
+            return new GetUserDataResult();
+        }
+
+        public static GetTitleDataResult GetTitleData()
+        {
+            _ = Player;
+            return new GetTitleDataResult();
         }
 
         public static GetTimeResult GetTime()
@@ -635,7 +610,7 @@ namespace PlayFab.Internal
         public static WriteEventResponse WriteEvent()
         {
             _ = Player;
-            return new WriteEventResponse { EventId = Guid.NewGuid().ToString("N") };
+            return new WriteEventResponse();
         }
 
         public static T RefuseReceipt<T>()
@@ -644,10 +619,10 @@ namespace PlayFab.Internal
             throw Fail(PlayFabErrorCode.InvalidReceipt, "The store receipt is not valid");
         }
 
-        public static GetTitleNewsResult GetNews(int? count)
+        public static GetTitleNewsResult GetNews()
         {
             _ = Player;
-            return new GetTitleNewsResult { News = Config.News.Take(count ?? 10).Select(n => new TitleNewsItem { NewsId = n.NewsId, Title = n.Title, Timestamp = n.Timestamp, Body = n.Body.ToString(Formatting.None) }).ToList() };
+            return new GetTitleNewsResult { News = Config.News.Take(10).Select(n => new TitleNewsItem { NewsId = n.NewsId, Title = n.Title, Body = n.Body.ToString(Formatting.None) }).ToList() };
         }
 
         private static T Data<T>(Account a, string key) where T : JToken
@@ -657,7 +632,7 @@ namespace PlayFab.Internal
 
         private static void SetData(Account a, string key, JToken value)
         {
-            a.ReadOnlyData[key] = new UserDataRecord { Value = value.Type == JTokenType.String ? (string)value : value.ToString(Formatting.None), LastUpdated = Now };
+            a.ReadOnlyData[key] = new UserDataRecord { Value = value.Type == JTokenType.String ? (string)value : value.ToString(Formatting.None) };
         }
         #endregion
 
@@ -700,9 +675,9 @@ namespace PlayFab.Internal
                     answer = MatchEnd(a, args);
                     break;
                 default:
-                    return new ExecuteCloudScriptResult { FunctionName = r.FunctionName, Error = new ScriptExecutionError { Error = "CloudScriptNotFound", Message = "No function named " + r.FunctionName + " was found to execute" } };
+                    throw Fail(PlayFabErrorCode.InvalidParams, "No function named " + r.FunctionName + " was found to execute", "FunctionName");
             }
-            return new ExecuteCloudScriptResult { FunctionName = r.FunctionName, FunctionResult = JsonWrapper.ToPlain(answer) };
+            return new ExecuteCloudScriptResult { FunctionResult = JsonWrapper.ToPlain(answer) };
         }
 
         // New quests from the title's templates, one CS charge each, up to the CS RechargeMax quests.
@@ -868,7 +843,6 @@ namespace PlayFab.Internal
         public Dictionary<string, List<CatalogEntry>> Catalogs;
         public Dictionary<string, StoreConfig> Stores;
         public Dictionary<string, int> StatisticResetDays;
-        public Dictionary<string, string> TitleData;
         public List<NewsConfig> News;
         public List<JObject> QuestTemplates;
         public List<JObject> QuestRewards;
@@ -893,7 +867,6 @@ namespace PlayFab.Internal
     {
         public string ItemId;
         public string DisplayName;
-        public string ItemClass;
         public Dictionary<string, uint> Prices = new Dictionary<string, uint>();
         public Dictionary<string, int> Bundle;
         public Dictionary<string, string> CustomData;
@@ -909,7 +882,6 @@ namespace PlayFab.Internal
     {
         public string NewsId;
         public string Title;
-        public DateTime Timestamp;
         public JObject Body;
     }
 
@@ -923,8 +895,6 @@ namespace PlayFab.Internal
     internal class Account
     {
         public string PlayFabId;
-        public DateTime Created;
-        public DateTime? LastLogin;
         public string Username;
         public string Email;
         public string PasswordHash;

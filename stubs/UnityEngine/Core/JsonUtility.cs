@@ -59,10 +59,5 @@ namespace UnityEngine
         {
             return string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject(json, type, _settings);
         }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            JsonConvert.PopulateObject(json, objectToOverwrite, _settings);
-        }
     }
 }

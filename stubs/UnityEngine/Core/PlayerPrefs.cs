@@ -46,7 +46,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Set(key, new JValue((double)value));
         public static void SetString(string key, string value) => Set(key, new JValue(value ?? ""));
 
-        public static int GetInt(string key, int defaultValue = 0) => (int?)Get(key, JTokenType.Integer) ?? defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => (float?)Get(key, JTokenType.Float) ?? defaultValue;
         public static string GetString(string key, string defaultValue = "") => (string)Get(key, JTokenType.String) ?? defaultValue;
 

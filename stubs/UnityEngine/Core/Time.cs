@@ -18,16 +18,6 @@ namespace UnityEngine
             get { return Delta; }
         }
 
-        public static float unscaledTime
-        {
-            get { return (float)RealTime; }
-        }
-
-        public static float unscaledDeltaTime
-        {
-            get { return EngineHost.FrameTime; }
-        }
-
         public static float realtimeSinceStartup
         {
             get { return (float)RealTime; }

@@ -40,11 +40,6 @@ namespace UnityEngine.Events
         {
             return _listeners.ToArray();
         }
-
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
     }
 
     [Serializable]
