@@ -2,38 +2,28 @@ using System.Collections;
 using UnityEngine;
 
 // The loading screen backdrop: fades in over the screen and out again.
+[RequireComponent(typeof(CanvasGroup))]
 public class BgAnimController : MonoBehaviour
 {
     private CanvasGroup _canvasGroup;
 
     public bool IsAnimating { get; private set; }
 
-    private CanvasGroup Group
+    void Awake()
     {
-        get
-        {
-            if (_canvasGroup == null)
-            {
-                _canvasGroup = GetComponent<CanvasGroup>();
-                if (_canvasGroup == null)
-                {
-                    _canvasGroup = gameObject.AddComponent<CanvasGroup>();
-                }
-            }
-            return _canvasGroup;
-        }
+        _canvasGroup = GetComponent<CanvasGroup>();
     }
 
     public void Show(float overTime)
     {
         gameObject.SetActive(true);
-        Group.blocksRaycasts = true;
+        _canvasGroup.blocksRaycasts = true;
         Play(1f, overTime, false);
     }
 
     public void Hide(float overTime)
     {
-        Group.blocksRaycasts = false;
+        _canvasGroup.blocksRaycasts = false;
         Play(0f, overTime, true);
     }
 
@@ -42,7 +32,7 @@ public class BgAnimController : MonoBehaviour
         StopAllCoroutines();
         if (!gameObject.activeInHierarchy)
         {
-            Group.alpha = alpha;
+            _canvasGroup.alpha = alpha;
             IsAnimating = false;
             return;
         }
@@ -52,14 +42,14 @@ public class BgAnimController : MonoBehaviour
     private IEnumerator FadeCoroutine(float alpha, float overTime, bool deactivate)
     {
         IsAnimating = true;
-        float source = Group.alpha;
+        float source = _canvasGroup.alpha;
         float startTime = Time.time;
         while (Time.time < startTime + overTime)
         {
-            Group.alpha = Mathf.Lerp(source, alpha, (Time.time - startTime) / overTime);
+            _canvasGroup.alpha = Mathf.Lerp(source, alpha, (Time.time - startTime) / overTime);
             yield return null;
         }
-        Group.alpha = alpha;
+        _canvasGroup.alpha = alpha;
         IsAnimating = false;
         if (deactivate)
         {

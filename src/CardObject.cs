@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
+[RequireComponent(typeof(CanvasGroup))]
 public class CardObject : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
     public enum CardSide
@@ -46,20 +47,9 @@ public class CardObject : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         get { return _image.transform; }
     }
 
-    private CanvasGroup Group
+    void Awake()
     {
-        get
-        {
-            if (_canvasGroup == null)
-            {
-                _canvasGroup = GetComponent<CanvasGroup>();
-                if (_canvasGroup == null)
-                {
-                    _canvasGroup = gameObject.AddComponent<CanvasGroup>();
-                }
-            }
-            return _canvasGroup;
-        }
+        _canvasGroup = GetComponent<CanvasGroup>();
     }
 
     public void Init(Rank rank, Suit suit, DeckPreset preset, CardSide side, float scale)
@@ -183,7 +173,7 @@ public class CardObject : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 
     public void BlockRaycast(bool enabled)
     {
-        Group.blocksRaycasts = enabled;
+        _canvasGroup.blocksRaycasts = enabled;
     }
 
     public bool BeingDragged()
