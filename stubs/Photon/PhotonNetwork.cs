@@ -232,7 +232,7 @@ public static class PhotonNetwork
             view.ownerId = player.ID;
             view.instantiationData = data;
         }
-        Send(go.GetComponents<UnityEngine.MonoBehaviour>(), "OnPhotonInstantiate", new PhotonMessageInfo(player, time, null));
+        Send(go.GetComponents<UnityEngine.MonoBehaviour>(), "OnPhotonInstantiate", new PhotonMessageInfo());
         return go;
     }
 

@@ -107,7 +107,7 @@ public class PhotonView : Photon.MonoBehaviour
         {
             object[] args = new object[parameters.Length + 1];
             parameters.CopyTo(args, 0);
-            args[parameters.Length] = new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this);
+            args[parameters.Length] = new PhotonMessageInfo();
             return args;
         }
         return null;

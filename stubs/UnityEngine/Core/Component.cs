@@ -1,6 +1,4 @@
 // Stand-in for Unity's engine API (UnityEngine.Component): plain headless replacement, not the real engine.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -31,11 +29,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return _gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()

@@ -14,11 +14,9 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal MonoBehaviour Owner;
         internal IEnumerator Routine;
-        internal string MethodName;
         internal bool Done;
         internal int ReadyFrame;
         internal double ResumeAt;
-        internal bool AtEndOfFrame;
         internal Coroutine WaitCoroutine;
         internal AsyncOperation WaitOperation;
 
@@ -35,10 +33,6 @@ namespace UnityEngine
         {
             Seconds = seconds;
         }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
     }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -60,35 +54,6 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private double _until = -1;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (_until < 0)
-                {
-                    _until = Time.RealTime + waitTime;
-                }
-                if (Time.RealTime + 1e-4 >= _until)
-                {
-                    _until = -1;
-                    return false;
-                }
-                return true;
-            }
-        }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;
@@ -104,36 +69,15 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return _predicate(); }
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal int RequestFrame;
-        internal Action Work;
 
         public bool isDone { get; internal set; }
-
-        public float progress { get; internal set; }
-
-        public bool allowSceneActivation { get; set; } = true;
 
         internal void Finish()
         {
             isDone = true;
-            progress = 1f;
         }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
             public MonoBehaviour Owner;
             public string Method;
             public double At;
-            public float Repeat;
         }
 
         private class SceneLoad
@@ -42,8 +41,6 @@ namespace UnityEngine
         private static string _dataPath;
         private static SystemLanguage? _language;
         private static int _defer;
-        private static bool _inFrame;
-        private static bool _inEndOfFrame;
 
         public static event Action OnFrame;
 
@@ -178,7 +175,6 @@ namespace UnityEngine
 
         public static void Step()
         {
-            _inFrame = true;
             Time.frameCount++;
             Time.Delta = FrameTime * Time.timeScale;
             Time.GameTime += Time.Delta;
@@ -218,17 +214,6 @@ namespace UnityEngine
             RunCoroutines();
             Guard(() => OnFrame?.Invoke());
             ForEachStarted("LateUpdate");
-
-            _inEndOfFrame = true;
-            foreach (Coroutine c in _coroutines.ToArray())
-            {
-                if (c.AtEndOfFrame && !c.Done && Time.frameCount >= c.ReadyFrame && Alive(c))
-                {
-                    c.AtEndOfFrame = false;
-                    Advance(c);
-                }
-            }
-            _inEndOfFrame = false;
             _coroutines.RemoveAll(c => c.Done);
 
             foreach (var entry in _destroys.ToArray())
@@ -245,17 +230,12 @@ namespace UnityEngine
 
             foreach (SceneLoad load in _loads.ToArray())
             {
-                if (load.Operation == null || (load.Operation.allowSceneActivation && load.Operation.RequestFrame < Time.frameCount))
+                if (load.Operation == null || load.Operation.RequestFrame < Time.frameCount)
                 {
                     _loads.Remove(load);
                     LoadNow(load);
                 }
-                else if (!load.Operation.allowSceneActivation)
-                {
-                    load.Operation.progress = 0.9f;
-                }
             }
-            _inFrame = false;
         }
 
         private static bool Runs(MonoBehaviour b)
@@ -412,35 +392,17 @@ namespace UnityEngine
             return m == null ? null : InvokeSafely(b, m, null);
         }
 
-        internal static bool CallMessage(MonoBehaviour mb, string method, object value)
+        private static void InvokeMethod(MonoBehaviour mb, string method)
         {
-            MethodInfo m = FindMethod(mb.GetType(), method, 1);
-            if (m != null)
-            {
-                InvokeSafely(mb, m, new[] { value });
-                return true;
-            }
-            m = FindMethod(mb.GetType(), method, 0);
-            if (m != null)
-            {
-                InvokeSafely(mb, m, null);
-                return true;
-            }
-            return false;
-        }
-
-        internal static object InvokeMethod(MonoBehaviour mb, string method, object value)
-        {
-            MethodInfo m = FindMethod(mb.GetType(), method, value == null ? 0 : 1) ?? FindMethod(mb.GetType(), method, 1);
-            if (m == null)
+            if (FindMethod(mb.GetType(), method, 0) == null)
             {
                 Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + method + " couldn't be called.");
-                return null;
+                return;
             }
-            return InvokeSafely(mb, m, m.GetParameters().Length == 0 ? null : new[] { value });
+            Call(mb, method);
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -451,7 +413,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { Owner = owner, Routine = routine, MethodName = methodName };
+            var c = new Coroutine { Owner = owner, Routine = routine };
             c.Stack.Push(routine);
             _coroutines.Add(c);
             Advance(c);
@@ -542,10 +504,6 @@ namespace UnityEngine
                     case WaitForSeconds wait:
                         c.ResumeAt = Time.GameTime + wait.Seconds;
                         return;
-                    case WaitForEndOfFrame _:
-                        c.AtEndOfFrame = true;
-                        c.ReadyFrame = _inFrame && !_inEndOfFrame ? Time.frameCount : Time.frameCount + 1;
-                        return;
                     default:
                         return;
                 }
@@ -569,7 +527,7 @@ namespace UnityEngine
         {
             foreach (Coroutine c in _coroutines.ToArray())
             {
-                if (!c.Done && !c.AtEndOfFrame && Alive(c) && Ready(c))
+                if (!c.Done && Alive(c) && Ready(c))
                 {
                     Advance(c);
                 }
@@ -589,43 +547,25 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            _invokes.Add(new InvokeEntry { Owner = owner, Method = method, At = Time.GameTime + time, Repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            _invokes.RemoveAll(i => i.Owner == (object)owner && (method == null || i.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return _invokes.Any(i => i.Owner == (object)owner && i.Method == method);
+            _invokes.Add(new InvokeEntry { Owner = owner, Method = method, At = Time.GameTime + time });
         }
 
         private static void RunInvokes()
         {
             foreach (InvokeEntry entry in _invokes.OrderBy(i => i.At).ToArray())
             {
-                if (entry.At > Time.GameTime + Epsilon || !_invokes.Contains(entry))
+                if (entry.At > Time.GameTime + Epsilon)
                 {
                     continue;
                 }
-                if (entry.Repeat > 0f)
-                {
-                    entry.At += entry.Repeat;
-                }
-                else
-                {
-                    _invokes.Remove(entry);
-                }
+                _invokes.Remove(entry);
                 if (entry.Owner._destroyed)
                 {
-                    _invokes.Remove(entry);
                     continue;
                 }
-                InvokeMethod(entry.Owner, entry.Method, null);
+                InvokeMethod(entry.Owner, entry.Method);
             }
         }
 
@@ -712,11 +652,6 @@ namespace UnityEngine
         internal static int SceneIndex(string name)
         {
             return _scenes.FindIndex(s => s.Key == name);
-        }
-
-        internal static string SceneName(int index)
-        {
-            return index >= 0 && index < _scenes.Count ? _scenes[index].Key : null;
         }
 
         internal static bool RequestScene(string name, LoadSceneMode mode, AsyncOperation operation)

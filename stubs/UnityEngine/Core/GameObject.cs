@@ -193,23 +193,5 @@ namespace UnityEngine
         {
             return SelfAndDescendants(includeInactive).SelectMany(g => g.Live.OfType<T>()).ToArray();
         }
-
-        public static GameObject Find(string name)
-        {
-            if (name.Contains('/'))
-            {
-                string[] parts = name.TrimStart('/').Split('/', 2);
-                foreach (GameObject root in EngineHost.AllObjects.Where(g => g.transform.parent == null && g.name == parts[0]))
-                {
-                    Transform t = root.transform.Find(parts[1]);
-                    if (t != null && t.gameObject.activeInHierarchy)
-                    {
-                        return t.gameObject;
-                    }
-                }
-                return null;
-            }
-            return EngineHost.AllObjects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
     }
 }

@@ -9,18 +9,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return EngineHost.StartCoroutine(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var routine = EngineHost.InvokeMethod(this, methodName, value) as IEnumerator;
-            return routine == null ? null : EngineHost.StartCoroutine(this, routine, methodName);
+            return EngineHost.StartCoroutine(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -33,11 +22,6 @@ namespace UnityEngine
             EngineHost.StopCoroutines(this, c => c.Routine == routine);
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            EngineHost.StopCoroutines(this, c => c.MethodName == methodName);
-        }
-
         public void StopAllCoroutines()
         {
             EngineHost.StopCoroutines(this, c => true);
@@ -45,7 +29,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            EngineHost.AddInvoke(this, methodName, time, -1f);
+            EngineHost.AddInvoke(this, methodName, time);
         }
 
         public static void print(object message)

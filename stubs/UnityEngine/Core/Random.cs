@@ -4,17 +4,8 @@ namespace UnityEngine
     public static class Random
     {
         private static System.Random _random = new System.Random();
-        private static int _seed;
-
-        public static int seed
-        {
-            get { return _seed; }
-            set { InitState(value); }
-        }
-
         public static void InitState(int seed)
         {
-            _seed = seed;
             _random = new System.Random(seed);
         }
 

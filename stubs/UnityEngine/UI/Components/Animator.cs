@@ -1,20 +1,10 @@
-// Stand-in for Unity's UnityEngine.Animator: plain headless replacement; records triggers, every state and clip lasts 0 s.
-using System.Collections.Generic;
-
+// Stand-in for Unity's UnityEngine.Animator: plain headless replacement; every state and clip lasts 0 s.
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        private readonly List<string> _triggers = new List<string>();
-
-        public IReadOnlyList<string> Triggers
-        {
-            get { return _triggers; }
-        }
-
         public void SetTrigger(string name)
         {
-            _triggers.Add(name);
         }
 
         public void StopPlayback()
@@ -27,7 +17,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(0f, 1f);
+            return new AnimatorStateInfo(0f);
         }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
@@ -38,15 +28,12 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        public AnimatorStateInfo(float length, float normalizedTime)
+        public AnimatorStateInfo(float length)
         {
             this.length = length;
-            this.normalizedTime = normalizedTime;
         }
 
         public float length { get; }
-
-        public float normalizedTime { get; }
     }
 
     public struct AnimatorClipInfo
