@@ -46,6 +46,21 @@ public class QuestsTests
     }
 
     [Fact]
+    public void AWinAfterALostStreakStartsTheStreakQuestOver()
+    {
+        // 2/3 on a streak of 0, as after two wins and a loss.
+        Play.StartAtMenu();
+        Quest streak = ProfileManager.GetCurrentProfile().CurrentQuests.Find(q => q.QuestType == QuestType.MAKE_STREAK);
+        PlayFabManager.Instance.UpdateChallengeProgress(new Quest { type = streak.type, requirements = streak.requirements, cap = streak.cap, currProgress = 2 }, null);
+        Play.Do("wait 1");
+        Play.SeedMatch(2);
+        Play.Do("click ScrMain.OnSkirmish", "wait 10");
+        Assert.Equal(GameResult.Won, Play.PlayMatchToEnd());
+        Play.Do("click ScrWinner.OnHomeClick", "wait 5", "click TopPanel.OnQuestsClick", "wait 1");
+        Assert.Contains("_progressText: 1/3", Play.Screen());
+    }
+
+    [Fact]
     public void ALostGameMovesNoQuestAndAnOpenQuestCannotBeCollected()
     {
         Play.StartAtMenu();

@@ -73,10 +73,13 @@ public class ShopTests
     }
 
     [Fact]
-    public void ACoinPackForMoneyFailsUnpaid()
+    public void CoinPacksShowTheirCatalogPricesAndForMoneyFailUnpaid()
     {
         Play.StartAtMenu();
         Play.Do("click TopPanel.OnShopClick", "wait 1", "click ScrShop.OnCoinTabClick true", "wait 1");
+        // RM prices in title.json's CurrencyPackages, in cents: 99, 99, 299, 499, 899.
+        string prices = string.Join(" ", Play.Screen().Split('\n').Where(l => l.Contains("_priceText: ")).Select(l => l.Split(": ")[1]));
+        Assert.Equal("$0.99 $0.99 $2.99 $4.99 $8.99", prices);
         Play.Do("click PackageItemUI#2.GoldCostBtn", "wait 2");
 
         Assert.Contains("OnPurchaseFailed: FAIL. Product: 'com.unity3d.makao2017.10gold', PurchaseFailureReason: PurchasingUnavailable", Play.Log);

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -36,16 +37,29 @@ public class StartTests
         Assert.Contains("Hand/QUEEN_HEART", screen);
     }
 
-    [Fact]
-    public void AVersionCheckAnsweringTestKeepsTheMaintenancePopup()
+    // The saved title's data, as a user edits it in the data folder.
+    private static string TitleData(string json)
     {
-        Play.StartAtMenu();
-        Play.Do("click Loader.OnValidateExecute test");
+        string data = Play.NewDataPath();
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "PlayFabTitle.json"), json);
+        return data;
+    }
+
+    [Fact]
+    public void MaintenanceInTheTitleDataKeepsItsPopupAndANewerVersionAsksForAnUpdate()
+    {
+        Play.Start(TitleData("{\"Maintenance\": true}"));
         Assert.Contains("_title: Technical maintenance", Play.Screen());
 
         Play.Do("click InfoPopup.OnAccept");
         string screen = Play.Screen();
         Assert.Contains("popup: Info", screen);
         Assert.Contains("_title: Technical maintenance", screen);
+
+        Play.Start(TitleData("{\"Version\": \"1.1\"}"));
+        screen = Play.Screen();
+        Assert.Contains("_title: Update available", screen);
+        Assert.Contains("scene: Loader", screen);
     }
 }

@@ -645,7 +645,7 @@ namespace PlayFab.Internal
             switch (r.FunctionName)
             {
                 case "onValidateVersion":
-                    answer = new JObject { ["messageValue"] = "true" };
+                    answer = new JObject { ["messageValue"] = _state.Maintenance ? "test" : _state.Version };
                     break;
                 case "onQuestsAdd":
                     answer = AddQuests(a);
@@ -812,7 +812,8 @@ namespace PlayFab.Internal
             {
                 foreach (JToken quest in quests.Where(q => challenges.Any(c => Same((string)c, (string)q["type"]))))
                 {
-                    quest["currProgress"] = Math.Min((int)quest["cap"], (int)quest["currProgress"] + 1);
+                    int progress = Same((string)quest["type"], "make_streak") ? (int?)args["playerStreak"] ?? 0 : (int)quest["currProgress"] + 1;
+                    quest["currProgress"] = Math.Min((int)quest["cap"], progress);
                 }
                 SetData(a, "CURRENT_QUESTS", quests);
             }
@@ -838,6 +839,8 @@ namespace PlayFab.Internal
     internal class TitleConfig
     {
         public string TitleId;
+        public bool Maintenance;
+        public string Version;
         public Dictionary<string, CurrencyConfig> Currencies;
         public List<StartItem> StartItems;
         public Dictionary<string, List<CatalogEntry>> Catalogs;
@@ -885,8 +888,11 @@ namespace PlayFab.Internal
         public JObject Body;
     }
 
+    // The maintenance switch and current version start from title.json and are edited in the saved title.
     internal class TitleState
     {
+        public bool Maintenance = Title.Config.Maintenance;
+        public string Version = Title.Config.Version;
         public List<Account> Accounts = new List<Account>();
         public int NextItemId;
         public double ClockOffset;

@@ -1,6 +1,8 @@
-// Stand-in for Unity IAP's products (UnityEngine.Purchasing.Product and kin): placeholder prices, no receipts.
+// Stand-in for Unity IAP's products (UnityEngine.Purchasing.Product and kin): prices from the PlayFab title's catalog (RM, in cents), no receipts.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using PlayFab.Internal;
 
 namespace UnityEngine.Purchasing
 {
@@ -9,7 +11,9 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition)
         {
             this.definition = definition;
-            metadata = new ProductMetadata(0.99m, "USD", "$0.99");
+            CatalogEntry item = Title.Config.Catalogs.Values.SelectMany(c => c).FirstOrDefault(i => i.ItemId == definition.id);
+            decimal price = (item?.Prices.GetValueOrDefault("RM") ?? 0) / 100m;
+            metadata = new ProductMetadata(price, "USD", price.ToString("C", CultureInfo.GetCultureInfo("en-US")));
         }
 
         public ProductDefinition definition { get; }
