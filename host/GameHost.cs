@@ -44,6 +44,8 @@ public static class GameHost
                     return Click(rest);
                 case "type":
                     return TypeInto(rest);
+                case "play":
+                    return PlayCard(rest);
                 case "wait":
                     EngineHost.Run(float.Parse(rest, CultureInfo.InvariantCulture));
                     return string.Empty;
@@ -156,6 +158,30 @@ public static class GameHost
             return bool.Parse(text);
         }
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+
+    // A drag of the local player's card (seat 0) onto the discard pile through the card's drag
+    // handlers; a locked card ignores it and stays in the hand.
+    private static string PlayCard(string text)
+    {
+        string[] parts = text.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length != 2)
+        {
+            return "error: play needs <RANK> <SUIT>";
+        }
+        var rank = (Rank)Convert(parts[0], typeof(Rank));
+        var suit = (Suit)Convert(parts[1], typeof(Suit));
+        CardObject card = UIManager.Instance == null ? null : UIManager.Instance._panels[0].GetCardObject(rank, suit);
+        if (card == null)
+        {
+            return "error: no " + rank + " " + suit + " in the hand";
+        }
+        var pointer = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = UIManager.Instance.GetDiscardPilePosition() };
+        card.OnBeginDrag(pointer);
+        card.OnDrag(pointer);
+        card.OnEndDrag(pointer);
+        EngineHost.Run(CommandTime);
+        return string.Empty;
     }
 
     private static string TypeInto(string text)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -40,6 +41,12 @@ public static class Prefabs
         Wiring.Add<AvatarController>(Avatar);
         Wiring.FillTree(Avatar);
         Wiring.Keep(Avatar, "AvatarPrefab");
+
+        // AudioManager's clips: blank placeholders.
+        foreach (string name in Enum.GetNames(typeof(Sounds)).Select(n => "Sound" + n).Concat(Enum.GetNames(typeof(Music)).Select(n => "Music" + n)))
+        {
+            EngineHost.RegisterResource(name, new AudioClip { name = name });
+        }
 
         GameObject net = Wiring.Child(Wiring.PrefabRoot, "NetworkManager");
         NetworkManager = Wiring.Add<PhotonNetworkManager>(net);

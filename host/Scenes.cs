@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -19,13 +20,66 @@ public static class Scenes
         EngineHost.RegisterScene(SceneNames.Game.ToString(), BuildGame);
     }
 
+    // The persistent listeners of the scene files on the controls that FillTree makes: the owner's
+    // type, its field holding the Button (or its GameObject), Toggle, Scrollbar or input field, and
+    // the owner's handler.
+    private static readonly (Type, string, string)[] Listeners =
+    {
+        (typeof(InfoPopup), "_acceptButton", nameof(InfoPopup.OnAccept)),
+        (typeof(InfoPopup), "_declineButton", nameof(InfoPopup.OnDecline)),
+        (typeof(GrantPopup), "_exitButton", nameof(GrantPopup.ShowNextPopup)),
+        (typeof(LevelUpPopup), "ExitBtn", nameof(LevelUpPopup.Hide)),
+        (typeof(AddPopup), "_stringField", nameof(AddPopup.OnFriendNameFieldEdit)),
+        (typeof(AddPopup), "_addButton", nameof(AddPopup.OnAddFriend)),
+        (typeof(RateAppPopup), "_accpetButton", nameof(RateAppPopup.OnRateAppClick)),
+        (typeof(TopPanel), "AvatarMiniButton", nameof(TopPanel.OnAvatarClick)),
+        (typeof(ScrProfile), "NextSkinButton", nameof(ScrProfile.OnNext)),
+        (typeof(ScrProfile), "PreviousSkinButton", nameof(ScrProfile.OnPrevious)),
+        (typeof(ScrFriends), "_rightBtn", nameof(ScrFriends.OnAddButtonClick)),
+        (typeof(ScrFriends), "_refreshBtn", nameof(ScrFriends.OnRefreshClick)),
+        (typeof(ScrInfo), "_policyBtn", nameof(ScrInfo.OnPrivacyPolicyClick)),
+        (typeof(ScrInfo), "_rulesBtn", nameof(ScrInfo.OnTermsOfUseClick)),
+        (typeof(ScrInfo), "_infoBtn", nameof(ScrInfo.OnInfoClick)),
+        (typeof(ScrQuests), "_rewardButton", nameof(ScrQuests.OnRewardClick)),
+        (typeof(UIManager), "AcceptButton", nameof(UIManager.OnAcceptButtonClick)),
+        (typeof(UIManager), "_skipAnimationBtn", nameof(UIManager.OnSkipAnimationClick)),
+        (typeof(UIManager), "Scrollbar", nameof(UIManager.OnSlide)),
+        (typeof(TutorialManager), "_skipButton", nameof(TutorialManager.OnSkipClick)),
+        (typeof(TutorialManager), "_nextButton", nameof(TutorialManager.OnNextClick)),
+        (typeof(ScrWinner), "_homeBtn", nameof(ScrWinner.OnHomeClick)),
+        (typeof(ScrWinner), "_restartBtn", nameof(ScrWinner.OnRestartClick)),
+        (typeof(WaitForOthersPanel), "_startBtn", nameof(WaitForOthersPanel.StartGame)),
+    };
+
     // Roots are built inactive and switched on together, so every Awake sees its references set.
     private static void Activate(params GameObject[] roots)
     {
         foreach (GameObject root in roots)
         {
+            foreach (Component owner in root.GetComponentsInChildren<Component>(true))
+            {
+                foreach ((Type type, string field, string handler) in Listeners)
+                {
+                    if (type.IsInstanceOfType(owner))
+                    {
+                        Listen(Wiring.Get(owner, field), owner, handler);
+                    }
+                }
+            }
             root.SetActive(true);
         }
+    }
+
+    // Adds the owner's handler to the control's onClick, or to its onValueChanged.
+    private static void Listen(object control, Component owner, string handler)
+    {
+        if (control is GameObject go)
+        {
+            control = go.GetComponent<Button>();
+        }
+        object evt = (control.GetType().GetProperty("onClick") ?? control.GetType().GetProperty("onValueChanged")).GetValue(control);
+        MethodInfo add = evt.GetType().GetMethod("AddListener");
+        add.Invoke(evt, new object[] { Delegate.CreateDelegate(add.GetParameters()[0].ParameterType, owner, handler) });
     }
 
     private static GameObject Persistent(string name)
@@ -81,6 +135,9 @@ public static class Scenes
         topPanel.GoldCoinsText = Wiring.Label(Coins(top, "Gold"), "GoldCoins");
         topPanel.AvatarMiniButton = Wiring.UIObject(top, "AvatarMiniButton");
         Wiring.FillTree(top);
+        // The settings menu's buttons open the top panel's screens.
+        topPanel.SettingBtn.Info.onClick.AddListener(topPanel.OnInfoClick);
+        topPanel.SettingBtn.Shop.onClick.AddListener(topPanel.OnShopClick);
 
         GameObject particles = Persistent("ParticlesPlayer");
         ParticlesPlayer particlesPlayer = Wiring.Add<ParticlesPlayer>(particles);
@@ -139,14 +196,15 @@ public static class Scenes
         GameObject go = scr.gameObject;
         switch (scr)
         {
-            case ScrMain _:
-                foreach (string name in new[] { "Skirmish", "Campaign", "Multiplayer", "Shop", "Rules", "Top50" })
+            case ScrMain main:
+                foreach ((string name, UnityAction handler) in new (string, UnityAction)[] { ("Skirmish", main.OnSkirmish), ("Campaign", main.OnCampaign),
+                    ("Multiplayer", main.OnMultiGameClick), ("Shop", main.OnShopClick), ("Rules", main.OnRulesClick), ("Top50", main.OnStatisticsClick) })
                 {
-                    Wiring.Make<Button>(go, name);
+                    Wiring.Make<Button>(go, name).onClick.AddListener(handler);
                 }
                 break;
             case ScrShop shop:
-                Tabs(shop, ScrTab.TabType.COSTUMES, ScrTab.TabType.COINS);
+                Tabs(shop, (ScrTab.TabType.COSTUMES, shop.OnCostumeTabClick), (ScrTab.TabType.COINS, shop.OnCoinTabClick));
                 shop.PackageItems = new List<PackageItem>
                 {
                     Package(CurrencyType.Silver, 600, Purchaser.kProductID0Consumable),
@@ -157,14 +215,17 @@ public static class Scenes
                 };
                 break;
             case ScrProfile profile:
-                Tabs(profile, ScrTab.TabType.PROFILE, ScrTab.TabType.CATALOG, ScrTab.TabType.CARDS, ScrTab.TabType.COLLETCTION);
+                Tabs(profile, (ScrTab.TabType.PROFILE, profile.OnClickProfile), (ScrTab.TabType.CATALOG, profile.OnClickCatalog),
+                    (ScrTab.TabType.CARDS, profile.OnClickCards), (ScrTab.TabType.COLLETCTION, profile.OnClickCollection));
                 Type toggleType = typeof(ScrProfile).GetNestedType("CostumeToggle", Nested);
                 GameObject presets = Wiring.Child(go, "Presets");
-                Wiring.Set(profile, "_presetToggleGroup", Wiring.Add<ToggleGroup>(presets));
+                ToggleGroup presetGroup = Wiring.Add<ToggleGroup>(presets);
+                Wiring.Set(profile, "_presetToggleGroup", presetGroup);
                 IList toggles = Wiring.List(profile, "Toggles");
+                UnityAction<bool>[] parts = { profile.OnHair, profile.OnEyes, profile.OnMouth, profile.OnGlass, profile.OnFace };
                 for (int i = 0; i < (int)CostumePart.Count; i++)
                 {
-                    Toggle toggle = Wiring.Make<Toggle>(presets, ((CostumePart)i).ToString());
+                    Toggle toggle = GroupToggle(presets, ((CostumePart)i).ToString(), presetGroup, parts[i]);
                     toggles.Add(Wiring.Data(toggleType, "Toggle", toggle, "Type", (CostumePart)i));
                 }
                 Wiring.Fill(profile);
@@ -172,9 +233,7 @@ public static class Scenes
                 ((TMPro.TextMeshProUGUI)Wiring.Get(catalogItem, "_question")).text = "?";
                 break;
             case ScrFriends friends:
-                Tabs(friends, ScrTab.TabType.FRIENDLIST, ScrTab.TabType.ROOMLIST);
-                go.transform.Find("Tabs/FRIENDLIST").GetComponent<Toggle>().onValueChanged.AddListener(friends.OnFriendListClick);
-                go.transform.Find("Tabs/ROOMLIST").GetComponent<Toggle>().onValueChanged.AddListener(friends.OnRoomListClick);
+                Tabs(friends, (ScrTab.TabType.FRIENDLIST, friends.OnFriendListClick), (ScrTab.TabType.ROOMLIST, friends.OnRoomListClick));
                 break;
             case ScrLogin login:
                 // The choice buttons sit on the select panel, which the login form replaces.
@@ -183,14 +242,20 @@ public static class Scenes
                 {
                     Wiring.Set(login, name, Wiring.Label(login._selectPanel, name));
                 }
+                // The "Forgot password?" label is the text of its button.
+                login._loginPanel = Wiring.Make<hqSignIn.LoginPanel>(go, "_loginPanel");
+                Button forgot = Wiring.Make<Button>(login._loginPanel.gameObject, "_forgotPasswordButton");
+                Wiring.Set(login._loginPanel, "_forgotPasswordButton", forgot);
+                Wiring.Set(login._loginPanel, "_forgotPasswordLabel", forgot.GetComponentInChildren<TextMeshProUGUI>(true));
+                forgot.onClick.AddListener(login._loginPanel.OnForgotPasswordClick);
                 break;
             case ScrLeague league:
-                Tabs(league, ScrTab.TabType.PLAY_LEAUGE, ScrTab.TabType.LEADERBOARD);
+                // Top 10 and Around me both show the leaderboard tab.
+                Tabs(league, (ScrTab.TabType.PLAY_LEAUGE, league.OnClickPlay), (ScrTab.TabType.LEADERBOARD, league.OnClickTop10LvPlayers));
+                GroupToggle(go.transform.Find("Tabs").gameObject, "AROUND_ME", (ToggleGroup)Wiring.Get(league, "_toggleGroup"), league.OnClickAroundMeLvPlayers);
                 break;
             case ScrTop50 top50:
-                Tabs(top50, ScrTab.TabType.TOP_50, ScrTab.TabType.AROUND);
-                go.transform.Find("Tabs/TOP_50").GetComponent<Toggle>().onValueChanged.AddListener(top50.OnClickTop50);
-                go.transform.Find("Tabs/AROUND").GetComponent<Toggle>().onValueChanged.AddListener(top50.OnClickAroundMe);
+                Tabs(top50, (ScrTab.TabType.TOP_50, top50.OnClickTop50), (ScrTab.TabType.AROUND, top50.OnClickAroundMe));
                 break;
             case ScrCampaign campaign:
                 var stars = new Sprite[4];
@@ -208,9 +273,13 @@ public static class Scenes
                 Wiring.Add<ScrollRect>(rules);
                 Wiring.Add<UnityEngine.UI.Extensions.HorizontalScrollSnap>(rules);
                 IList ruleList = Wiring.List(help, "_rules");
+                // Only the functions the game has rule texts for (UIStrings.RULE_<FUNCTION>).
                 for (int i = 0; i < (int)FunctionType.Count; i++)
                 {
-                    ruleList.Add(new RuleUI { ruleType = (FunctionType)i, color = new Color32(255, 255, 255, 255) });
+                    if (typeof(UIStrings).GetProperty("RULE_" + ((FunctionType)i).ToString().ToUpper()) != null)
+                    {
+                        ruleList.Add(new RuleUI { ruleType = (FunctionType)i, color = new Color32(255, 255, 255, 255) });
+                    }
                 }
                 break;
         }
@@ -221,23 +290,30 @@ public static class Scenes
         return new PackageItem { Icon = Wiring.Sprite(), Type = type, Amount = amount, ProductID = productId };
     }
 
-    // A tabbed screen: the toggles under its ToggleGroup and a scrolling content per tab.
-    private static void Tabs(ScrTab screen, params ScrTab.TabType[] types)
+    // A tabbed screen: the toggles under its ToggleGroup, each with its handler, and a scrolling content per tab.
+    private static void Tabs(ScrTab screen, params (ScrTab.TabType, UnityAction<bool>)[] handlers)
     {
         Type tabType = typeof(ScrTab).GetNestedType("Tab", Nested);
         GameObject bar = Wiring.Child(screen.gameObject, "Tabs");
         ToggleGroup group = Wiring.Add<ToggleGroup>(bar);
         Wiring.Set(screen, "_toggleGroup", group);
         IList tabs = Wiring.List(screen, "_tabs");
-        foreach (ScrTab.TabType type in types)
+        foreach ((ScrTab.TabType type, UnityAction<bool> handler) in handlers)
         {
-            Toggle toggle = Wiring.Make<Toggle>(bar, type.ToString());
-            toggle.group = group;
+            Toggle toggle = GroupToggle(bar, type.ToString(), group, handler);
             GameObject content = Wiring.Child(screen.gameObject, type + "Content");
             Wiring.Add<CanvasGroup>(content);
             Wiring.Add<ScrollRect>(content);
             tabs.Add(Wiring.Data(tabType, "_type", type, "_toggle", toggle, "_content", content));
         }
+    }
+
+    private static Toggle GroupToggle(GameObject parent, string name, ToggleGroup group, UnityAction<bool> handler)
+    {
+        Toggle toggle = Wiring.Make<Toggle>(parent, name);
+        toggle.group = group;
+        toggle.onValueChanged.AddListener(handler);
+        return toggle;
     }
 
     private static void BuildGame()

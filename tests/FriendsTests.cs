@@ -9,7 +9,7 @@ public class FriendsTests
 
     private static string AddFriend(string name)
     {
-        Play.Do("click ScrFriends.OnAddButtonClick", "type AddPopup._stringField " + name, "click AddPopup.OnAddFriend", "wait 1");
+        Play.Do("click ScrFriends.OnAddButtonClick", "type AddPopup._stringField " + name, "click AddPopup._addButton", "wait 1");
         return Play.Screen();
     }
 

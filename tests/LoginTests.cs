@@ -81,8 +81,9 @@ public class LoginTests
         Register("Alice7", "alice@example.com", "secret123");
 
         Play.Do("click TopPanel.OnLoginClick", "click InfoPopup.OnAccept", "click ScrLogin.OnLoginClick",
-            "click LoginPanel.OnForgotPasswordClick", "type LoginPanel._emailField alice@example.com",
-            "click LoginPanel.OnConfirmClick", "wait 1");
+            "click LoginPanel._forgotPasswordButton");
+        Assert.DoesNotContain(UIStrings.FORGOT_PASSWORD, Play.Screen());
+        Play.Do("type LoginPanel._emailField alice@example.com", "click LoginPanel.OnConfirmClick", "wait 1");
         Assert.Contains("recovery e-mail sent to alice@example.com for Alice7", Play.Log);
         string screen = Play.Screen();
         Assert.Contains("_body: We have sent you an e-mail", screen);

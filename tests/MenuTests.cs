@@ -76,6 +76,16 @@ public class MenuTests
     }
 
     [Fact]
+    public void HelpUnderMauMauShowsOnlyTheRulesItHasTextsFor()
+    {
+        Play.StartAtMenu(language: SystemLanguage.German);
+        Play.Do("click ScrMain.OnRulesClick", "wait 2");
+        string screen = Play.Screen();
+        Assert.Contains("_title: WILD CARD", screen);
+        Assert.DoesNotContain("[" + FunctionType.DontOverlain + "]", screen);
+    }
+
+    [Fact]
     public void VolumesAreSavedAndLoadedOnTheNextStart()
     {
         string path = Play.StartAtMenu();

@@ -75,7 +75,7 @@ public static class Play
         return GameHost.Run("screen");
     }
 
-    // Plays the human seat's turns of the running match through the buttons' handlers until the
+    // Plays the human seat's turns of the running match through the buttons' handlers and card drags until the
     // winner screen shows; the result is the local player's.
     public static GameResult PlayMatchToEnd(float maxSeconds = 600)
     {
@@ -120,14 +120,14 @@ public static class Play
                 Card card = legal.OrderBy(c => c.GetCardFunctions().Any(f => f.FunctionType == FunctionType.WildCard))
                     .ThenBy(c => closing ? 0 : c.GetCardFunctions().Count)
                     .ThenByDescending(c => hand.Count(h => h.Rank == c.Rank)).FirstOrDefault();
-                Do(card != null ? "click UIManager.OnCardDrop " + card.Rank + " " + card.Suit
+                Do(card != null ? "play " + card.Rank + " " + card.Suit
                     : state != GameState.PUT || functions.Any(f => f.FunctionType == FunctionType.SkipTurn)
                     ? "click UIManager.OnAcceptButtonClick" : "click UIManager.OnGetCardClick");
             }
             else if (state == GameState.LIFELINE)
             {
                 bool drawnPlayable = hand.Count == handBeforeDraw + 1 && legal.Contains(hand[handBeforeDraw]);
-                Do(drawnPlayable ? "click UIManager.OnCardDrop " + hand[handBeforeDraw].Rank + " " + hand[handBeforeDraw].Suit
+                Do(drawnPlayable ? "play " + hand[handBeforeDraw].Rank + " " + hand[handBeforeDraw].Suit
                     : "click UIManager.OnAcceptButtonClick");
                 handBeforeDraw = -1;
             }

@@ -81,6 +81,17 @@ public class ProfileTests
     }
 
     [Fact]
+    public void AReopenedProfileEditsTheHairAgainAndOpensItsCardsTab()
+    {
+        Play.StartAtMenu();
+        Play.Do("click TopPanel.OnAvatarClick", "wait 1", "click ScrProfile.OnClickCards true", "click ScrProfile.OnEyes true",
+            "click ScrProfile.OnBackButtonClick", "wait 1");
+        Play.Do("click TopPanel.OnAvatarClick", "wait 1", "click ScrProfile.OnClickCards true", "wait 1", "click ScrProfile.OnNext");
+        Assert.Contains("CARDSContent/Content/DeckPanelPrefab(Clone)/", Play.Screen());
+        Assert.Equal(CostumePreset.Woman00, ProfileHair);
+    }
+
+    [Fact]
     public void ALockedDeckCannotBeSelected()
     {
         Play.StartAtMenu();

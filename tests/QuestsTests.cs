@@ -36,10 +36,10 @@ public class QuestsTests
         Assert.Contains("_rewardProgressText: 3/3", Play.Screen());
         uint silver = ProfileManager.GetCurrentProfile().SilverCoins;
         uint gold = ProfileManager.GetCurrentProfile().GoldCoins;
-        Play.Do("click ScrQuests.OnRewardClick", "wait 4");
+        Play.Do("click ScrQuests._rewardButton", "wait 4");
         screen = Play.Screen();
         Assert.Contains("Body: + 300", screen);
-        Play.Do("click GrantPopup.ShowNextPopup", "click GrantPopup.ShowNextPopup", "wait 3");
+        Play.Do("click GrantPopup._exitButton", "click GrantPopup._exitButton", "wait 3");
         screen = Play.Screen();
         Assert.Contains("SilverCoins: " + (silver + 300), screen);
         Assert.Contains("GoldCoins: " + (gold + 2), screen);

@@ -48,13 +48,13 @@ public class QuickGameTests
         Play.Do("click ScrMain.OnSkirmish", "wait 10");
         Assert.EndsWith("DiscardPile/TEN_DIAMOND/_label: 10♦", Pile(Play.Screen()));
 
-        Play.Do("click UIManager.OnCardDrop SIX SPADE");
+        Play.Do("play SIX SPADE");
         string refused = Play.Screen();
         Assert.Contains("Panel0/Hand/SIX_SPADE", refused);
         Assert.Contains("Panel0/Indicator: [Turn]", refused);
         Assert.EndsWith("10♦", Pile(refused));
 
-        Play.Do("click UIManager.OnCardDrop FOUR DIAMOND", "click UIManager.OnCardDrop FOUR HEART", "wait 1");
+        Play.Do("play FOUR DIAMOND", "play FOUR HEART", "wait 1");
         string played = Play.Screen();
         Assert.EndsWith("DiscardPile/FOUR_HEART/_label: 4♥", Pile(played));
         Assert.Equal(3, Regex.Matches(played, "Panel0/Hand/").Count);

@@ -65,11 +65,22 @@ public class ShopTests
 
         Play.Do("click PackageItemUI#1.SilverCostBtn", "click InfoPopup.OnAccept", "wait 2");
         Assert.Contains("GrantPopup/Body: + 3", Play.Screen());
-        Play.Do("click GrantPopup.ShowNextPopup", "wait 3");
+        Play.Do("click GrantPopup._exitButton", "wait 3");
 
         string screen = Play.Screen();
         Assert.Contains("TopPanel/Silver/SilverCoins: 200", screen);
         Assert.Contains("TopPanel/Gold/GoldCoins: 8", screen);
+    }
+
+    [Fact]
+    public void TheCoinsTabShowsItsPacksOnASecondVisit()
+    {
+        Play.StartAtMenu();
+        Play.Do("click TopPanel.OnShopClick", "wait 1", "click ScrShop.OnCoinTabClick true", "wait 1", "click ScrShop.OnBack", "wait 1");
+        Play.Do("click TopPanel.OnShopClick", "wait 1", "click ScrShop.OnCoinTabClick true", "wait 1");
+        string screen = Play.Screen();
+        Assert.Contains("COINSContent/Content/PackageItemPrefab(Clone)/_amountText: +600", screen);
+        Assert.DoesNotContain("COSTUMESContent/", screen);
     }
 
     [Fact]

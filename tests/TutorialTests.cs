@@ -29,7 +29,7 @@ public class TutorialTests
     private static void Drop(Rank rank, Suit suit)
     {
         Until("Panel0/Hand/" + rank + "_" + suit);
-        Play.Do("click UIManager.OnCardDrop " + rank + " " + suit);
+        Play.Do("play " + rank + " " + suit);
         Until("DiscardPile/" + rank + "_" + suit);
     }
 
@@ -108,6 +108,22 @@ public class TutorialTests
         Until("screen: Main");
         Assert.True(PlayerPrefs.HasKey("TUTORIAL_COMPLETED"));
         Assert.Equal(1, ProfileManager.GetCurrentProfile().Statistics.MatchCount);
+    }
+
+    [Fact]
+    public void ACardTheStepDoesNotAskForStaysInTheHand()
+    {
+        Play.Start();
+        Next(UIStrings.TUTORIAL_INTRODUCTION_TITLE);
+        Next(UIStrings.TUTORIAL_SORT_TITLE);
+        Next(UIStrings.TUTORIAL_PANEL_TITLE);
+        Tip(UIStrings.TUTORIAL_DISCARD_TITLE);
+        Assert.Equal(string.Empty, Play.Do("play EIGHT HEART"));
+        string screen = Play.Screen();
+        Assert.Contains("Panel0/Hand/EIGHT_HEART", screen);
+        Assert.DoesNotContain("DiscardPile/EIGHT_HEART", screen);
+        Assert.Equal("error: no ACE SPADE in the hand", Play.Do("play ACE SPADE"));
+        Drop(Rank.TEN, Suit.CLUB);
     }
 
     [Fact]
