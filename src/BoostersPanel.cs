@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TMPro;
+using UnityEngine.UI;
 
 public class BoostersPanel : MonoBehaviour
 {
@@ -21,7 +22,12 @@ public class BoostersPanel : MonoBehaviour
 
         foreach (var booster in boosters)
         {
+            GameObject button = Instantiate(_boosterPrefab, transform);
+            button.GetComponent<Button>().onClick.AddListener(() => OnBoosterClick(booster.type));
+            boosterButtons.Add(booster.type, button);
         }
+
+        RefreshAll();
     }
 
     /// <summary>

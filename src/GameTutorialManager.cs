@@ -27,8 +27,8 @@ public class CpuCardsQueue {
         for (int i = 0; i < 3; i++) {
             PlayersCardQueue.Add(new Queue<Card>());
         }
-        // Any rules type other than Makao or CrazyEights keeps three empty queues, and Peek or
-        // Dequeue on those throws.
+        // Any rules type other than Makao or CrazyEights keeps three empty queues, so its CPUs
+        // have no scripted card to play.
         if (GameRulesController.GetCurrentGameRules()._rulesType == RulesType.Makao) {
             PlayersCardQueue[0] = new Queue<Card>(new Card[] {
             new Card(Rank.EIGHT, Suit.CLUB),
@@ -49,7 +49,7 @@ public class CpuCardsQueue {
             new Card(Rank.ACE, Suit.DIAMOND),
             new Card(Rank.QUEEN, Suit.HEART)});
         } else if (GameRulesController.GetCurrentGameRules()._rulesType == RulesType.CrazyEights) {
-            // Same hands as the Tutorial branch with eights and queens swapped. The swap matches
+            // Same hands as the Makao branch with eights and queens swapped. The swap matches
             // the swap in the CrazyEights deck of GetTutorialDeck, so each dealt card stays
             // consistent with the scripted play.
             PlayersCardQueue[0] = new Queue<Card>(new Card[] {
@@ -367,11 +367,11 @@ public class GameTutorialManager : TutorialManager {
 
     /// <summary>
     /// index is the 1-based CPU player number (1 to 3), so player 1 reads queue 0. An empty queue
-    /// throws.
+    /// gives null: that CPU has no scripted card to play.
     /// </summary>
     public Card PeekCard(int index) {
         index -= 1;
-        return _cpuQueques.PlayersCardQueue[index].Peek();
+        return _cpuQueques.PlayersCardQueue[index].FirstOrDefault();
     }
 
     /// <summary>

@@ -75,6 +75,7 @@ public class InfoPopup : Popup
             case PlayFabErrorCode.AccountBanned:
                 return UIStrings.ACCOUNT_BANNED;
             case PlayFabErrorCode.InvalidUsernameOrPassword:
+            case PlayFabErrorCode.InvalidEmailOrPassword:
                 return UIStrings.WRONG_PASSWORD;
             case PlayFabErrorCode.InvalidPassword:
                 return UIStrings.INVALID_PASSWORD;

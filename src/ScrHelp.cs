@@ -14,7 +14,7 @@ public class ScrHelp : Scr
 	bool _initialized = false;
 
 	/// <summary>
-	/// After leaving help, the tutorial is offered only for the LastCard and CrazyEights rule sets;
+	/// After leaving help, the tutorial is offered only for the Makao and CrazyEights rule sets;
 	/// for others the screen goes straight back to the main menu.
 	/// </summary>
 	public override void OnBack()

@@ -67,7 +67,7 @@ public class ScrInfo : Scr
 
     /// <summary>
     /// Second click switches the rule set. A stored override is removed and the rules fall back to
-    /// the system language; otherwise CrazyEights switches to Polish rules and LastCard switches to
+    /// the system language; otherwise CrazyEights switches to Polish rules and Makao switches to
     /// English rules, and the choice is stored. The menu then reloads.
     /// </summary>
     public void HiddenButtonClick()

@@ -54,12 +54,14 @@ public class ScrLeague : ScrTab
     public void OnClickTop10LvPlayers(bool enabled)
     {
 		_currStatType = StatType.EXP;
+		_currentTab = TabType.NONE;
         OnClickTab(enabled, TabType.LEADERBOARD, GetLeaderBoardTop10);
     }
 
     public void OnClickAroundMeLvPlayers(bool enabled)
     {
 		_currStatType = StatType.EXP;
+		_currentTab = TabType.NONE;
 		OnClickTab(enabled, TabType.LEADERBOARD, GetLeaderBoardAroundMe);   
     }
 

@@ -351,6 +351,7 @@ public class ScrProfile : ScrTab {
 
             Avatar.LoadFromProfile();
             InitProfile();
+            _selectedDeck = ProfileManager.GetCurrentProfile().CurrentDeck;
 
         }
 

@@ -13,6 +13,8 @@ public class SettingsButton : MonoBehaviour
 
     private void Start()
     {
+        // Loader.InitGame may not have loaded the saved volumes yet.
+        Settings.Load();
         _soundSlider.value = Settings.SoundVolume;
         _musicSlider.value = Settings.MusicVolume;
         _soundSlider.onValueChanged.AddListener(OnSoundVolumeChange);

@@ -47,6 +47,9 @@ public class LoginTests
         Assert.Contains("_body: Wrong password.", screen);
         Assert.Equal("Bob8", ProfileManager.GetCurrentProfile().UserName);
         Assert.False(Loader.IsLoadingIndicatorActive());
+
+        Play.Do("click InfoPopup.OnAccept");
+        Assert.Contains("_body: Wrong password.", LogIn("alice@example.com", "secret456"));
     }
 
     [Fact]

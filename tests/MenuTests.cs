@@ -76,7 +76,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void VolumesAreSavedAndLoadedOnTheNextStart()
+    public void VolumesAreSavedAndShownByTheSlidersOnTheNextStart()
     {
         string path = Play.StartAtMenu();
         Play.Do("click SettingsButton.OnSoundVolumeChange 0.25", "click SettingsButton.OnMusicVolumeChange 0.5");
@@ -85,6 +85,9 @@ public class MenuTests
         Play.Start(path);
         Assert.Equal(0.25f, Settings.SoundVolume);
         Assert.Equal(0.5f, Settings.MusicVolume);
+        SettingsButton settings = Object.FindObjectOfType<SettingsButton>();
+        Assert.Equal(0.25f, ((UnityEngine.UI.Slider)Wiring.Get(settings, "_soundSlider")).value);
+        Assert.Equal(0.5f, ((UnityEngine.UI.Slider)Wiring.Get(settings, "_musicSlider")).value);
     }
 
     [Fact]

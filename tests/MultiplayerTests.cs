@@ -31,11 +31,11 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void LeagueLeaderboardAroundMeListsThePlayer()
+    public void LeagueLeaderboardAroundMeAfterTheTop10ListsThePlayer()
     {
         StartRegistered("Leaguer");
         Play.Do("click ScrMain.OnMultiGameClick", "wait 2", "click ScrMultiplayer.OnLeagueClick", "wait 2",
-            "click ScrLeague.OnClickAroundMeLvPlayers true", "wait 2");
+            "click ScrLeague.OnClickTop10LvPlayers true", "wait 2", "click ScrLeague.OnClickAroundMeLvPlayers true", "wait 2");
         string screen = Play.Screen();
         Assert.Contains("LeaderBoardItemPrefab(Clone)/_name: Leaguer", screen);
         Assert.Contains("LeaderBoardItemPrefab(Clone)/_value: Level 1", screen);

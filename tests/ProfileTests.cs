@@ -27,7 +27,7 @@ public class ProfileTests
     }
 
     [Fact]
-    public void AChangedPartAndDeckAreSavedAndComeBackOnTheNextStart()
+    public void AChangedPartAndDeckAreSavedAndKeptThroughARestartAndALaterSave()
     {
         string data = Play.StartAtMenu();
         WinKingdomDeck();
@@ -49,6 +49,11 @@ public class ProfileTests
         Assert.Equal(CostumePreset.Woman00, ShownPart(TopPanel.Instance.Avatar, CostumePart.Hair));
         Play.Do("click TopPanel.OnAvatarClick", "wait 1");
         Assert.Equal(CostumePreset.Woman00, ProfileHair);
+
+        // Saving only another part keeps the deck.
+        Play.Do("click ScrProfile.OnNext", "click ScrProfile.OnNextButtonClick", "wait 2");
+        Assert.NotEqual(CostumePreset.Woman00, ProfileManager.GetCurrentProfile().Avatar.Hair);
+        Assert.Equal(DeckPreset.Kingdom, ProfileManager.GetCurrentProfile().CurrentDeck);
     }
 
     [Fact]

@@ -63,11 +63,19 @@ public class QuickGameTests
     }
 
     [Fact]
-    public void LeavingAMatchCountsAsALossWithNoExp()
+    public void ASkipBoosterPassesTheTurnAndLeavingAMatchCountsAsALossWithNoExp()
     {
         Play.StartAtMenu();
         Play.SeedMatch(4);
-        Play.Do("click ScrMain.OnSkirmish", "wait 10", "click UIManager.OnExit", "wait 3");
+        Play.Do("click ScrMain.OnSkirmish", "wait 10");
+        Assert.Equal(2, Regex.Matches(Play.Screen(), "_boosterPanel/.*: x4").Count);
+        Play.Do("click BoostersPanel.OnBoosterClick Skip", "wait 1");
+        string skipped = Play.Screen();
+        Assert.DoesNotContain("Panel0/Indicator: [Turn]", skipped);
+        Assert.Equal(5, Regex.Matches(skipped, "Panel0/Hand/").Count);
+        Assert.Matches("_boosterPanel/.*: x3", skipped);
+
+        Play.Do("click UIManager.OnExit", "wait 3");
         Assert.Contains("screen: Main", Play.Screen());
         Profile profile = ProfileManager.GetCurrentProfile();
         Assert.Equal(1, profile.Statistics.MatchCount);

@@ -38,10 +38,8 @@ public class TutorialTests
         Until("MessageBoxTool/text: " + UIStrings.GAME_PUT_OR_GET);
     }
 
-    [Theory]
-    [InlineData(RulesType.CrazyEights, Rank.EIGHT)]
-    [InlineData(RulesType.Makao, Rank.QUEEN)]
-    public void TheTutorialPlaysToItsResultAndBackToTheMenu(RulesType rules, Rank wild)
+    // The scripted part of the tutorial, up to the tip that leaves the player on his own.
+    private static void ToFreePlay(RulesType rules)
     {
         string dataPath = Play.NewDataPath();
         EngineHost.DataPath = dataPath;
@@ -79,13 +77,20 @@ public class TutorialTests
         Drop(Rank.SIX, Suit.DIAMOND);
         Tip(UIStrings.TUTORIAL_COMBINE_TITLE);
         Drop(Rank.SIX, Suit.SPADE);
-
-        // From here the player plays on his own: a draw for the four of diamonds, the fours, the nines,
-        // the reversing king, and the wild card last.
         Next(UIStrings.TUTORIAL_REVERSE_TITLE);
         Next(UIStrings.TUTORIAL_BLOCK_TITLE);
         Next(UIStrings.TUTORIAL_FREE_TITLE);
         MyTurn();
+    }
+
+    [Theory]
+    [InlineData(RulesType.CrazyEights, Rank.EIGHT)]
+    [InlineData(RulesType.Makao, Rank.QUEEN)]
+    public void TheTutorialPlaysToItsResultAndBackToTheMenu(RulesType rules, Rank wild)
+    {
+        // On his own, the player draws for the four of diamonds, then plays the fours, the nines, the
+        // reversing king, and the wild card last.
+        ToFreePlay(rules);
         Play.Do("click UIManager.OnGetCardClick");
         Until("Panel0/Hand/FOUR_DIAMOND");
         Play.Do("click UIManager.OnAcceptButtonClick");
@@ -108,6 +113,24 @@ public class TutorialTests
         Until("screen: Main");
         Assert.True(PlayerPrefs.HasKey("TUTORIAL_COMPLETED"));
         Assert.Equal(1, ProfileManager.GetCurrentProfile().Statistics.MatchCount);
+    }
+
+    [Fact]
+    public void OffItsScriptedLineTheCpusDrawAndTheTutorialReachesItsResult()
+    {
+        // The nines instead of a draw: the CPUs' scripted cards run out.
+        ToFreePlay(RulesType.CrazyEights);
+        Drop(Rank.NINE, Suit.SPADE);
+        Drop(Rank.NINE, Suit.HEART);
+        // The player plays on until the last-card tip of round 8 waits for him.
+        Assert.Throws<TimeoutException>(() => Play.PlayMatchToEnd(60));
+        // The second CPU played its last scripted card in round 5 and drew in rounds 6 and 7.
+        Assert.Contains("Panel2/CardsCounter: 5", Play.Screen());
+        Next(UIStrings.TUTORIAL_LIFELINE_TITLE);
+        Play.PlayMatchToEnd();
+        Play.Do("click ScrWinner.OnHomeClick");
+        Until("screen: Main");
+        Assert.DoesNotContain("Exception", Play.Log);
     }
 
     [Fact]
