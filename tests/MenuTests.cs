@@ -65,7 +65,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void HelpShowsARulePanelForEachFunctionCardIncludingTheWildCard()
+    public void HelpShowsARulePanelForEachFunctionCardThatHasARuleText()
     {
         Play.StartAtMenu();
         Play.Do("click ScrMain.OnRulesClick", "wait 2");
@@ -73,20 +73,16 @@ public class MenuTests
         Assert.Contains("_title: WILD CARD", screen);
         Assert.Contains("_cardsLayout/EIGHT_ALL/_label: 8", screen);
         Assert.DoesNotContain("Exception", Play.Log);
-    }
-
-    [Fact]
-    public void HelpUnderMauMauShowsOnlyTheRulesItHasTextsFor()
-    {
+        // Mau-Mau's DontOverlain has no rule text, so it has no panel.
         Play.StartAtMenu(language: SystemLanguage.German);
         Play.Do("click ScrMain.OnRulesClick", "wait 2");
-        string screen = Play.Screen();
+        screen = Play.Screen();
         Assert.Contains("_title: WILD CARD", screen);
         Assert.DoesNotContain("[" + FunctionType.DontOverlain + "]", screen);
     }
 
     [Fact]
-    public void VolumesAreSavedAndLoadedOnTheNextStart()
+    public void VolumesAreSavedAndShownByTheSlidersOnTheNextStart()
     {
         string path = Play.StartAtMenu();
         Play.Do("click SettingsButton.OnSoundVolumeChange 0.25", "click SettingsButton.OnMusicVolumeChange 0.5");
@@ -95,6 +91,9 @@ public class MenuTests
         Play.Start(path);
         Assert.Equal(0.25f, Settings.SoundVolume);
         Assert.Equal(0.5f, Settings.MusicVolume);
+        SettingsButton settings = Object.FindObjectOfType<SettingsButton>();
+        Assert.Equal(0.25f, ((UnityEngine.UI.Slider)Wiring.Get(settings, "_soundSlider")).value);
+        Assert.Equal(0.5f, ((UnityEngine.UI.Slider)Wiring.Get(settings, "_musicSlider")).value);
     }
 
     [Fact]
