@@ -81,8 +81,8 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
 
     public void BuyConsumable(string productID)
     {
-        // The indicator shown here is hidden only by OnPurchaseFailed or a validation callback; if
-        // BuyProductID refuses the purchase, none of those runs.
+        // The indicator shown here is hidden by OnPurchaseFailed, a validation callback, or
+        // BuyProductID when it refuses the purchase.
         Loader.ShowLoadingIndicator();
         BuyProductID(productID);
     }
@@ -106,8 +106,8 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
         {
             Product product = m_StoreController.products.WithID(productId);
 
-            // A product the store did not return, or one not currently sold, gets only a log line;
-            // the caller gets no signal.
+            // A product the store did not return, or one not currently sold, gets a log line and the
+            // loading indicator is hidden; the caller gets no other signal.
             if (product != null && product.availableToPurchase)
             {
                 Debug.Log(string.Format("Purchasing product asychronously: '{0}'", product.definition.id));
@@ -116,11 +116,13 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
             else
             {
                 Debug.Log("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
+                Loader.HideLoadingIndicator();
             }
         }
         else
         {
             Debug.Log("BuyProductID FAIL. Not initialized.");
+            Loader.HideLoadingIndicator();
         }
     }
 
@@ -175,7 +177,7 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
 
     /// <summary>
     /// Checks the receipt locally, forwards it to PlayFab for server validation and logs a player
-    /// event. Returning Complete lets the store finish the transaction.
+    /// event. Pending keeps the transaction open until PlayFab confirms the receipt.
     /// </summary>
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
     {
@@ -214,7 +216,11 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
                     Debug.Log(googleReceipt.cancellationDate);
                     Debug.Log(googleReceipt.quantity);
 
-                    PlayFabManager.Instance.ValidateIOSPurchase(payload, args.purchasedProduct.metadata.isoCurrencyCode, args.purchasedProduct.metadata.localizedPrice, OnValidateIOSReceiptSuccess);
+                    PlayFabManager.Instance.ValidateIOSPurchase(payload, args.purchasedProduct.metadata.isoCurrencyCode, args.purchasedProduct.metadata.localizedPrice, validation =>
+                    {
+                        m_StoreController.ConfirmPendingPurchase(args.purchasedProduct);
+                        OnValidateIOSReceiptSuccess(validation);
+                    });
                 }
             }
         }
@@ -236,7 +242,11 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
                 string transactionData = (string)deserializedPayload["json"];
                 string transactionSignature = (string)deserializedPayload["signature"];
                 Loader.ShowLoadingIndicator();
-                PlayFabManager.Instance.ValidateGooglePlayPurchase(transactionData, transactionSignature, OnValidateGooglePlayPurchaseSuccess);
+                PlayFabManager.Instance.ValidateGooglePlayPurchase(transactionData, transactionSignature, validation =>
+                {
+                    m_StoreController.ConfirmPendingPurchase(args.purchasedProduct);
+                    OnValidateGooglePlayPurchaseSuccess(validation);
+                });
             }
 
             Dictionary<string, object> additions = new Dictionary<string, object>
@@ -244,9 +254,9 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
                 { "Product", args.purchasedProduct.definition.id}
             };
             PlayFabManager.Instance.WritePlayerEvent("player_coins_bought",additions);
-            // Complete is returned before PlayFab answers, so the store treats the purchase as
-            // finished even if server validation later fails.
-            return PurchaseProcessingResult.Complete;
+            // The store finishes the transaction only once PlayFab has validated the receipt; until
+            // then it delivers the purchase again.
+            return PurchaseProcessingResult.Pending;
         }
         else
         {

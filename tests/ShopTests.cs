@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 public class ShopTests
@@ -98,5 +99,14 @@ public class ShopTests
         Assert.DoesNotContain("popup:", screen);
         Assert.Contains("TopPanel/Gold/GoldCoins: 5", screen);
         Assert.Equal(5u, ProfileManager.GetCurrentProfile().GoldCoins);
+
+        // A store that has not finished initializing refuses the purchase and leaves the shop usable.
+        var controller = typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static);
+        object store = controller.GetValue(null);
+        controller.SetValue(null, null);
+        Play.Do("click PackageItemUI#2.GoldCostBtn", "wait 2");
+        controller.SetValue(null, store);
+        Assert.Contains("BuyProductID FAIL. Not initialized.", Play.Log);
+        Assert.DoesNotContain("loading indicator", Play.Screen());
     }
 }

@@ -15,7 +15,8 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseProcessingResult
     {
-        Complete
+        Complete,
+        Pending
     }
 
     public interface IStoreListener
@@ -34,6 +35,8 @@ namespace UnityEngine.Purchasing
         ProductCollection products { get; }
 
         void InitiatePurchase(Product product);
+
+        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreExtension

@@ -22,6 +22,10 @@ namespace UnityEngine.Purchasing
         {
             EngineHost.Post(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable));
         }
+
+        public void ConfirmPendingPurchase(Product product)
+        {
+        }
     }
 
     internal class StoreExtensions : IExtensionProvider, IAppleExtensions
