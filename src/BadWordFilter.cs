@@ -44,7 +44,7 @@ static public class BadWordFilter
 		if (asset == null)
 		{
 			Debug.LogWarning("Cant find any filter");
-			return null;
+			return new List<string>();
 		}
 		List<char> filterWithoutSpaces = asset.text.ToList();
 		string _filerWithoutSpaces = asset.text;

@@ -234,7 +234,7 @@ public class PlayFabManager : Singleton<PlayFabManager>
             VirtualCurrency = currency,
             Amount = amount
         };
-        PlayFabClientAPI.AddUserVirtualCurrency(request, OnAddVirtualCurrencySuccess, Singleton<PopUpManager>.Instance.ShowPlayFabError);
+        PlayFabClientAPI.AddUserVirtualCurrency(request, OnAddVirtualCurrencySuccess, OnAddVirtualCurrencyError);
     }
 
     private void OnAddVirtualCurrencySuccess(ModifyUserVirtualCurrencyResult result)

@@ -159,9 +159,8 @@ public class ScrFriends : ScrTab
             }
         }
 
-        // The tip shows only when no rooms are listed at all; rooms that exist but are filtered
-        // out still hide it.
-        _roomListTip.gameObject.SetActive(roomInfo.Length == 0);
+        // The tip shows when no room row is listed, also when every room was filtered out.
+        _roomListTip.gameObject.SetActive(_roomItems.Count == 0);
         // Reads _friendItems, so the friend list must have been loaded first.
         _roomListTip.text = _friendItems.Count > 0 ? UIStrings.CREATE_ROOM : UIStrings.NO_FRIENDS;
         Loader.HideLoadingIndicator();
@@ -199,7 +198,7 @@ public class ScrFriends : ScrTab
         // Names are compared ignoring case, so "Ann" and "ann" count as the same player.
         if (name.Equals(ProfileManager.GetCurrentProfile().GetPlayerName(), System.StringComparison.InvariantCultureIgnoreCase))
         {
-            // Returns without hiding the loading indicator shown above.
+            // ShowInfo hides the loading indicator shown above.
             Singleton<PopUpManager>.Instance.ShowInfo(UIStrings.SORRY, UIStrings.CANT_ADD_YOURSELF, null);
             return;
         }

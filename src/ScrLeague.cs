@@ -89,7 +89,7 @@ public class ScrLeague : ScrTab
 
     /// <summary>
     /// Builds one row per entry. Bar length is each value divided by the first entry's value, so
-    /// the list is assumed sorted from highest down; a first value of 0 gives NaN or infinity.
+    /// the list is assumed sorted from highest down; a first value of 0 gives empty bars.
     /// </summary>
     private void ShowLeaderBoard(List<PlayerLeaderboardEntry> leaderboardList, DateTime? resetTime)
     {
@@ -116,9 +116,9 @@ public class ScrLeague : ScrTab
                 id += "...";
             }
 
-            float normalVal = value / maxValue;
+            float normalVal = maxValue != 0 ? value / maxValue : 0;
 
-            bool yourId = leaderboardList[i].DisplayName == ProfileManager.GetCurrentProfile().GetPlayerName();
+            bool yourId = leaderboardList[i].PlayFabId == ProfileManager.GetCurrentProfile().PlayerId;
 
             if (yourId)
             {

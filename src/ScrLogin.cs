@@ -64,9 +64,8 @@ public class ScrLogin : Scr
 	public IEnumerator LoginShowCoroutine(LoginScrType scrType)
 	{
 		_animator.SetTrigger("Hide");
-		// Waits a number of seconds equal to the count of clips playing on layer 0, not the clip
-		// duration.
-		yield return new WaitForSeconds(_animator.GetCurrentAnimatorClipInfo(0).Length);
+		// Waits for the length of the animation state playing on layer 0.
+		yield return new WaitForSeconds(_animator.GetCurrentAnimatorStateInfo(0).length);
 		_selectPanel.SetActive(false);
 		_loginPanel.Show(scrType);
 	}

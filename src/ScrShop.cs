@@ -29,16 +29,16 @@ public class AvatarItem
 	public bool Unlocked { get; private set; }
 
 	/// <summary>
-	/// With a cost of -1, any balance of zero or more passes this check.
+	/// A cost of -1 never passes this check.
 	/// </summary>
 	public bool CanBuyByGold(int gold)
 	{
-		return gold >= GoldCost;
+		return GoldCost >= 0 && gold >= GoldCost;
 	}
 
 	public bool CanBuyBySilver(int silver)
 	{
-		return silver >= SilverCost;
+		return SilverCost >= 0 && silver >= SilverCost;
 	}
 
 	public void UnlockAvatar()
@@ -107,13 +107,13 @@ public class ScrShop : ScrTab
 	{
 		Debug.Log("On click avatar item: " + id);
 
-		// The balance is unsigned and the cost is signed. A -1 cost is converted for the
-		// comparison and so counts as unaffordable.
+		// The balance is unsigned and the cost is signed. A -1 cost (no price in that currency)
+		// counts as unaffordable.
 		uint profileCoins = currencyType == CurrencyType.Silver ? ProfileManager.GetCurrentProfile().SilverCoins : ProfileManager.GetCurrentProfile().GoldCoins;
 		// Find returns null for an unknown id, and reading the cost then throws.
 		int costumeCost = currencyType == CurrencyType.Silver ? _avatarItems.Find(x => x.Id == id).SilverCost : _avatarItems.Find(x => x.Id == id).GoldCost;
 
-		if (costumeCost > profileCoins)
+		if (costumeCost < 0 || costumeCost > profileCoins)
 		{
 			Singleton<PopUpManager>.Instance.ShowInfo(UIStrings.NO_COINS, UIStrings.BUY_OR_WIN_COINS);
 		}
@@ -376,12 +376,10 @@ public class ScrShop : ScrTab
 			PackageItems[i].ProductID = product.ItemId;
 			usdPrice = Singleton<Purchaser>.Instance.GetItemPrice(product.ItemId);
 
-			// The first product with no real-money price stops the build, and later packages get
-			// no UI.
+			// A product with no real-money price gets no tile; the later packages still get theirs.
 			if (string.IsNullOrEmpty(usdPrice))
 			{
-				Loader.HideLoadingIndicator();
-				return;
+				continue;
 			}
 
 			var coinTab = GetTabByType(ScrTab.TabType.COINS);
@@ -410,10 +408,9 @@ public class ScrShop : ScrTab
 
 			item.SetCost(silver, gold, usdPrice, PackageItems[i].Amount, PackageItems[i].Type);
 			item.Init(id, PackageItems[i].Icon);
-
-			// The indicator is hidden inside the loop, so an empty store list leaves it showing.
-			Loader.HideLoadingIndicator();
 		}
+
+		Loader.HideLoadingIndicator();
 	}
 
 	public override bool ShowTopPanel()

@@ -122,8 +122,7 @@ public class ScrStatistics : Scr
 		for(int i = 0; i < leaderboardList.Count; i++)
 		{
 			float statValue = leaderboardList[i].StatValue;
-			// Every bar is scaled by the first entry's value. A first value of zero gives NaN or
-			// Infinity.
+			// Every bar is scaled by the first entry's value. A first value of zero gives empty bars.
 			float statValue2 = leaderboardList[0].StatValue;
 			
 			var leaderBoardItem = Instantiate(LeaderBoardItemPrefab.gameObject, Layout.transform);
@@ -143,10 +142,10 @@ public class ScrStatistics : Scr
 				playerName += "...";
 			}
 			
-			float percent = statValue / statValue2;
-			// The local player is matched by display name, so two players with the same name both
+			float percent = statValue2 != 0 ? statValue / statValue2 : 0;
+			// The local player is matched by PlayFab id, so another player with the same name does not
 			// light up.
-			bool isMe = leaderboardList[i].DisplayName == ProfileManager.GetCurrentProfile().GetPlayerName();
+			bool isMe = leaderboardList[i].PlayFabId == ProfileManager.GetCurrentProfile().PlayerId;
 			
 			if (isMe)
 			{
