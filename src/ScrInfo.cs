@@ -52,12 +52,17 @@ public class ScrInfo : Scr
 
     public void OnPrivacyPolicyClick()
     {
-        Singleton<PopUpManager>.Instance.ShowConfirm(UIStrings.WARNING, UIStrings.CLOSE_APP, OpenURL, null, false);
+        Singleton<PopUpManager>.Instance.ShowConfirm(UIStrings.WARNING, UIStrings.CLOSE_APP, OpenPolicyURL, null, false);
     }
 
     void OpenURL()
 	{
         Application.OpenURL("http://telronia.example/terms/");
+    }
+
+    void OpenPolicyURL()
+    {
+        Application.OpenURL("http://telronia.example/privacy/");
     }
 
     public override bool ShowTopPanel()

@@ -105,4 +105,14 @@ public class MenuTests
         Play.Do("click InfoPopup.OnAccept");
         Assert.True(EngineHost.QuitRequested);
     }
+
+    [Fact]
+    public void CreditsOpenTheTermsOfUseAndThePrivacyPolicyEachAtItsOwnPage()
+    {
+        Play.StartAtMenu();
+        Play.Do("click TopPanel.OnInfoClick", "wait 1", "click ScrInfo#0._rulesBtn", "click InfoPopup.OnAccept");
+        Assert.Contains("OpenURL: http://telronia.example/terms/", Play.Log);
+        Play.Do("click ScrInfo#0._policyBtn", "click InfoPopup.OnAccept");
+        Assert.Contains("OpenURL: http://telronia.example/privacy/", Play.Log);
+    }
 }
