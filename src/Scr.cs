@@ -41,8 +41,8 @@ public abstract class Scr : MonoBehaviour {
     public virtual void Show()
     {
         StopAllCoroutines();
-        StartCoroutine(ShowCoroutine());
         _canvas.alpha = 1;
+        StartCoroutine(ShowCoroutine());
     }
 
     IEnumerator ShowCoroutine()

@@ -113,7 +113,10 @@ public class ScrProfile : ScrTab {
         string userName = ProfileManager.GetCurrentProfile().UserName;
         
         if(string.IsNullOrEmpty(userName) && !ProfileManager.GetCurrentProfile().FacebookLinked) {
-            StartCoroutine(ShowCarret());
+            if (_carretCoroutine != null) {
+                StopCoroutine(_carretCoroutine);
+            }
+            _carretCoroutine = StartCoroutine(ShowCarret());
         } else {
             _carret.gameObject.SetActive(false);
         }
@@ -124,8 +127,10 @@ public class ScrProfile : ScrTab {
     }
 
     [SerializeField] private TMPro.TextMeshProUGUI _carret;
+    private Coroutine _carretCoroutine;
     /// <summary>
-    /// Blinks the caret once a second to prompt for a name; runs until the object is disabled.
+    /// Blinks the caret once a second to prompt for a name; runs until the object is disabled or
+    /// InitProfile starts it again.
     /// </summary>
     private IEnumerator ShowCarret() {
 
@@ -415,6 +420,6 @@ public class ScrProfile : ScrTab {
     public void OnDeckChange(DeckPreset deckType) {
         _selectedDeck = deckType;
 
-        NextButton.interactable = IsDeckChanged();
+        NextButton.interactable = IsAvatarChanged() || IsDeckChanged();
     }
 }

@@ -112,6 +112,7 @@ public abstract class UIMenuManager : MonoBehaviour
         else if (instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
 
