@@ -74,6 +74,7 @@ public class AudioManager : Singleton<AudioManager>
 
         if (clip != null)
         {
+            _soundSource.volume = Settings.SoundVolume;
             _soundSource.PlayOneShot(clip);
         }
         else
@@ -84,6 +85,7 @@ public class AudioManager : Singleton<AudioManager>
 
     public static void PlayMusic(Music music, bool loop)
     {
+        Instance.StopAllCoroutines();
         // The fade starts before the new clip is set, so on the first frame the fade-out already
         // acts on the new clip.
         if (!Instance._muted)
@@ -129,11 +131,10 @@ public class AudioManager : Singleton<AudioManager>
 
     IEnumerator CrossFadeMusic()
     {
-        // Fades from 1 to 0 and back up to 1 regardless of the user's music volume.
         if (_musicSource.isPlaying && Settings.MusicVolume > 0.0f)
-            yield return FadeMusic(1, 0, 1, null);
+            yield return FadeMusic(Settings.MusicVolume, 0, 1, null);
 
-        yield return FadeMusic(0, 1, 1);
+        yield return FadeMusic(0, Settings.MusicVolume, 1);
     }
 
     /// <summary>
@@ -172,10 +173,8 @@ public class AudioManager : Singleton<AudioManager>
 
     public static void ClearMusic()
     {
+        Destroy(_musicSource);
         _musicSource = null;
-        // Removes only the first AudioSource on the object, which is the sound source added first
-        // in Awake, not the music one.
-        Destroy(Instance.GetComponent<AudioSource>());
     }
 
     public static void Clear()

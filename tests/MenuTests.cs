@@ -82,7 +82,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void VolumesAreSavedAndShownByTheSlidersOnTheNextStart()
+    public void VolumesAreSavedShownByTheSlidersAndPlayedAtOnTheNextStart()
     {
         string path = Play.StartAtMenu();
         Play.Do("click SettingsButton.OnSoundVolumeChange 0.25", "click SettingsButton.OnMusicVolumeChange 0.5");
@@ -94,6 +94,14 @@ public class MenuTests
         SettingsButton settings = Object.FindObjectOfType<SettingsButton>();
         Assert.Equal(0.25f, ((UnityEngine.UI.Slider)Wiring.Get(settings, "_soundSlider")).value);
         Assert.Equal(0.5f, ((UnityEngine.UI.Slider)Wiring.Get(settings, "_musicSlider")).value);
+        // A click sound, and the profile's music once faded in.
+        Play.Do("wait 2", "click SettingsButton.OnClick", "click TopPanel.OnAvatarClick", "wait 3");
+        AudioSource[] sources = Object.FindObjectOfType<AudioManager>().GetComponents<AudioSource>();
+        Assert.Equal(0.25f, sources[0].volume);
+        Assert.Equal(0.5f, sources[1].volume);
+        // Back and in again at once: the stop's fade does not end the reopened profile's music.
+        Play.Do("click ScrProfile.OnBackButtonClick", "click TopPanel.OnAvatarClick", "wait 3");
+        Assert.True(sources[1].isPlaying);
     }
 
     [Fact]
