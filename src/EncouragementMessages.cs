@@ -29,6 +29,7 @@ public class EncouragementMessages : MonoBehaviour
         _messageImage.overrideSprite = _messages.Find(x => x.Type == type).Sprite;
         _messageImage.SetNativeSize();
         _messageImage.enabled = true;
+        StopAllCoroutines();
         StartCoroutine(PlayCoroutine(overTime));
     }
 

@@ -83,6 +83,7 @@ public class ParticlesPlayer : MonoBehaviour
 		 StopAllCoroutines();
 		EnableFx();
 		ParticleSystem particles = getParticlesByType(fx);
+		particles.gameObject.SetActive(true);
 		particles.Emit(count);
 	}
 
@@ -118,6 +119,7 @@ public class ParticlesPlayer : MonoBehaviour
 		var main = particles.main;
 		// The loop flag persists until StopEmission resets it.
 		main.loop = true;
+		particles.gameObject.SetActive(true);
 		particles.Play();
 	}
 	
