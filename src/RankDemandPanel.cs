@@ -45,7 +45,7 @@ public class RankDemandPanel : MonoBehaviour {
         {
             Color c = new Color(_btnColor.r, _btnColor.g, _btnColor.b, a);
             Btn.image.color = c;
-            Text.color = c;
+            Text.color = new Color(_textColor.r, _textColor.g, _textColor.b, a);
         }
 
         public void Reset()

@@ -151,6 +151,7 @@ public class ScrWinner : MonoBehaviour
     {
         SetWinnerBoard(scoreboardItems);
         _animator.SetTrigger("Show");
+        yield return null;
         // Waits for the Show animation to finish before the win or lose effects. The scoreboard
         // must not be empty, since index 0 is read.
         yield return new WaitForSeconds(_animator.GetCurrentAnimatorStateInfo(0).length);
@@ -171,6 +172,7 @@ public class ScrWinner : MonoBehaviour
     }
 
     Dictionary<Image, Material> tmpDict;
+    Material _grayscale;
     IEnumerator TurnOnGrayscale(float overTime)
     {
         // Originals saved on an earlier run are dropped here, so TurnOffGrayscale can only restore
@@ -181,7 +183,9 @@ public class ScrWinner : MonoBehaviour
         }
         tmpDict = new Dictionary<Image, Material>();
 
-        Material grayscale = new Material(_grayShader);
+        if (_grayscale == null)
+            _grayscale = new Material(_grayShader);
+        Material grayscale = _grayscale;
         foreach (var item in GetComponentsInChildren<Image>()) {
             tmpDict.Add(item, item.material);
             // Only images that are not raycast targets are grayed, so buttons keep their look.
@@ -252,6 +256,8 @@ public class ScrWinner : MonoBehaviour
         {
             GameObject.Destroy(avatar.gameObject);
         }
+        _winnerPlatformTr.gameObject.SetActive(false);
+        _winAnimationController.gameObject.SetActive(false);
 
         _canvasGroup.alpha = 0;
         _canvasGroup.interactable = false;

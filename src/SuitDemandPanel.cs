@@ -22,8 +22,8 @@ public class SuitDemandPanel : MonoBehaviour {
             this.Suit = suit;
             Btn = btn;
             _btnColor = btn.image.color;
-            _imgColor = Btn.GetComponentInChildren<Image>().color;
             SuitImage = Btn.transform.GetChild(0).GetComponentInChildren<Image>();
+            _imgColor = SuitImage.color;
             SuitImage.sprite = sprite;
         }
 
@@ -41,7 +41,7 @@ public class SuitDemandPanel : MonoBehaviour {
         {
             Color c = new Color(_btnColor.r, _btnColor.g, _btnColor.b, a);
             Btn.image.color = c;
-            SuitImage.color = c;
+            SuitImage.color = new Color(_imgColor.r, _imgColor.g, _imgColor.b, a);
         }
 
         public void Reset()
