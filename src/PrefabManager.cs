@@ -357,6 +357,7 @@ public class
                     Texture2D fillImg = ClearTexture(newImg.width, newImg.height);
                     fillImg.SetPixels(toX, toY, fillW, fillH, snip);
                     snipLayerColors[i] = fillImg.GetPixels();
+                    Destroy(fillImg);
                 }
             }
 
@@ -410,7 +411,9 @@ public class
         float desta = (1 - srca) * dest.a;
         Color desr = dest * desta;
         Color scra = scr * srca;
-        return desr + scra;
+        Color result = (desr + scra) / (srca + desta);
+        result.a = srca + desta;
+        return result;
     }
 
     private static Color ApplyColorToPixel(Color pixel, Color applyColor)
