@@ -37,6 +37,16 @@ public class MainMenu : UIMenuManager
         }
     }
 
+    /// <summary>
+    /// Unseen costume and deck rewards, wrapped for the same reason.
+    /// </summary>
+    [System.Serializable]
+    public class RewardCollection
+    {
+        public List<CostumePreset> costumes = new List<CostumePreset>();
+        public List<DeckPreset> decks = new List<DeckPreset>();
+    }
+
     public class TitleNewsBody
     {
         public string key;
@@ -66,16 +76,14 @@ public class MainMenu : UIMenuManager
             {
                 List<CostumePreset> costumePresets = GameManager.CurrGame.Reward;
                 // Merges earlier unseen rewards so several wins add up before they are shown.
-                // JsonUtility cannot read a top-level list, so the stored list may come back
-                // empty.
                 if (PlayerPrefs.HasKey("NEW_COSTUMES"))
                     costumePresets =
                     costumePresets.Concat(
-                        (JsonUtility.FromJson<List<CostumePreset>>(PlayerPrefs.GetString("NEW_COSTUMES"))))
+                        (JsonUtility.FromJson<RewardCollection>(PlayerPrefs.GetString("NEW_COSTUMES")).costumes))
                         .ToList();
 
                 PlayerPrefs.SetString("NEW_COSTUMES",
-                    JsonUtility.ToJson(costumePresets));
+                    JsonUtility.ToJson(new RewardCollection { costumes = costumePresets }));
             }
 
             var deckPresets = GameManager.CurrGame.DeckPresetReward;
@@ -86,11 +94,11 @@ public class MainMenu : UIMenuManager
                 if (PlayerPrefs.HasKey("NEW_DECK_PROGRESS"))
                     deckPresets =
                     deckPresets.Concat(
-                        (JsonUtility.FromJson<List<DeckPreset>>(PlayerPrefs.GetString("NEW_DECK_PROGRESS"))))
+                        (JsonUtility.FromJson<RewardCollection>(PlayerPrefs.GetString("NEW_DECK_PROGRESS")).decks))
                         .ToList();
 
                 PlayerPrefs.SetString("NEW_DECK_PROGRESS",
-                    JsonUtility.ToJson(deckPresets));
+                    JsonUtility.ToJson(new RewardCollection { decks = deckPresets }));
             }
 
 
@@ -158,7 +166,7 @@ public class MainMenu : UIMenuManager
 
     private void OnGetTitleNewsSuccess(GetTitleNewsResult result)
     {
-        Debug.Log("NEWS" + result.News.Count);
+        Debug.Log("NEWS" + result.News?.Count);
         if (result.News != null && result.News.Count > 0)
         {
             StartCoroutine(ShowNewsCoroutine(result.News));

@@ -34,6 +34,25 @@ public class CampaignTests
     }
 
     [Fact]
+    public void DeckRewardsOfTwoWonStagesBothWaitForTheCardsTab()
+    {
+        Play.StartAtMenu();
+        Play.Do("click ScrMain.OnCampaign", "wait 3");
+        Play.SeedMatch(2);
+        Play.Do("click StageButton#0.OnClick", "wait 6");
+        Assert.Equal(GameResult.Won, Play.PlayMatchToEnd());
+        Play.Do("click ScrWinner.OnHomeClick", "wait 8", "click LevelUpPopup.Hide", "wait 3");
+        Assert.Contains("GrantPopup/Body: You have unlocked a new deck!", Play.Screen());
+        Play.Do("click GrantPopup._exitButton", "wait 3");
+
+        Play.SeedMatch(2);
+        Play.Do("click StageButton#1.OnClick", "wait 6");
+        Assert.Equal(GameResult.Won, Play.PlayMatchToEnd());
+        Play.Do("click ScrWinner.OnHomeClick", "wait 8");
+        Assert.Matches("\"decks\":\\[\\d+,\\d+\\]", PlayerPrefs.GetString("NEW_DECK_PROGRESS"));
+    }
+
+    [Fact]
     public void ALostStageOffersTheLifeSaverThenKeepsTheStageAndTakesALife()
     {
         Play.StartAtMenu();

@@ -1,5 +1,7 @@
-// Stand-in for Unity's engine API (UnityEngine.JsonUtility): public and [SerializeField] fields, handed on to Newtonsoft.Json.
+// Stand-in for Unity's engine API (UnityEngine.JsonUtility): public and [SerializeField] fields, handed on to Newtonsoft.Json;
+// like Unity, a top-level list is written as "{}" and read back empty.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using Newtonsoft.Json;
@@ -47,7 +49,7 @@ namespace UnityEngine
 
         public static string ToJson(object obj, bool prettyPrint)
         {
-            return obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, _settings);
+            return obj == null ? "" : obj is IList ? "{}" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, _settings);
         }
 
         public static T FromJson<T>(string json)
@@ -57,7 +59,7 @@ namespace UnityEngine
 
         public static object FromJson(string json, Type type)
         {
-            return string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject(json, type, _settings);
+            return string.IsNullOrEmpty(json) ? null : typeof(IList).IsAssignableFrom(type) ? Activator.CreateInstance(type) : JsonConvert.DeserializeObject(json, type, _settings);
         }
     }
 }
