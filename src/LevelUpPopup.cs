@@ -79,15 +79,16 @@ public class LevelUpPopup : Popup
         Avatar.SetupAvatar(ProfileManager.GetCurrentProfile().Avatar);
 
         int expToCurrLv = ProfileManager.ConvertLvToExp(startLv);
-        // If no level is crossed, the bar spans the current level. Otherwise it spans from the
-        // start level to the destination level's threshold, so end can exceed 1.
-        int expToNextLv = (startLv == destinationLv) ? ProfileManager.ConvertLvToExp(destinationLv + 1) : ProfileManager.ConvertLvToExp(destinationLv);
+        // The bar spans one level: start is the fraction of the start level, end the number of
+        // levels crossed plus the fraction of the destination level.
+        int expToNextLv = ProfileManager.ConvertLvToExp(startLv + 1);
         int expDiff = expToNextLv - expToCurrLv;
+        int expToDestinationLv = ProfileManager.ConvertLvToExp(destinationLv);
 
-        // start and end are fractions of expDiff. The integer part of end is the number of
-        // level-ups to animate. For example, end = 2.4 means two full fills, then 0.4.
+        // The integer part of end is the number of level-ups to animate. For example, end = 2.4
+        // means two full fills, then 0.4.
         float start = (float)(currentXp - expToCurrLv) / (float)expDiff;
-        float end = (float)(nextXp - expToCurrLv) / (float)expDiff;
+        float end = destinationLv - startLv + (float)(nextXp - expToDestinationLv) / (float)(ProfileManager.ConvertLvToExp(destinationLv + 1) - expToDestinationLv);
 
         _levelBar.fillAmount = start;
 

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using PlayFab;
+using PlayFab.ClientModels;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +41,31 @@ public class QuickGameTests
         Assert.Contains("PopUpManager/GrantPopup/Body: + 30", Play.Screen());
         Play.Do("click GrantPopup.ShowNextPopup", "wait 3");
         Assert.Contains("TopPanel/Silver/SilverCoins: 530", Play.Screen());
+    }
+
+    [Fact]
+    public void WinsInARowThatCrossTwoLevelsEndTheLevelUpPopupOnTheLastLevel()
+    {
+        // A point short of level 2; three wins played again from the winner board add 90.
+        string path = Play.StartAtMenu();
+        var exp = new StatisticUpdate { StatisticName = "EXP", Value = ProfileManager.ConvertLvToExp(1) - 1 };
+        PlayFabClientAPI.UpdatePlayerStatistics(new UpdatePlayerStatisticsRequest { Statistics = new List<StatisticUpdate> { exp } }, r => { }, e => { });
+        Play.Do("wait 1");
+        Play.StartAtMenu(path);
+        Play.SeedMatch(2);
+        Play.Do("click ScrMain.OnSkirmish", "wait 10");
+        Assert.Equal(GameResult.Won, Play.PlayMatchToEnd());
+        foreach (int seed in new[] { 3, 3 })
+        {
+            Play.SeedMatch(seed);
+            Play.Do("click ScrWinner.OnRestartClick", "wait 10");
+            Assert.Equal(GameResult.Won, Play.PlayMatchToEnd());
+        }
+
+        Play.Do("click ScrWinner.OnHomeClick", "wait 10");
+        string screen = Play.Screen();
+        Assert.Contains("LevelUpPopup/Title: Level 3", screen);
+        Assert.Contains("LevelUpPopup/Body: Experience: | " + ProfileManager.GetCurrentProfile().Exp + "/" + ProfileManager.ConvertLvToExp(3), screen);
     }
 
     [Fact]
