@@ -81,6 +81,7 @@ public class QuestPanel : MonoBehaviour
 
         // Glows only on exact equality, while the button also unlocks when progress exceeds cap.
         var check = quest.currProgress == quest.cap;
+        _glowFx.gameObject.SetActive(true);
 
         if (check)
         {
@@ -93,8 +94,8 @@ public class QuestPanel : MonoBehaviour
 
         var button = GetComponent<Button>();
         button.interactable = quest.currProgress >= quest.cap;
-        // Listeners are added on every Init and never removed, so re-initializing a panel makes
-        // one click fire the callback several times.
+        // The listener of an earlier Init is removed, so one click fires the callback once.
+        button.onClick.RemoveAllListeners();
         button.onClick.AddListener(() => {
             callback(this);
         });
@@ -130,9 +131,8 @@ public class QuestPanel : MonoBehaviour
         {
             _title.text = UIStrings.NEW_QUEST_IN.ToUpper() + " " + ts.ToCustomString();
             yield return new WaitForSeconds(1f);
-            // Days are ignored; a span of one day and zero hours ends the countdown at once. A
-            // negative span also ends it after one second.
-            if (ts.Hours <= 0 && ts.Minutes <= 0 && ts.Seconds <= 0)
+            // Ends at zero; a negative span also ends it after one second.
+            if (ts.Days <= 0 && ts.Hours <= 0 && ts.Minutes <= 0 && ts.Seconds <= 0)
             {
                 if (_callback != null)
                 {

@@ -46,6 +46,19 @@ public class QuestsTests
     }
 
     [Fact]
+    public void ANewQuestCountdownOfMoreThanADayGoesOnPastTheDay()
+    {
+        Play.StartAtMenu();
+        SetQuestProgress();
+        Play.Do("click TopPanel.OnQuestsClick", "wait 1", "click QuestPanel#0.onClick", "wait 1", "click ScrQuests.OnBack", "wait 1");
+        // As the title answers a recharge a day and two seconds away.
+        ProfileManager.GetCurrentProfile().Currencies[CurrencyType.QuestsCap].RechargeTime = Loader.Instance.GetCurrentDateTime().AddDays(1).AddSeconds(2);
+        Play.Do("click TopPanel.OnQuestsClick", "wait 5");
+        Assert.Contains("_title: NEW CHALLENGE IN 23:59:5", Play.Screen());
+        Assert.DoesNotContain("@AddQuest", Play.Log);
+    }
+
+    [Fact]
     public void AWinAfterALostStreakStartsTheStreakQuestOver()
     {
         // 2/3 on a streak of 0, as after two wins and a loss.

@@ -36,6 +36,11 @@ namespace UnityEngine.Events
             _listeners.Remove(listener);
         }
 
+        public void RemoveAllListeners()
+        {
+            _listeners.Clear();
+        }
+
         protected Delegate[] Snapshot()
         {
             return _listeners.ToArray();
