@@ -122,9 +122,10 @@ public class GrantPopup : Popup
         }
 
         _animator.enabled = true;
-        // Stops an avatar sequence that is still running, so it cannot enable the exit button for
-        // a later reward.
+        // Stops an avatar sequence or a deck reward's delay that is still running, so it cannot
+        // enable the exit button for a later reward.
         StopAllCoroutines();
+        CancelInvoke(nameof(EnableExitButton));
         if (_grantsQueue.Count > 0)
         {
             Debug.Log("AvatarQueque");
@@ -141,8 +142,6 @@ public class GrantPopup : Popup
             DeckPreset deckPreset = _deckPresetQueue.Dequeue();
             _cardUnlockedController.Show(deckPreset);
 
-            // Deck rewards use Invoke rather than a coroutine, so StopAllCoroutines does not
-            // cancel this.
             Invoke(nameof(EnableExitButton), 1.5f);
         }
         else if (_currencyQueue.Count > 0)

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Rating popup: three or more stars opens the Play Store page, fewer offers a support email;
+/// Rating popup: four or more stars opens the Play Store page, fewer offers a support email;
 /// Accept stays disabled until a star is picked.
 /// </summary>
 public class RateAppPopup : Popup {

@@ -167,7 +167,7 @@ public class ScrMain : Scr {
     private IEnumerator _rechargeCoroutine;
 
     /// <summary>
-    /// Ticks once a second; when hours, minutes and seconds all reach zero it refreshes the
+    /// Ticks once a second; when days, hours, minutes and seconds all reach zero it refreshes the
     /// inventory from the server and ends.
     /// </summary>
     IEnumerator StartTimer(System.TimeSpan ts){
@@ -182,7 +182,7 @@ public class ScrMain : Scr {
 
             // A span already negative on entry also satisfies this check after the first tick, so
             // a past recharge time triggers a refresh one second in.
-            if (ts.Hours <= 0 && ts.Minutes <= 0 && ts.Seconds <= 0) {
+            if (ts.Days <= 0 && ts.Hours <= 0 && ts.Minutes <= 0 && ts.Seconds <= 0) {
                 
                 Loader.ShowLoadingIndicator();
                 yield return new WaitForSeconds(1);

@@ -42,8 +42,9 @@ public class TopPanel : Singleton<TopPanel> {
     }
     /// <summary>
     /// Animates only a gain. The old balance is read back from the label, so a label showing
-    /// "9999..." or other non-numeric text parses as 0 and the whole balance counts as the gain. A
-    /// loss or no change just rewrites the label.
+    /// "9999..." or other non-numeric text for a changed balance parses as 0 and the whole balance
+    /// counts as the gain. A loss just rewrites the label, and a balance the label already shows
+    /// changes nothing.
     /// </summary>
     public void RefreshCoinsText(CurrencyType type, Vector2 source = default) {
 
@@ -52,7 +53,7 @@ public class TopPanel : Singleton<TopPanel> {
 
         switch (type) {
             case CurrencyType.Gold:
-                if (ProfileManager.GetCurrentProfile().GoldCoins.ToString() != this.GoldCoinsText.text) {
+                if (GetCoinsText(ProfileManager.GetCurrentProfile().GoldCoins) != this.GoldCoinsText.text) {
                     int.TryParse(this.GoldCoinsText.text, out currentCoins);
                     // Example: profile holds 150 gold and the label shows "120", so delta is 30
                     // and 30 coins fly from source to the label.
@@ -67,7 +68,7 @@ public class TopPanel : Singleton<TopPanel> {
                 }
                 break;
             case CurrencyType.Silver:
-                if (ProfileManager.GetCurrentProfile().SilverCoins.ToString() != this.SilverCoinsText.text) {
+                if (GetCoinsText(ProfileManager.GetCurrentProfile().SilverCoins) != this.SilverCoinsText.text) {
                     int.TryParse(this.SilverCoinsText.text, out currentCoins);
                     delta = (int)ProfileManager.GetCurrentProfile().SilverCoins - currentCoins;
                     if (delta > 0) {
@@ -137,11 +138,15 @@ public class TopPanel : Singleton<TopPanel> {
             return;
         }
         _miniBtnShown = true;
-        // Only the show coroutine is stopped here. A running hide coroutine keeps going and can
-        // still deactivate the button after this show.
+        // A running hide coroutine is stopped too, so it cannot deactivate the button after this
+        // show.
         if (_showCoroutine != null)
         {
             StopCoroutine(_showCoroutine);
+        }
+        if (_hideCoroutine != null)
+        {
+            StopCoroutine(_hideCoroutine);
         }
         AvatarMiniButton.SetActive(true);
         AvatarMiniButton.GetComponentInChildren<TextMeshProUGUI>().text = ProfileManager.GetCurrentProfile().GetPlayerName();
@@ -170,7 +175,7 @@ public class TopPanel : Singleton<TopPanel> {
     /// </summary>
     private IEnumerator ShowAvatarMiniButtonCoroutine() {
         AvatarMiniButton.GetComponent<Animator>().SetTrigger("Show");
-        yield return new WaitForSeconds(AvatarMiniButton.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0).Length);
+        yield return new WaitForSeconds(AvatarMiniButton.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length);
         AvatarMiniButton.GetComponent<Button>().interactable = true;
     }
     private bool _miniBtnShown = false;
@@ -197,7 +202,7 @@ public class TopPanel : Singleton<TopPanel> {
     /// </summary>
     private IEnumerator HideAvatarMiniButtonCoroutine() {
         AvatarMiniButton.GetComponent<Animator>().SetTrigger("Hide");
-        yield return new WaitForSeconds(AvatarMiniButton.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0).Length);
+        yield return new WaitForSeconds(AvatarMiniButton.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length);
         AvatarMiniButton.SetActive(false);
     }
 

@@ -552,6 +552,11 @@ namespace UnityEngine
             _invokes.Add(new InvokeEntry { Owner = owner, Method = method, At = Time.GameTime + time });
         }
 
+        internal static void CancelInvokes(MonoBehaviour owner, string method)
+        {
+            _invokes.RemoveAll(i => i.Owner == owner && i.Method == method);
+        }
+
         private static void RunInvokes()
         {
             foreach (InvokeEntry entry in _invokes.OrderBy(i => i.At).ToArray())

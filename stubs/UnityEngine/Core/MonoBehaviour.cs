@@ -32,6 +32,11 @@ namespace UnityEngine
             EngineHost.AddInvoke(this, methodName, time);
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            EngineHost.CancelInvokes(this, methodName);
+        }
+
         public static void print(object message)
         {
             Debug.Log(message);
