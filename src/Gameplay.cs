@@ -943,8 +943,8 @@ public class Gameplay : Photon.PunBehaviour
 			if (suit != Suit.ALL)
 			{
 				// A computer demand of Suit.ALL means no demand, so the effect is dropped. The
-				// demand lasts one turn per player.
-				_currentFunctions[_currentFunctions.FindIndex(x => x.FunctionType == FunctionType.DemandSuit)] = new DemandSuit(suit, PlayerManager.HowManyPlayers()) as CardFunction;
+				// demand lasts one turn per active player.
+				_currentFunctions[_currentFunctions.FindIndex(x => x.FunctionType == FunctionType.DemandSuit)] = new DemandSuit(suit, PlayerManager.HowManyActivePlayers()) as CardFunction;
 				UIManager.Instance.photonView.RPC("RpcSetDemandSuitIcon", PhotonTargets.AllViaServer, suit);
 			}
 			else
@@ -1124,7 +1124,7 @@ public class Gameplay : Photon.PunBehaviour
 		_waitForAnimation = false;
 	}
 
-	private IEnumerator AddCardToPlayerCoroutine(byte id, Card card, float animTime, bool playSound = true)
+	private IEnumerator AddCardToPlayerCoroutine(byte id, Card card, float animTime, bool playSound = true, bool wait = true)
 	{
         if(playSound)
         {
@@ -1134,7 +1134,8 @@ public class Gameplay : Photon.PunBehaviour
 		PlayerManager.GetPlayerById(id).AddCard(card);
 		UIManager.Instance.photonView.RPC("RpcUIAddCardToPlayer", PhotonTargets.AllViaServer, id, card.Rank, card.Suit, animTime);
         UIManager.Instance.photonView.RPC("RpcUIRefreshCardsCount", PhotonTargets.AllViaServer, id, PlayerManager.GetPlayerById(id).CardsInHand.Count);
-        yield return WaitForAnimation(animTime);
+        if (wait)
+            yield return WaitForAnimation(animTime);
 	}
 
 	private IEnumerator AddCardsToPlayerCoroutine(byte id, List<Card> cardsToAdd, float animTime, float waitTime = 0.25f)
@@ -1149,9 +1150,10 @@ public class Gameplay : Photon.PunBehaviour
 				}
 			}
 			// Cards move on their own coroutines, started waitTime apart, so animations overlap.
-			// The final wait covers the last card's move. Skipping sets both times to zero, and
+			// The final wait covers the last card's move. Only this loop's waits pause the turn
+			// clock, since the cards' moves overlap them. Skipping sets both times to zero, and
 			// the sound is muted.
-			StartCoroutine(AddCardToPlayerCoroutine(PlayerManager.GetPlayerById(id).Object.Id, cardsToAdd[i], animTime, animTime > 0.0f));
+			StartCoroutine(AddCardToPlayerCoroutine(PlayerManager.GetPlayerById(id).Object.Id, cardsToAdd[i], animTime, animTime > 0.0f, false));
 			
 			yield return WaitForAnimation(waitTime);
 		}
@@ -1342,7 +1344,7 @@ public class Gameplay : Photon.PunBehaviour
                 PlayerManager.PlayerEnd(lastPlayers[i].Object.Id);
             }
         }
-        _statistics.EndTime = Time.timeSinceLevelLoad;
+        _statistics.EndTime = Time.realtimeSinceStartup;
         _statistics.GameTime = _statistics.EndTime - _statistics.StartTime;
         _statistics.Rounds = _currRound;
 

@@ -9,7 +9,8 @@ public class QuickGameTests
     public void AQuickGameAgainstThreeCpusPlaysToItsResultAndBackToTheMenu()
     {
         Play.StartAtMenu();
-        Play.SeedMatch(4);
+        Play.Do("wait 60");
+        Play.SeedMatch(7);
         Play.Do("click ScrMain.OnSkirmish", "wait 10");
         string table = Play.Screen();
         Assert.Contains("scene: Game", table);
@@ -19,6 +20,9 @@ public class QuickGameTests
         Assert.Contains("DiscardPile/", table);
 
         Assert.Equal(GameResult.Won, Play.PlayMatchToEnd());
+        // The match time runs from the first turn to the end, however long the menu was open before.
+        float gameTime = float.Parse(Regex.Match(Play.Log, "GameTime: (\\S+),").Groups[1].Value);
+        Assert.InRange(gameTime, Time.timeSinceLevelLoad - 15f, Time.timeSinceLevelLoad);
         string board = Play.Screen();
         Assert.Matches("Nick: 1\\s+Player", board);
         Assert.Equal(4, Regex.Matches(board, "ScoreBoardRow\\(Clone\\)/Nick").Count);
