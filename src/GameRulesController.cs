@@ -168,7 +168,7 @@ public class GameRulesController
             }
 
             // Sets LifeTime of DemandRank and DemandSuit card functions
-            if (_currGameRules._rulesType != RulesType.CrazyEights && rank != Rank.EIGHT)
+            if (_currGameRules._rulesType != RulesType.CrazyEights || rank != Rank.EIGHT)
             {
                 if (functions.Any(x => x.FunctionType == FunctionType.DemandRank || x.FunctionType == FunctionType.DemandSuit))
                 {

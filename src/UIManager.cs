@@ -100,10 +100,10 @@ public class UIManager : Photon.PunBehaviour
         var playerSlot = GetPlayerSlotById(_localPlayer.Id);
         var handLayout = (RadialLayout) playerSlot.PlayerHandLayout;
 
-        // The offset step shrinks as this object gets more children, spanning maxfOffsetAngle down
-        // to minfOffsetAngle over 51 steps; at 51 children it equals minfOffsetAngle.
+        // The offset step shrinks as the hand gets more cards, spanning maxfOffsetAngle down
+        // to minfOffsetAngle over 51 steps; at 51 cards it equals minfOffsetAngle.
         var offset = handLayout.maxfOffsetAngle -
-                     transform.childCount * ((handLayout.maxfOffsetAngle - handLayout.minfOffsetAngle) / 51f);
+                     handLayout.transform.childCount * ((handLayout.maxfOffsetAngle - handLayout.minfOffsetAngle) / 51f);
         var multipliedOffset = offset * playerSlot.GetCardsCount();
         // Shifts the 0..1 slider value to -0.5..0.5 so the middle of the slider leaves the hand at
         // StartAngle; at 0.5 the angle is unchanged.
