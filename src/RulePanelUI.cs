@@ -45,24 +45,24 @@ public class RulePanelUI : MonoBehaviour
         _text.text = body;
         foreach (var card in cards)
         {
-            CardObject  o = PrefabManager.GetCardObject(null);
-            o.Init(card.Rank, card.Suit, DeckPreset.Default, CardObject.CardSide.Front, 1f);
-            o.transform.SetParent(_cardsLayout.transform,false);
+            CardObject  cardObject = PrefabManager.GetCardObject(null);
+            cardObject.Init(card.Rank, card.Suit, DeckPreset.Default, CardObject.CardSide.Front, 1f);
+            cardObject.transform.SetParent(_cardsLayout.transform,false);
             // A count badge is added only on the Draw panel, and only for cards that have a Draw
             // function.
             if (type == FunctionType.Draw)
             {
                 if (GameRulesController.GetCardFunctions(card.Rank, card.Suit).Any(x => x.FunctionType == FunctionType.Draw))
                 {
-                    GameObject o1 = Instantiate(_countPrefab, o.transform);
+                    GameObject countBadge = Instantiate(_countPrefab, cardObject.transform);
                     // Shows how many cards are drawn, such as +2; the badge is placed below the
                     // card at y -190.
-                    o1.GetComponentInChildren<TextMeshProUGUI>().text = "+" + ((Draw)(GameRulesController.GetCardFunctions(card.Rank, card.Suit).Find(x => x.FunctionType == FunctionType.Draw))).HowManyCards;
-                    o1.transform.localPosition = new Vector2(o1.transform.localPosition.x, -190);
+                    countBadge.GetComponentInChildren<TextMeshProUGUI>().text = "+" + ((Draw)(GameRulesController.GetCardFunctions(card.Rank, card.Suit).Find(x => x.FunctionType == FunctionType.Draw))).HowManyCards;
+                    countBadge.transform.localPosition = new Vector2(countBadge.transform.localPosition.x, -190);
                 }
 
             }
-            o.Container.Rotate(new Vector3(0f, 0f, 5f));
+            cardObject.Container.Rotate(new Vector3(0f, 0f, 5f));
         }
         _topPanel.color = color;
     }
