@@ -193,14 +193,14 @@ public class ScrQuests : Scr
 	/// Only positive currency amounts go into the popup. With nothing granted, the loading
 	/// indicator is hidden here instead.
 	/// </summary>
-	private void OnClaimRewardGetPlayerInfoSuccess(int sc, int gc)
+	private void OnClaimRewardGetPlayerInfoSuccess(int silverCoins, int goldCoins)
 	{
 		RefreshQuestsReward();
 		
 		var coins = new Dictionary<CurrencyType, int>();
-		Debug.Log(sc + ":: " + gc);
-		if(sc > 0) coins.Add(CurrencyType.Silver, sc);
-		if(gc > 0) coins.Add(CurrencyType.Gold, gc);
+		Debug.Log(silverCoins + ":: " + goldCoins);
+		if(silverCoins > 0) coins.Add(CurrencyType.Silver, silverCoins);
+		if(goldCoins > 0) coins.Add(CurrencyType.Gold, goldCoins);
 
 		if(coins.Count > 0)
 		{
@@ -241,18 +241,18 @@ public class ScrQuests : Scr
 	private void OnRewardClaimSuccess(ExecuteCloudScriptResult result)
 	{
 		// FunctionResult is expected to be a JsonObject holding "sc" and "gc". If either key is
-		// absent, o or o2 stays null and ToString throws.
+		// absent, silverValue or goldValue stays null and ToString throws.
 		var resultObject = (PlayFab.Json.JsonObject)result.FunctionResult;
 
-		object o;
-		resultObject.TryGetValue("sc", out o);
-		object o2;
-		resultObject.TryGetValue("gc", out o2);
+		object silverValue;
+		resultObject.TryGetValue("sc", out silverValue);
+		object goldValue;
+		resultObject.TryGetValue("gc", out goldValue);
 
-		int silverCoins = int.Parse(o.ToString());
-		int goldCoins = int.Parse(o2.ToString());
+		int silverCoins = int.Parse(silverValue.ToString());
+		int goldCoins = int.Parse(goldValue.ToString());
 		
-		Debug.Log(o + " " + o.ToString() + "  " + o.GetType());
+		Debug.Log(silverValue + " " + silverValue.ToString() + "  " + silverValue.GetType());
 		
 		Singleton<PlayFabManager>.Instance.GetPlayerInfo(()=>OnClaimRewardGetPlayerInfoSuccess(silverCoins, goldCoins));
 	}
