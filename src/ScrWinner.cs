@@ -71,8 +71,8 @@ public class ScrWinner : MonoBehaviour
             GameObject tmpRow = Instantiate(ScoreBoardRow, RowsLayout.transform);
             // The row highlight is shown only for the local player.
             tmpRow.GetComponent<Image>().enabled = scoreboard[i].Local;
-            TextMeshProUGUI[] g_fields = tmpRow.GetComponentsInChildren<TextMeshProUGUI>();
-            foreach (var item in g_fields)
+            TextMeshProUGUI[] rowTexts = tmpRow.GetComponentsInChildren<TextMeshProUGUI>();
+            foreach (var item in rowTexts)
             {
                 // The field named "Nick" gets the rank and name; every other text field gets the
                 // score with a sprite.
@@ -171,23 +171,23 @@ public class ScrWinner : MonoBehaviour
         _canvasGroup.interactable = true;
     }
 
-    Dictionary<Image, Material> tmpDict;
+    Dictionary<Image, Material> _originalMaterials;
     Material _grayscale;
     IEnumerator TurnOnGrayscale(float overTime)
     {
         // Originals saved on an earlier run are dropped here, so TurnOffGrayscale can only restore
         // the most recent run.
-        if (tmpDict != null && tmpDict.Count > 0)
+        if (_originalMaterials != null && _originalMaterials.Count > 0)
         {
-            tmpDict.Clear();
+            _originalMaterials.Clear();
         }
-        tmpDict = new Dictionary<Image, Material>();
+        _originalMaterials = new Dictionary<Image, Material>();
 
         if (_grayscale == null)
             _grayscale = new Material(_grayShader);
         Material grayscale = _grayscale;
         foreach (var item in GetComponentsInChildren<Image>()) {
-            tmpDict.Add(item, item.material);
+            _originalMaterials.Add(item, item.material);
             // Only images that are not raycast targets are grayed, so buttons keep their look.
             if(!item.raycastTarget) {
                 item.material = grayscale;
@@ -206,11 +206,11 @@ public class ScrWinner : MonoBehaviour
 
     void TurnOffGrayscale()
     {
-        if (tmpDict != null)
+        if (_originalMaterials != null)
         {
-            foreach (var item in tmpDict.Keys)
+            foreach (var item in _originalMaterials.Keys)
             {
-                item.material = tmpDict[item];
+                item.material = _originalMaterials[item];
             }
         }
     }
@@ -246,13 +246,13 @@ public class ScrWinner : MonoBehaviour
                 Destroy(child.gameObject);
             }
         }
-        AvatarController[] avatarControllers = _winnerTr.GetComponentsInChildren<AvatarController>();
-        foreach (AvatarController avatar in avatarControllers)
+        AvatarController[] winnerAvatars = _winnerTr.GetComponentsInChildren<AvatarController>();
+        foreach (AvatarController avatar in winnerAvatars)
         {
             GameObject.Destroy(avatar.gameObject);
         }
-        AvatarController[] avatar2Controllers =_looserTr.GetComponentsInChildren<AvatarController>();
-        foreach (AvatarController avatar in avatar2Controllers)
+        AvatarController[] loserAvatars =_looserTr.GetComponentsInChildren<AvatarController>();
+        foreach (AvatarController avatar in loserAvatars)
         {
             GameObject.Destroy(avatar.gameObject);
         }
