@@ -28,9 +28,9 @@ public class ScrTop50 : ScrTab  {
 
     protected override void ShowCallback() {
         base.ShowCallback();
-        Toggle editActive = _toggleGroup.GetComponentInChildren<Toggle>(true);
-        editActive.isOn = true;
-        _toggleGroup.NotifyToggleOn(editActive);
+        Toggle firstToggle = _toggleGroup.GetComponentInChildren<Toggle>(true);
+        firstToggle.isOn = true;
+        _toggleGroup.NotifyToggleOn(firstToggle);
     }
     public void OnClickTop50(bool enabled) {
         _currStatType = StatType.TOP_50;
@@ -69,12 +69,10 @@ public class ScrTop50 : ScrTab  {
             // Stops the previous countdown so two timers never write to TimeLeftPanel at once.
             StopAllCoroutines();
             // The cast is safe because resetTime was checked for null just above.
-            TimeSpan? v = resetTime - Loader.Instance.GetCurrentDateTime();
-            TimeSpan time = (TimeSpan)v;
-            StartCoroutine(StartTimer(time));
-            TimeSpan? q1 = resetTime - Loader.Instance.GetCurrentDateTime();
-            TimeSpan qTime = (TimeSpan)q1;
-            Debug.Log(qTime);
+            TimeSpan timeLeft = (TimeSpan)(resetTime - Loader.Instance.GetCurrentDateTime());
+            StartCoroutine(StartTimer(timeLeft));
+            TimeSpan loggedTimeLeft = (TimeSpan)(resetTime - Loader.Instance.GetCurrentDateTime());
+            Debug.Log(loggedTimeLeft);
         }
 
 
@@ -86,17 +84,17 @@ public class ScrTop50 : ScrTab  {
 
         for (int i = 0; i < leaderboardList.Count; i++)
         {
-            float val = leaderboardList[i].StatValue;
+            float statValue = leaderboardList[i].StatValue;
             // The bar length is relative to the first entry, so the first row is always 1.0. A
             // first StatValue of zero gives a division by zero here.
             float firstValue = leaderboardList[0].StatValue;
 
 
-            GameObject obj = Instantiate(LeaderBoardItemPrefab.gameObject,
+            GameObject itemObject = Instantiate(LeaderBoardItemPrefab.gameObject,
                 GetTabByType(_currentTab).Content.GetComponent<ScrollRect>().content);
-            _leaderBoardItems.Add(obj);
+            _leaderBoardItems.Add(itemObject);
 
-            LeaderboardItem item = obj.GetComponent<LeaderboardItem>();
+            LeaderboardItem item = itemObject.GetComponent<LeaderboardItem>();
             // Falls back to the PlayFab id when the profile has no display name.
             string playerName = string.IsNullOrEmpty(leaderboardList[i].Profile.DisplayName) ? leaderboardList[i].PlayFabId : leaderboardList[i].DisplayName;
             // Names over 9 characters are cut to 9 and given "...", e.g. "Alexandria" becomes
@@ -106,7 +104,7 @@ public class ScrTop50 : ScrTab  {
                 playerName = playerName.Remove(9);
                 playerName += "...";
             }
-            float progress = val / firstValue;
+            float progress = statValue / firstValue;
 
             bool isCurrPlayer = leaderboardList[i].DisplayName == ProfileManager.GetCurrentProfile().GetPlayerName();
             if (isCurrPlayer) {
@@ -116,17 +114,17 @@ public class ScrTop50 : ScrTab  {
 
             // The default color marks the current player versus the others; positions 0 to 2
             // override it below with podium colors.
-            Color colorr = (isCurrPlayer) ? (Color)new Color32(120, 165, 215, 255) : (Color)new Color32(205, 240, 85, 255);
-            PlayerAvatar tmpPlayerAvatar = new PlayerAvatar();
+            Color rowColor = (isCurrPlayer) ? (Color)new Color32(120, 165, 215, 255) : (Color)new Color32(205, 240, 85, 255);
+            PlayerAvatar playerAvatar = new PlayerAvatar();
             if (!string.IsNullOrEmpty(leaderboardList[i].Profile.AvatarUrl)) {
-                Dictionary<string, string> tmpAvatar = PlayFab.Json.JsonWrapper.DeserializeObject<Dictionary<string, string>>(leaderboardList[i].Profile.AvatarUrl);
+                Dictionary<string, string> avatarPresetNames = PlayFab.Json.JsonWrapper.DeserializeObject<Dictionary<string, string>>(leaderboardList[i].Profile.AvatarUrl);
                 // Only the first five CostumePart values are read from the avatar JSON. Unknown
                 // preset names fall back to Man00.
                 for (int j = 0; j < 5; j++) {
-                    if (tmpAvatar.ContainsKey(((CostumePart)j).ToString()))
+                    if (avatarPresetNames.ContainsKey(((CostumePart)j).ToString()))
                     {
-                        CostumePreset presetName = tmpAvatar[((CostumePart)j).ToString()].ToEnum(CostumePreset.Man00);
-                        tmpPlayerAvatar.SetPresetFor((CostumePart)j, presetName);
+                        CostumePreset preset = avatarPresetNames[((CostumePart)j).ToString()].ToEnum(CostumePreset.Man00);
+                        playerAvatar.SetPresetFor((CostumePart)j, preset);
                     }
                 }
             }
@@ -134,31 +132,31 @@ public class ScrTop50 : ScrTab  {
             switch (leaderboardList[i].Position)
             {
                 case 0:
-                    colorr = new Color32(250, 220, 0, 255);
+                    rowColor = new Color32(250, 220, 0, 255);
                     break;
                 case 1:
-                    colorr = new Color32(225, 225, 225, 255);
+                    rowColor = new Color32(225, 225, 225, 255);
                     break;
                 case 2:
-                    colorr = new Color32(225, 125, 0, 255);
+                    rowColor = new Color32(225, 125, 0, 255);
                     break;
             }
 
-            item.SetItem(leaderboardList[i].Position, playerName, (int)val, progress,colorr, _currStatType, tmpPlayerAvatar);
+            item.SetItem(leaderboardList[i].Position, playerName, (int)statValue, progress,rowColor, _currStatType, playerAvatar);
         }
-        float val2 = 1;
+        float scrollPosition = 1;
         if (_currentTab == TabType.AROUND) {
             // Maps the player's row index to a scroll position (1 = top), aiming to keep about 2.5
             // rows above the player. With 50 rows and the player at index 24: 1 - 21.5/44 ≈ 0.51.
             // Lists of exactly 6 entries divide by zero.
-            val2 = Mathf.Clamp01(1 - ((currPos - 2.5f) / (leaderboardList.Count - 6)));
+            scrollPosition = Mathf.Clamp01(1 - ((currPos - 2.5f) / (leaderboardList.Count - 6)));
         }
-        Debug.Log(val2);
+        Debug.Log(scrollPosition);
         Loader.HideLoadingIndicator();
         // StartCoroutine fails on an inactive object, so the scroll is skipped when the screen was
         // hidden before the response arrived.
         if (gameObject.activeSelf) {
-            StartCoroutine(ScrollVerticalNormalizedPosition(val2));
+            StartCoroutine(ScrollVerticalNormalizedPosition(scrollPosition));
         }
     }
 
@@ -186,9 +184,9 @@ public class ScrTop50 : ScrTab  {
 
         // Clears any toggle left on from the last visit so TOP_50 is always the tab that opens.
         _toggleGroup.SetAllTogglesOff();
-        Toggle editActive = GetTabByType(TabType.TOP_50).Toggle;
-        editActive.isOn = true;
-        _toggleGroup.NotifyToggleOn(editActive);
+        Toggle top50Toggle = GetTabByType(TabType.TOP_50).Toggle;
+        top50Toggle.isOn = true;
+        _toggleGroup.NotifyToggleOn(top50Toggle);
 
         Loader.HideLoadingIndicator();
     }
