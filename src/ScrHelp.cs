@@ -111,9 +111,7 @@ public class ScrHelp : Scr
 			return string.Empty;
 		}
 
-		var value = prop.GetValue(name, null);
-		name = value.ToString();
-		return name;
+		return prop.GetValue(name, null).ToString();
 	}
 }
 
