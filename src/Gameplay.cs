@@ -63,8 +63,8 @@ public class Gameplay : Photon.PunBehaviour
 		{
 			// Friend rooms wait 50 seconds for an opponent, public rooms wait 25, before the room
 			// is left.
-			int tempTime = (((PvP)GameManager.CurrGame).Mode == PvP.ModeType.Friend) ? 50 : 25;
-			StartCoroutine(DidNotFoundAnyPlayer(tempTime));
+			int waitTime = (((PvP)GameManager.CurrGame).Mode == PvP.ModeType.Friend) ? 50 : 25;
+			StartCoroutine(DidNotFoundAnyPlayer(waitTime));
 		}
 		CreatePlayer(ProfileManager.GetCurrentProfile().GetPlayerName(), true, new NetworkAvatar(ProfileManager.GetCurrentProfile().Avatar), 0);
 
@@ -318,20 +318,20 @@ public class Gameplay : Photon.PunBehaviour
 	/// </summary>
 	private Card FindCardForPile()
 	{
-		Card g = null;
+		Card card = null;
 
 		// _cardDeck.Count stays the same through the loop, because each rejected card is put back,
 		// so the loop bounds hold.
 		for(int i = 0; i < _cardDeck.Count; i++)
 		{
-			g = _cardDeck.Dequeue();
-			if(g.GetCardFunctions().Count == 0)
-				return g;
+			card = _cardDeck.Dequeue();
+			if(card.GetCardFunctions().Count == 0)
+				return card;
 
-			_cardDeck.Enqueue(g);
+			_cardDeck.Enqueue(card);
 		}
 
-		return g;
+		return card;
 	}
 
 	private void ResetButtons()
@@ -594,11 +594,11 @@ public class Gameplay : Photon.PunBehaviour
 									List<Card> cards = new List<Card>();
 									UIManager.Instance.photonView.RPC("RpcPlayAnimation", PhotonTargets.AllViaServer, AvatarAnimController.Animations.Sad, currPlayerId);
 
-									Draw Draw = (Draw)_currentFunctions.Find(x => x.FunctionType == FunctionType.Draw);
+									Draw drawFunction = (Draw)_currentFunctions.Find(x => x.FunctionType == FunctionType.Draw);
 									// One card of the penalty was already drawn above, so only
 									// HowManyCards - 1 more are taken. Draws stop early when
 									// neither the deck nor the pile can supply a card.
-									for (int i = 0; i < Draw.HowManyCards - 1; i++)
+									for (int i = 0; i < drawFunction.HowManyCards - 1; i++)
 									{
 										if (CanGetFromDeck())
 										{
@@ -781,10 +781,10 @@ public class Gameplay : Photon.PunBehaviour
 			}
 		}
 	}
-	private void RemoveFunction(CardFunction f)
+	private void RemoveFunction(CardFunction function)
 	{
-		Debug.Log(string.Format("@RemoveFunction: {0}", f.FunctionType));
-		_currentFunctions.Remove(f);
+		Debug.Log(string.Format("@RemoveFunction: {0}", function.FunctionType));
+		_currentFunctions.Remove(function);
 		if(_currentFunctions.Count < 1)
 		{
 			UIManager.Instance.photonView.RPC("RpcClearDemandText", PhotonTargets.AllViaServer);
@@ -1088,7 +1088,7 @@ public class Gameplay : Photon.PunBehaviour
 	/// </summary>
 	private IEnumerator GetCardsFromPileForDeck()
 	{
-		Card temp = _discardPile.Pop();
+		Card topCard = _discardPile.Pop();
 
 		float moveTime = 0.14f;
 		float waitTime = 0.0625f;
@@ -1109,7 +1109,7 @@ public class Gameplay : Photon.PunBehaviour
 		// before the kept top card returns.
 		_discardPile.Clear();
 		_cardDeck = _cardDeck.Shuffle();
-		_discardPile.Push(temp);
+		_discardPile.Push(topCard);
 	}
 
 	private IEnumerator WaitForAnimation(float overTime)
@@ -1255,13 +1255,13 @@ public class Gameplay : Photon.PunBehaviour
 		{
 			// The old effects are copied before clearing, so the new card's clones can be summed
 			// with them after the icon animation.
-			List<CardFunction> tmp = new List<CardFunction>(_currentFunctions);
+			List<CardFunction> previousFunctions = new List<CardFunction>(_currentFunctions);
 			_currentFunctions.Clear();
 			SetCardFunctions(card.GetCardFunctions());
 			yield return WaitForAnimation(_waitForFunctionAnimation);
-			foreach (var f in duplicates)
+			foreach (var functionType in duplicates)
 			{
-				_currentFunctions.Find(x => x.FunctionType == f).SumFunctions(tmp.Find(x => x.FunctionType == f));
+				_currentFunctions.Find(x => x.FunctionType == functionType).SumFunctions(previousFunctions.Find(x => x.FunctionType == functionType));
 
                 if (_currentFunctions.Any(x => x.FunctionType == FunctionType.Draw))
                 {
@@ -1348,10 +1348,10 @@ public class Gameplay : Photon.PunBehaviour
         _statistics.GameTime = _statistics.EndTime - _statistics.StartTime;
         _statistics.Rounds = _currRound;
 
-        List<Player> tmp = PlayerManager.GetScoreboard();
+        List<Player> scoreboard = PlayerManager.GetScoreboard();
 
-        byte[] ids = tmp.Select(x => x.Object.Id).ToArray();
-        int[] scores = tmp.Select(x => x.Score).ToArray();
+        byte[] ids = scoreboard.Select(x => x.Object.Id).ToArray();
+        int[] scores = scoreboard.Select(x => x.Score).ToArray();
 
         UIManager.Instance.photonView.RPC("RpcFinishGame", PhotonTargets.AllViaServer, scores, ids, _statistics.GameTime, _statistics.Rounds, _statistics.Draws);
         StopAllCoroutines();
@@ -1430,8 +1430,8 @@ public class Gameplay : Photon.PunBehaviour
         Debug.Log("@OnPhotonPlayerDisonnected " + otherPlayer.UserId);
         // Players are matched by name. The player found might not match if two players share a
         // name.
-        Player compPlayer = PlayerManager.GetAllPlayers().Find(x => x.Object.PlayerName == otherPlayer.NickName);
-        PlayerManager.RemovePlayer(compPlayer);
+        Player disconnectedPlayer = PlayerManager.GetAllPlayers().Find(x => x.Object.PlayerName == otherPlayer.NickName);
+        PlayerManager.RemovePlayer(disconnectedPlayer);
         UIManager.Instance.photonView.RPC("RpcWaitPanelUpdate", PhotonTargets.AllBuffered, PlayerManager.HowManyReadyPlayers(), PhotonNetwork.room.MaxPlayers);
     }
 
