@@ -294,7 +294,7 @@ public class Gameplay : Photon.PunBehaviour
 			}
 			// Hands are dealt one player at a time in sorted order, and each deal waits for its
 			// animation.
-			yield return StartCoroutine(AddCardsToPlayerCoroutine(PlayerManager.GetPlayerByIndex(i).Object.Id, cards, 0.35f, 0.1875f));
+			yield return StartCoroutine(AddCardsToPlayerCoroutine(PlayerManager.GetPlayerByIndex(i).Object.Id, cards, UIManager.CardMoveAnimTime, 0.1875f));
 		}
 		_skipAnimation = false;
 		if (GameManager.CurrGame.Type == GameType.CAMPAIGN)
@@ -547,7 +547,7 @@ public class Gameplay : Photon.PunBehaviour
 						}
 
 						Card newCard = GetCardFromDeck();
-						yield return StartCoroutine(AddCardToPlayerCoroutine(currPlayerId, newCard, 0.35f));
+						yield return StartCoroutine(AddCardToPlayerCoroutine(currPlayerId, newCard, UIManager.CardMoveAnimTime));
 						Instance._statistics.Draws++;
 						UIManager.Instance.photonView.RPC("TargetRpcShowNewCard", conn, newCard.Rank, newCard.Suit);
                         Debug.Log(" new card added: " + newCard.Rank + " / " + newCard.Suit);
@@ -613,7 +613,7 @@ public class Gameplay : Photon.PunBehaviour
 									}
 									if (cards.Count > 0)
 									{
-										yield return StartCoroutine(AddCardsToPlayerCoroutine(currPlayerId, cards, 0.35f, 0.25f));
+										yield return StartCoroutine(AddCardsToPlayerCoroutine(currPlayerId, cards, UIManager.CardMoveAnimTime, UIManager.CardWaitAnimTime));
 										foreach(Card c in cards)
 											UIManager.Instance.photonView.RPC("TargetRpcShowNewCard", conn, c.Rank, c.Suit);
 									}
@@ -881,7 +881,7 @@ public class Gameplay : Photon.PunBehaviour
 				yield return StartCoroutine(GetCardsFromPileForDeck());
 			}
 			Card newCard = GetCardFromDeck();
-			yield return StartCoroutine(AddCardToPlayerCoroutine(cpu.Object.Id, newCard, 0.35f));
+			yield return StartCoroutine(AddCardToPlayerCoroutine(cpu.Object.Id, newCard, UIManager.CardMoveAnimTime));
 			float waitTime = 0.15f;
 			yield return new WaitForSeconds(waitTime);
 
@@ -909,7 +909,7 @@ public class Gameplay : Photon.PunBehaviour
 				if (cards.Count > 0)
 				{
 					yield return new WaitForSeconds(_waitForFunctionAnimation);
-					yield return StartCoroutine(AddCardsToPlayerCoroutine(PlayerManager.GetCurrentPlayerId(), cards, 0.35f, 0.25f));
+					yield return StartCoroutine(AddCardsToPlayerCoroutine(PlayerManager.GetCurrentPlayerId(), cards, UIManager.CardMoveAnimTime, UIManager.CardWaitAnimTime));
 				}
 				ClearAllFunctions();
 			}
@@ -1138,7 +1138,7 @@ public class Gameplay : Photon.PunBehaviour
             yield return WaitForAnimation(animTime);
 	}
 
-	private IEnumerator AddCardsToPlayerCoroutine(byte id, List<Card> cardsToAdd, float animTime, float waitTime = 0.25f)
+	private IEnumerator AddCardsToPlayerCoroutine(byte id, List<Card> cardsToAdd, float animTime, float waitTime = UIManager.CardWaitAnimTime)
 	{
 		for (int i = 0; i < cardsToAdd.Count; i++)
 		{
@@ -1166,7 +1166,7 @@ public class Gameplay : Photon.PunBehaviour
 		_discardPile.Push(card);
 		UIManager.Instance.photonView.RPC("RpcUIMoveFromDeckToDiscard", PhotonTargets.AllViaServer, card.Rank, card.Suit);
 
-		yield return WaitForAnimation(0.35f);
+		yield return WaitForAnimation(UIManager.CardMoveAnimTime);
 	}
 
 	private IEnumerator MoveFromHandToDiscardCoroutine(byte playerId, Card card)
@@ -1175,7 +1175,7 @@ public class Gameplay : Photon.PunBehaviour
 		_discardPile.Push(card);
         UIManager.Instance.photonView.RPC("RpcUIMoveFromHandToDiscard", PhotonTargets.AllViaServer, playerId, card.Rank, card.Suit);
 
-		yield return WaitForAnimation(0.35f);
+		yield return WaitForAnimation(UIManager.CardMoveAnimTime);
 	}
 
 	private IEnumerator PlayCardCoroutine(Card card, byte id)
