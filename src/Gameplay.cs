@@ -944,7 +944,7 @@ public class Gameplay : Photon.PunBehaviour
 			{
 				// A computer demand of Suit.ALL means no demand, so the effect is dropped. The
 				// demand lasts one turn per active player.
-				_currentFunctions[_currentFunctions.FindIndex(x => x.FunctionType == FunctionType.DemandSuit)] = new DemandSuit(suit, PlayerManager.HowManyActivePlayers()) as CardFunction;
+				_currentFunctions[_currentFunctions.FindIndex(x => x.FunctionType == FunctionType.DemandSuit)] = new DemandSuit(suit, PlayerManager.HowManyActivePlayers());
 				UIManager.Instance.photonView.RPC("RpcSetDemandSuitIcon", PhotonTargets.AllViaServer, suit);
 			}
 			else
@@ -958,7 +958,7 @@ public class Gameplay : Photon.PunBehaviour
 			Rank rank = _cpuLogic.GetRankDemand(id);
 			if (rank != Rank.NONE)
 			{
-				_currentFunctions[_currentFunctions.FindIndex(x => x.FunctionType == FunctionType.DemandRank)] = new DemandRank(rank, PlayerManager.HowManyActivePlayers()) as CardFunction;
+				_currentFunctions[_currentFunctions.FindIndex(x => x.FunctionType == FunctionType.DemandRank)] = new DemandRank(rank, PlayerManager.HowManyActivePlayers());
 				UIManager.Instance.photonView.RPC("RpcSetDemandRankIcon", PhotonTargets.AllViaServer, rank);
 			}
 			else
@@ -1049,7 +1049,7 @@ public class Gameplay : Photon.PunBehaviour
 		UIManager.Instance.photonView.RPC("RpcSetDemandSuitIcon", PhotonTargets.AllViaServer, suit);
 		// This assumes a DemandSuit is pending. The request panel only opens after such a card was
 		// played.
-		Instance._currentFunctions[Instance._currentFunctions.FindIndex(x => x.FunctionType == FunctionType.DemandSuit)] = new DemandSuit(suit, PlayerManager.HowManyActivePlayers()) as CardFunction;
+		Instance._currentFunctions[Instance._currentFunctions.FindIndex(x => x.FunctionType == FunctionType.DemandSuit)] = new DemandSuit(suit, PlayerManager.HowManyActivePlayers());
 
 		Instance._requestButton = true;
 	}
@@ -1057,7 +1057,7 @@ public class Gameplay : Photon.PunBehaviour
 	public static void OnRankRequestButtonClick(Rank rank)
 	{
 		UIManager.Instance.photonView.RPC("RpcSetDemandRankIcon", PhotonTargets.AllViaServer, rank);
-		Instance._currentFunctions[Instance._currentFunctions.FindIndex(x => x.FunctionType == FunctionType.DemandRank)] = new DemandRank(rank, PlayerManager.HowManyActivePlayers()) as CardFunction;
+		Instance._currentFunctions[Instance._currentFunctions.FindIndex(x => x.FunctionType == FunctionType.DemandRank)] = new DemandRank(rank, PlayerManager.HowManyActivePlayers());
 
 		Instance._requestButton = true;
 	}
