@@ -68,10 +68,10 @@ public class ScrWinner : MonoBehaviour
 
         for (int i = 0; i < scoreboard.Count; i++)
         {
-            GameObject tmpRow = Instantiate(ScoreBoardRow, RowsLayout.transform);
+            GameObject row = Instantiate(ScoreBoardRow, RowsLayout.transform);
             // The row highlight is shown only for the local player.
-            tmpRow.GetComponent<Image>().enabled = scoreboard[i].Local;
-            TextMeshProUGUI[] rowTexts = tmpRow.GetComponentsInChildren<TextMeshProUGUI>();
+            row.GetComponent<Image>().enabled = scoreboard[i].Local;
+            TextMeshProUGUI[] rowTexts = row.GetComponentsInChildren<TextMeshProUGUI>();
             foreach (var item in rowTexts)
             {
                 // The field named "Nick" gets the rank and name; every other text field gets the
