@@ -487,7 +487,7 @@ public class UIManager : Photon.PunBehaviour
         if (CheckForAd())
         {
             Loader.ShowLoadingIndicator();
-            string screenSaver = Settings.MusicVolume == 0 ? "muted" : string.Empty;        
+            string placement = Settings.MusicVolume == 0 ? "muted" : string.Empty;        
             Debug.Log("Ads viewed: " + ProfileManager.GetCurrentProfile().AdsViewed);
             // Ads are shown only while the profile has viewed at most 8. In every other case
             // Restart is called directly, so the flow continues.
@@ -498,10 +498,10 @@ public class UIManager : Photon.PunBehaviour
                 // when music is not muted.
                 if (Random.Range(0f, 1f) < CardWaitAnimTime && Settings.MusicVolume != 0)
                 {
-                    screenSaver = "rewardedVideo";
+                    placement = "rewardedVideo";
                 }
 
-                AdManager.Instance.ShowAd(Restart, screenSaver);
+                AdManager.Instance.ShowAd(Restart, placement);
             }
             else
             {
@@ -988,13 +988,13 @@ public class UIManager : Photon.PunBehaviour
 
             if (ProfileManager.GetCurrentProfile().AdsViewed <= 8)
             {
-                string screenSaver = Settings.MusicVolume == 0 ? "muted" : string.Empty;
+                string placement = Settings.MusicVolume == 0 ? "muted" : string.Empty;
                 // On leaving, a rewarded video has a 33% chance, and only when music is audible.
                 if (Random.Range(0f, 1f) < 0.33f && Settings.MusicVolume != 0)
                 {
-                    screenSaver = "rewardedVideo";
+                    placement = "rewardedVideo";
                 }
-                AdManager.Instance.ShowAd(LeaveRoom, screenSaver);
+                AdManager.Instance.ShowAd(LeaveRoom, placement);
             }
             else
             {
@@ -1062,14 +1062,14 @@ public class UIManager : Photon.PunBehaviour
     public void SwipeLeft(float distance)
     {
         var playerSlotId = _localPlayer.SlotId;
-        RadialLayout rl = (RadialLayout)_panels[playerSlotId].PlayerHandLayout;
-        // rl is still used after the null check, so a missing layout throws on the rebuild.
-        if (rl != null)
+        RadialLayout handLayout = (RadialLayout)_panels[playerSlotId].PlayerHandLayout;
+        // handLayout is still used after the null check, so a missing layout throws on the rebuild.
+        if (handLayout != null)
         {
-            rl.StartAngle += distance;   
+            handLayout.StartAngle += distance;   
         }
 
-        LayoutRebuilder.ForceRebuildLayoutImmediate(rl.GetComponent<RectTransform>());
+        LayoutRebuilder.ForceRebuildLayoutImmediate(handLayout.GetComponent<RectTransform>());
     }
 
     public void HideGameBoard()
