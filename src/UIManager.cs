@@ -339,7 +339,7 @@ public class UIManager : Photon.PunBehaviour
                     // Only the first two DeckPreset values (0 and 1) are eligible. A preset
                     // qualifies when the profile has no progress entry for it or its progress is
                     // still below its cap.
-                    for (int i = 0; i < 2; i++)
+                    for (int i = 0; i < (int) DeckPreset.Count; i++)
                     {
                         if (!ProfileManager.GetCurrentProfile().DeckProgress.Any(x => (int) x.Preset == i) || ProfileManager.GetCurrentProfile().DeckProgress.Find(x => (int) x.Preset == i && x.Progress.CurrProgress < x.Progress.Cap) != null)
                         {
@@ -539,8 +539,7 @@ public class UIManager : Photon.PunBehaviour
 
     public void OnSortClick(bool newValue)
     {
-        // true sorts with enum value 1, false with ByRank (0).
-        _sortingType = (SortingType) (newValue ? 1 : 0);
+        _sortingType = newValue ? SortingType.BySuit : SortingType.ByRank;
         _panels.Find(x => x.PlayerId == _localPlayer.Id).SortCards(_sortingType);
     }
     
