@@ -172,8 +172,8 @@ public class GameRulesController
             {
                 if (functions.Any(x => x.FunctionType == FunctionType.DemandRank || x.FunctionType == FunctionType.DemandSuit))
                 {
-                    List<CardFunction> temp = functions.Where(x => x.FunctionType == FunctionType.DemandSuit || x.FunctionType == FunctionType.DemandRank).ToList();
-                    foreach(CardFunction f in temp)
+                    List<CardFunction> demandFunctions = functions.Where(x => x.FunctionType == FunctionType.DemandSuit || x.FunctionType == FunctionType.DemandRank).ToList();
+                    foreach(CardFunction f in demandFunctions)
                     {
                         f.LifeTime = PlayerManager.HowManyActivePlayers();
                     }
