@@ -39,9 +39,9 @@ public class Draw : CardFunction
     public override void SumFunctions(CardFunction function)
     {
         Debug.Log("SumFunctions: " + HowManyCards + "/" + ((Draw)function).HowManyCards);
-        var temp = (Draw)function;
+        var other = (Draw)function;
 
-        this.HowManyCards += temp.HowManyCards;
+        this.HowManyCards += other.HowManyCards;
         this.LifeTime = function.LifeTime;
     }
 
@@ -73,9 +73,9 @@ public class SkipTurn : CardFunction
     /// </summary>
     public override void SumFunctions(CardFunction function)
     {
-        var temp = (SkipTurn)function;
+        var other = (SkipTurn)function;
 
-        this.HowManyTurns += temp.HowManyTurns;
+        this.HowManyTurns += other.HowManyTurns;
         this.LifeTime = function.LifeTime;
     }
 
@@ -109,9 +109,9 @@ public class DemandRank : CardFunction
     /// </summary>
     public override void SumFunctions(CardFunction function)
     {
-        var temp = (DemandRank)function;
+        var other = (DemandRank)function;
 
-        this.Rank = temp.Rank;
+        this.Rank = other.Rank;
         this.LifeTime = function.LifeTime;
     }
 
@@ -145,9 +145,9 @@ public class DemandSuit : CardFunction
     /// </summary>
     public override void SumFunctions(CardFunction function)
     {
-        var temp = (DemandSuit)function;
+        var other = (DemandSuit)function;
 
-        this.Suit = temp.Suit;
+        this.Suit = other.Suit;
         this.LifeTime = function.LifeTime;
     }
 
