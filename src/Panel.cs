@@ -59,10 +59,10 @@ public class Panel : MonoBehaviour {
         Indicator.enabled = true;
     }
 
-/// <summary>
-/// The shown count is supplied by the caller and is not derived from _cards.
-/// </summary>
-public void SetCardsCount(int number)
+    /// <summary>
+    /// The shown count is supplied by the caller and is not derived from _cards.
+    /// </summary>
+    public void SetCardsCount(int number)
     {
         _cardsCount = number;
         CardsCounter.text = number.ToString();
@@ -371,8 +371,6 @@ public void SetCardsCount(int number)
 
     public CardObject GetCardObject(Rank rank, Suit suit)
     {
-        CardObject cardObj = _cards.Find(x => x.Rank == rank && x.Suit == suit);
-
-        return cardObj;
+        return _cards.Find(x => x.Rank == rank && x.Suit == suit);
     }
 }
