@@ -53,8 +53,8 @@ public class PlayFabManager : Singleton<PlayFabManager>
     private string GetAndroidID()
     {
         string android_ID = string.Empty;
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject contentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver");
         AndroidJavaClass secure = new AndroidJavaClass("android.provider.Settings$Secure");
         android_ID = secure.CallStatic<string>("getString", contentResolver, "android_id");
@@ -323,11 +323,11 @@ public class PlayFabManager : Singleton<PlayFabManager>
 			return;
 		}
 
-        var obj = infoResultPayload.UserReadOnlyData;
+        var readOnlyData = infoResultPayload.UserReadOnlyData;
         CampaignObject currCampaignData = null;
-        if (obj.ContainsKey("CURRENT_CAMPAIGN"))
+        if (readOnlyData.ContainsKey("CURRENT_CAMPAIGN"))
         {
-            currCampaignData = PluginManager.GetPlugin<ISerializerPlugin>(PluginContract.PlayFab_Serializer).DeserializeObject<CampaignObject>(obj["CURRENT_CAMPAIGN"].Value);
+            currCampaignData = PluginManager.GetPlugin<ISerializerPlugin>(PluginContract.PlayFab_Serializer).DeserializeObject<CampaignObject>(readOnlyData["CURRENT_CAMPAIGN"].Value);
             Debug.Log(currCampaignData);
         }
         else {
@@ -335,18 +335,18 @@ public class PlayFabManager : Singleton<PlayFabManager>
         }
 
         List<Quest> currQuests = null;
-        if (obj.ContainsKey("CURRENT_QUESTS"))
+        if (readOnlyData.ContainsKey("CURRENT_QUESTS"))
         {
-            currQuests = PluginManager.GetPlugin<ISerializerPlugin>(PluginContract.PlayFab_Serializer).DeserializeObject<List<Quest>>(obj["CURRENT_QUESTS"].Value);
+            currQuests = PluginManager.GetPlugin<ISerializerPlugin>(PluginContract.PlayFab_Serializer).DeserializeObject<List<Quest>>(readOnlyData["CURRENT_QUESTS"].Value);
         }
         else
         {
             Debug.Log("[There is no quests data!]");
         }
         QuestsReward currQuestsReward = null;
-        if (obj.ContainsKey("CURRENT_QUESTS_REWARD"))
+        if (readOnlyData.ContainsKey("CURRENT_QUESTS_REWARD"))
         {
-            currQuestsReward = PluginManager.GetPlugin<ISerializerPlugin>(PluginContract.PlayFab_Serializer).DeserializeObject<QuestsReward>(obj["CURRENT_QUESTS_REWARD"].Value);
+            currQuestsReward = PluginManager.GetPlugin<ISerializerPlugin>(PluginContract.PlayFab_Serializer).DeserializeObject<QuestsReward>(readOnlyData["CURRENT_QUESTS_REWARD"].Value);
         }
         else
         {
@@ -427,7 +427,7 @@ public class PlayFabManager : Singleton<PlayFabManager>
         if (result.InfoResultPayload.UserReadOnlyData.ContainsKey("AVATAR_PRESET"))
         {
             Dictionary<string, string> presetDict = PluginManager.GetPlugin<ISerializerPlugin>(PluginContract.PlayFab_Serializer).DeserializeObject<Dictionary<string, string>>(result.InfoResultPayload.UserReadOnlyData["AVATAR_PRESET"].Value);
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < (int)CostumePart.Count; i++)
             {
                 if (presetDict.ContainsKey(((CostumePart)i).ToString()))
                 {
@@ -440,7 +440,7 @@ public class PlayFabManager : Singleton<PlayFabManager>
         {
             //FOR BACKWARD COMPATIBILITY
             bool avatarFound = false;
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < (int)CostumePart.Count; i++)
             {
                 if (result.InfoResultPayload.UserReadOnlyData.ContainsKey(((CostumePart)i).ToString()))
                 {
@@ -453,7 +453,7 @@ public class PlayFabManager : Singleton<PlayFabManager>
             //FOR NEW PROFILE
             if (!avatarFound)
             {
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < (int)CostumePart.Count; i++)
                     newProfile.Avatar.SetPresetFor((CostumePart)i, CostumePreset.Man00);
             }
         }
@@ -479,15 +479,15 @@ public class PlayFabManager : Singleton<PlayFabManager>
 
     private void OnAddQuestSuccess(ExecuteCloudScriptResult result) {
         var jsonRes = (JsonObject)result.FunctionResult;
-        object messageValue;
-        jsonRes.TryGetValue("quests", out messageValue);
+        object questsValue;
+        jsonRes.TryGetValue("quests", out questsValue);
         object rewardValue;
         jsonRes.TryGetValue("reward", out rewardValue);
-        Debug.Log(messageValue);
+        Debug.Log(questsValue);
         Debug.Log(rewardValue);
 
         List<Quest> currQuest = null;
-        currQuest = PluginManager.GetPlugin<ISerializerPlugin>(PluginContract.PlayFab_Serializer).DeserializeObject<List<Quest>>(messageValue.ToString());
+        currQuest = PluginManager.GetPlugin<ISerializerPlugin>(PluginContract.PlayFab_Serializer).DeserializeObject<List<Quest>>(questsValue.ToString());
         if (currQuest != null)
         {
             ProfileManager.GetCurrentProfile().UpdateQuests(currQuest);
@@ -844,7 +844,7 @@ public class PlayFabManager : Singleton<PlayFabManager>
         }
     }
 
-    public bool Valid(string v)
+    public bool Valid(string serverVersionText)
     {
         string[] appVersion = Application.version.Split(new char[] { '.' }, 4);
         float[] localVersion = new float[appVersion.Length];
@@ -855,7 +855,7 @@ public class PlayFabManager : Singleton<PlayFabManager>
             localVersion[i] = val;
         }
 
-        string[] appServerVersion = v.Split(new char[] { '.' }, 4);
+        string[] appServerVersion = serverVersionText.Split(new char[] { '.' }, 4);
         float[] serverVersion = new float[appServerVersion.Length];
         for (int i = 0; i < serverVersion.Length; i++)
         {
