@@ -128,10 +128,10 @@ public class ScrMain : Scr {
     public void OnAdResultSuccess(PlayFab.ClientModels.PurchaseItemResult result) {
         
         // The granted amount is fixed at 50 silver, matching the "+50" shown on the ad button.
-        uint premiumLootBoxPrice = 50;
+        uint rewardAmount = 50;
 
-        ProfileManager.GetCurrentProfile().AddCoins(CurrencyType.Silver, premiumLootBoxPrice);
-        Singleton<PopUpManager>.Instance.ShowCurrencyPopup(CurrencyType.Silver, (int)premiumLootBoxPrice);
+        ProfileManager.GetCurrentProfile().AddCoins(CurrencyType.Silver, rewardAmount);
+        Singleton<PopUpManager>.Instance.ShowCurrencyPopup(CurrencyType.Silver, (int)rewardAmount);
         
         RefreshAdText();
     }
