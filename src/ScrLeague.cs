@@ -96,7 +96,7 @@ public class ScrLeague : ScrTab
         DestroyLeaderBoardItems();
         _leaderBoardItems = new List<GameObject>();
 
-        int plNum = 0;
+        int playerRowIndex = 0;
         for (int i = 0; i < leaderboardList.Count; i++)
         {
             float value = leaderboardList[i].StatValue;
@@ -122,7 +122,7 @@ public class ScrLeague : ScrTab
 
             if (yourId)
             {
-                plNum = i;
+                playerRowIndex = i;
             }
 
             Color color = yourId ? new Color32(120, 165, 215, 255) : new Color32(205, 240, 85, 255);
@@ -133,7 +133,7 @@ public class ScrLeague : ScrTab
                 var assets = PlayFab.Json.JsonWrapper.DeserializeObject<Dictionary<string, string>>(leaderboardList[i].Profile.AvatarUrl);
                 // AvatarUrl holds a JSON map from costume part name to preset; parts 0 to 4 are
                 // read, and unknown values fall back to Man00.
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < (int)CostumePart.Count; j++)
                 {
                     var key = ((CostumePart)j).ToString();
                     if (assets.ContainsKey(key))
@@ -163,7 +163,7 @@ public class ScrLeague : ScrTab
 
         // Scroll target centres the player's row, e.g. the row at index 12 of 26 gives 1 - 9.5/20
         // = 0.525. This divides by zero when there are exactly 6 entries.
-        var lastPos = Mathf.Clamp01(1f - (plNum - 2.5f) / ((float)leaderboardList.Count - 6f));
+        var lastPos = Mathf.Clamp01(1f - (playerRowIndex - 2.5f) / ((float)leaderboardList.Count - 6f));
 
         Loader.HideLoadingIndicator();
 
