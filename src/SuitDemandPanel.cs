@@ -37,11 +37,10 @@ public class SuitDemandPanel : MonoBehaviour {
             Btn.enabled = false;
         }
 
-        public void SetBtnAlpha(float a)
+        public void SetBtnAlpha(float alpha)
         {
-            Color c = new Color(_btnColor.r, _btnColor.g, _btnColor.b, a);
-            Btn.image.color = c;
-            SuitImage.color = new Color(_imgColor.r, _imgColor.g, _imgColor.b, a);
+            Btn.image.color = new Color(_btnColor.r, _btnColor.g, _btnColor.b, alpha);
+            SuitImage.color = new Color(_imgColor.r, _imgColor.g, _imgColor.b, alpha);
         }
 
         public void Reset()
@@ -73,15 +72,15 @@ public class SuitDemandPanel : MonoBehaviour {
     public void OnDemandClick(Suit suit)
     {
         UIManager.Instance.OnSuitRequestButtonClick(suit);
-        foreach (SuitBtn b in _buttons)
+        foreach (SuitBtn suitButton in _buttons)
         {
-            if (b.Suit == suit)
+            if (suitButton.Suit == suit)
             {
-                b.Reset();
+                suitButton.Reset();
             }
             else
             {
-                b.SetBtnAlpha(0.5f);
+                suitButton.SetBtnAlpha(0.5f);
             }
         }
     }
@@ -104,22 +103,22 @@ public class SuitDemandPanel : MonoBehaviour {
         _canvas.enabled = true;
         float overTime = 0.25f;
         GetComponent<AnimationExtension>().PlayBouncyOn(Vector2.zero, Vector2.one, overTime, 1.2f);
-        foreach (SuitBtn b in _buttons)
+        foreach (SuitBtn suitButton in _buttons)
         {
-            b.Reset();
+            suitButton.Reset();
         }
     }
 
     public void UnlockDemand(Suit suit)
     {
-        foreach (SuitBtn b in _buttons)
+        foreach (SuitBtn suitButton in _buttons)
         {
-            if (b.Suit == suit)
+            if (suitButton.Suit == suit)
             {
-                b.Enable();
+                suitButton.Enable();
             }
             else
-                b.Disable();
+                suitButton.Disable();
         }
     }
 }
