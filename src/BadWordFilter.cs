@@ -47,13 +47,11 @@ static public class BadWordFilter
 			return new List<string>();
 		}
 		List<char> filterWithoutSpaces = asset.text.ToList();
-		string _filerWithoutSpaces = asset.text;
+		string filterText = asset.text;
 
 		filterWithoutSpaces.RemoveAll(c => c == ' ');
-		_filerWithoutSpaces = new string(filterWithoutSpaces.ToArray());
+		filterText = new string(filterWithoutSpaces.ToArray());
 
-		List<string> formattedFilter = _filerWithoutSpaces.Split(new[] { "\r\n", "\n" }, System.StringSplitOptions.None).ToList();
-
-		return formattedFilter;
+		return filterText.Split(new[] { "\r\n", "\n" }, System.StringSplitOptions.None).ToList();
     }
 }
