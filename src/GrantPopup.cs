@@ -51,10 +51,10 @@ public class GrantPopup : Popup
         ShowNextPopup();
     }
 
-    public void ShowDeckPresetReward(List<DeckPreset> deckProgress)
+    public void ShowDeckPresetReward(List<DeckPreset> deckPresets)
     {
         // This replaces any deck rewards still queued instead of adding to them.
-        _deckPresetQueue = new Queue<DeckPreset>(deckProgress);
+        _deckPresetQueue = new Queue<DeckPreset>(deckPresets);
         ShowNextPopup();
     }
 
