@@ -130,9 +130,9 @@ public class Profile
 
         if (DeckProgress == null)
         {
-            List<DeckProgress> tmpProgress = new List<DeckProgress>();
-            tmpProgress.Add(new DeckProgress(DeckPreset.Default, new Progress(4,4)));
-            DeckProgress = tmpProgress;
+            List<DeckProgress> defaultProgress = new List<DeckProgress>();
+            defaultProgress.Add(new DeckProgress(DeckPreset.Default, new Progress(4,4)));
+            DeckProgress = defaultProgress;
 
         }
     }
@@ -220,20 +220,20 @@ public class Profile
         UserName = name;
     }
     
-    public void AddCoins(CurrencyType type, uint i)
+    public void AddCoins(CurrencyType type, uint amount)
     {
         if (type == CurrencyType.Gold)
         {
-            GoldCoins += i;
+            GoldCoins += amount;
         }
         else if (type == CurrencyType.Silver)
         {
-            SilverCoins += i;
+            SilverCoins += amount;
         }
     }
-    public void AddExperiencePoints(int i)
+    public void AddExperiencePoints(int amount)
     {
-        Exp += i;
+        Exp += amount;
     }
 
     public void AddMatchStatistics(LocalStatistics localStatistics)
@@ -304,15 +304,15 @@ public class Profile
         LifeSaver--;
     }
 
-    public bool CanPay(CurrencyType type, int i)
+    public bool CanPay(CurrencyType type, int cost)
     {
         if (type == CurrencyType.Gold)
         {
-            return i <= GoldCoins;
+            return cost <= GoldCoins;
         }
         else if (type == CurrencyType.Silver)
         {
-            return i <= SilverCoins;
+            return cost <= SilverCoins;
         }
 
         return false;
@@ -332,7 +332,7 @@ public class Profile
     //---------------------------------------------------------------------
     public bool AddCostumeProgress(CostumePreset preset)
     {
-        bool rv = false;
+        bool added = false;
         if (CostumeProgress == null)
         {
             CostumeProgress = new List<CostumePreset>();
@@ -341,10 +341,10 @@ public class Profile
         if (!CostumeProgress.Contains(preset))
         {
             CostumeProgress.Add(preset);
-            rv = true;
+            added = true;
         }
 
-        return rv;
+        return added;
     }
 
     public void AddDeckProgress(DeckPreset preset, Progress progress)
@@ -429,8 +429,7 @@ public static class ProfileManager
     {
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Create(Path.Combine(Application.persistentDataPath, filename));
-        Profile data = _currentProfile;
-        bf.Serialize(file, data);
+        bf.Serialize(file, _currentProfile);
         file.Close();
     }
 
@@ -528,11 +527,11 @@ public static class ProfileManager
 
     public static PlayerAvatar GetRandomAvatar()
     {
-        CostumePreset hair = (CostumePreset) UnityEngine.Random.Range(0, 45);
-        CostumePreset eyes = (CostumePreset) UnityEngine.Random.Range(0, 45);
-        CostumePreset mouth = (CostumePreset) UnityEngine.Random.Range(0, 45);
-        CostumePreset glass = (CostumePreset) UnityEngine.Random.Range(0, 45);
-        CostumePreset face = (CostumePreset) UnityEngine.Random.Range(0, 45);
+        CostumePreset hair = (CostumePreset) UnityEngine.Random.Range(0, (int) CostumePreset.Count);
+        CostumePreset eyes = (CostumePreset) UnityEngine.Random.Range(0, (int) CostumePreset.Count);
+        CostumePreset mouth = (CostumePreset) UnityEngine.Random.Range(0, (int) CostumePreset.Count);
+        CostumePreset glass = (CostumePreset) UnityEngine.Random.Range(0, (int) CostumePreset.Count);
+        CostumePreset face = (CostumePreset) UnityEngine.Random.Range(0, (int) CostumePreset.Count);
         return new PlayerAvatar(hair, eyes, mouth, glass, face);
     }
 
@@ -547,8 +546,7 @@ public static class ProfileManager
 
     public static int ConvertExpToLevel(int xp)
     {
-        int lv = (int) Mathf.Pow(xp / (float) baseXp, 1 / multiplier);
-        return lv;
+        return (int) Mathf.Pow(xp / (float) baseXp, 1 / multiplier);
     }
 
     public static int ConvertLvToExp(int lv)
