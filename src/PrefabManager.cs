@@ -103,7 +103,7 @@ public class
     public void Awake()
     {
         Debug.Log("AWAKE COSTUMES");
-        for (int i = 0; i < 45; i++)
+        for (int i = 0; i < (int) CostumePreset.Count; i++)
         {
             CostumePreset preset = (CostumePreset) i;
             string path = Path.Combine("Presets", preset.ToString());
@@ -136,8 +136,7 @@ public class
 
     public static CardObject GetCardObject(Transform parent = null)
     {
-        CardObject tmp = GameObject.Instantiate(Instance.CardPrefab, parent);
-        return tmp;
+        return GameObject.Instantiate(Instance.CardPrefab, parent);
     }
 
     [SerializeField]
@@ -394,10 +393,10 @@ public class
 
     private static Texture2D ClearTexture(int width, int height)
     {
-        Texture2D txt = new Texture2D(width, height);
+        Texture2D texture = new Texture2D(width, height);
         Color[] buffer = new Color[width * height];
-        txt.SetPixels(buffer);
-        return txt;
+        texture.SetPixels(buffer);
+        return texture;
     }
 
     public static Sprite MakeSprite(Texture2D texture)
@@ -405,14 +404,14 @@ public class
         return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one * 0.5f);
     }
 
-    private static Color NormalBlend(Color dest, Color scr)
+    private static Color NormalBlend(Color dest, Color src)
     {
-        float srca = scr.a;
-        float desta = (1 - srca) * dest.a;
-        Color desr = dest * desta;
-        Color scra = scr * srca;
-        Color result = (desr + scra) / (srca + desta);
-        result.a = srca + desta;
+        float srcAlpha = src.a;
+        float destAlpha = (1 - srcAlpha) * dest.a;
+        Color destWeighted = dest * destAlpha;
+        Color srcWeighted = src * srcAlpha;
+        Color result = (destWeighted + srcWeighted) / (srcAlpha + destAlpha);
+        result.a = srcAlpha + destAlpha;
         return result;
     }
 
