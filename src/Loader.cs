@@ -96,7 +96,7 @@ public class Loader : MonoBehaviour
         // Scales the drag threshold by screen density against a 160 dpi baseline, never below the
         // current value; at 480 dpi a threshold of 10 becomes 30.
         EventSystem.current.pixelDragThreshold = Mathf.Max(pixelDragThreshold, (int)(pixelDragThreshold * 
-            Screen.dpi / (float)160.0));
+            Screen.dpi / 160f));
 
         // These reset the inspector test flags on every start, so the test branches below stay off
         // unless this block changes.
@@ -409,8 +409,8 @@ public class Loader : MonoBehaviour
             opponents.Add(new Opponent(RandomNickGenerator.GenerateName(), avatar, 0));
         }
 
-        Tutorial challenge = new Tutorial(opponents);
-        GameManager.CreateNewGame(challenge);
+        Tutorial tutorialGame = new Tutorial(opponents);
+        GameManager.CreateNewGame(tutorialGame);
 
         Debug.Log(LastExp);
         // Experience before the tutorial, kept so later code can compare gains.
