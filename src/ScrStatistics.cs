@@ -55,12 +55,12 @@ public class ScrStatistics : Scr
 		base.ShowCallback();
 
 		// The first Toggle child, including inactive ones, is taken as the Top 10 tab.
-		var getTop10Tab = _toggleGroup.GetComponentInChildren<Toggle>(true);
-		getTop10Tab.isOn = true;
+		var top10Tab = _toggleGroup.GetComponentInChildren<Toggle>(true);
+		top10Tab.isOn = true;
 
 		ScrollPanel.viewport.gameObject.SetActive(true);
 
-		_toggleGroup.NotifyToggleOn(getTop10Tab);
+		_toggleGroup.NotifyToggleOn(top10Tab);
 	}
 
 	public void OnToggleShowTop10LvPlayers(bool enabled)
@@ -123,7 +123,7 @@ public class ScrStatistics : Scr
 		{
 			float statValue = leaderboardList[i].StatValue;
 			// Every bar is scaled by the first entry's value. A first value of zero gives empty bars.
-			float statValue2 = leaderboardList[0].StatValue;
+			float topStatValue = leaderboardList[0].StatValue;
 			
 			var leaderBoardItem = Instantiate(LeaderBoardItemPrefab.gameObject, Layout.transform);
 			
@@ -142,7 +142,7 @@ public class ScrStatistics : Scr
 				playerName += "...";
 			}
 			
-			float percent = statValue2 != 0 ? statValue / statValue2 : 0;
+			float percent = topStatValue != 0 ? statValue / topStatValue : 0;
 			// The local player is matched by PlayFab id, so another player with the same name does not
 			// light up.
 			bool isMe = leaderboardList[i].PlayFabId == ProfileManager.GetCurrentProfile().PlayerId;
@@ -160,7 +160,7 @@ public class ScrStatistics : Scr
 			{
 				var costumes = JsonWrapper.DeserializeObject<Dictionary<string, string>>(leaderboardList[i].Profile.AvatarUrl);
 				// Only the first five CostumePart values are read from the AvatarUrl JSON.
-				for (int c = 0; c < 5; c++)
+				for (int c = 0; c < (int)CostumePart.Count; c++)
 				{
 					if (costumes.ContainsKey(((CostumePart)c).ToString()))
 					{
