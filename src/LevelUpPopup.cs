@@ -53,9 +53,9 @@ public class LevelUpPopup : Popup
         var mat = Avatar.AnimController.GetComponentInChildren<Image>().material;
         mat.SetFloat("_EffectAmount", 0.0f);
 
-        var rotObj = GetComponentsInChildren<Rotation>();
+        var rotations = GetComponentsInChildren<Rotation>();
 
-        foreach (var r in rotObj)
+        foreach (var r in rotations)
         {
             r.enabled = true;
 
@@ -87,8 +87,8 @@ public class LevelUpPopup : Popup
 
         // The integer part of end is the number of level-ups to animate. For example, end = 2.4
         // means two full fills, then 0.4.
-        float start = (float)(currentXp - expToCurrLv) / (float)expDiff;
-        float end = destinationLv - startLv + (float)(nextXp - expToDestinationLv) / (float)(ProfileManager.ConvertLvToExp(destinationLv + 1) - expToDestinationLv);
+        float start = (float)(currentXp - expToCurrLv) / expDiff;
+        float end = destinationLv - startLv + (float)(nextXp - expToDestinationLv) / (ProfileManager.ConvertLvToExp(destinationLv + 1) - expToDestinationLv);
 
         _levelBar.fillAmount = start;
 
@@ -111,20 +111,20 @@ public class LevelUpPopup : Popup
         {
             var startTime = Time.time;
 
-            var result = i == p ? tempEnd : 1f;
+            var targetFill = i == p ? tempEnd : 1f;
 
             float endValue = i == p ? endXp : ProfileManager.ConvertLvToExp(startLv + (i + 1));
 
             // Only the first pass starts part-filled, so its duration is scaled by the remaining
             // fraction. Each full bar takes phaseTime, 5 seconds here.
-            var tmp = i == 0 ? result - start : result;
+            var fillSpan = i == 0 ? targetFill - start : targetFill;
 
-            var currPhaseTime = phaseTime * tmp;
+            var currPhaseTime = phaseTime * fillSpan;
             float fill = 0f;
 
             while (Time.time < startTime + currPhaseTime)
             {
-                fill = Mathf.Lerp(tempStart, result, (Time.time - startTime) / currPhaseTime);
+                fill = Mathf.Lerp(tempStart, targetFill, (Time.time - startTime) / currPhaseTime);
                 _levelBar.fillAmount = fill;
 
                 currValue = Mathf.Lerp(startXp, endValue, (Time.time - startTime) / currPhaseTime);
