@@ -50,10 +50,10 @@ public class ItemAnimation : MonoBehaviour
         Quaternion q = Quaternion.identity;
         q.eulerAngles = new Vector3(transform.localRotation.eulerAngles.x, UnityEngine.Random.Range(0, 70), transform.localRotation.eulerAngles.z);
         transform.localRotation = q;
-        float jumpHight = 50f;
+        float horizontalSpeedRange = 50f;
         // Horizontal speed lies between -25 and +25 along the rotated forward axis; z is zeroed so
         // motion stays in the UI plane.
-        velocity = tr.forward * (UnityEngine.Random.Range(0f, jumpHight) - jumpHight * 0.5f);
+        velocity = tr.forward * (UnityEngine.Random.Range(0f, horizontalSpeedRange) - horizontalSpeedRange * 0.5f);
         velocity.y = 140f;
         velocity.z = 0;
         // These values override the serialized ones on every play.
