@@ -55,13 +55,13 @@ static public class GameManager
         try
         {
             TextAsset text = Resources.Load(language.ToString()) as TextAsset;
-            StreamReader _name = new StreamReader(new MemoryStream(text.bytes), Encoding.UTF8);
+            StreamReader reader = new StreamReader(new MemoryStream(text.bytes), Encoding.UTF8);
 
-            using (_name)
+            using (reader)
             {
                 do
                 {
-                    line = _name.ReadLine();
+                    line = reader.ReadLine();
                     if (!string.IsNullOrEmpty(line))
                     {
                         // Escaped \n sequences are kept; only raw newline characters are removed.
@@ -70,7 +70,7 @@ static public class GameManager
                         typeof(UIStrings).GetProperty(elements[0]).SetValue(null, elements[1],null);                        
                     }
                 } while (line != null);
-                _name.Close();
+                reader.Close();
             }
         }
         catch (System.Exception e)
