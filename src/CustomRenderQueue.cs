@@ -24,10 +24,10 @@ public class CustomRenderQueue: MonoBehaviour
  
             Image img = GetComponent<Image>();
  
-            Material m = img.materialForRendering;
+            Material sourceMat = img.materialForRendering;
             // A copy is made so the shared material and other Images keep their depth test; each
             // apply creates another material instance.
-            Material newMat = new Material(m);
+            Material newMat = new Material(sourceMat);
             // The UI shader reads this property for its depth test; the value is the
             // CompareFunction's integer.
             newMat.SetInt("unity_GUIZTestMode", (int)comparison);
