@@ -57,12 +57,12 @@ public class ScrCampaign : Scr {
         for (int i = 0; i < stagesCount; i++)
         {
 
-            GameObject m = Instantiate(_stagePrefab, _scrollRect.content.transform) as GameObject;
-            StageButton btn = m.GetComponent<StageButton>();
+            GameObject stageObject = Instantiate(_stagePrefab, _scrollRect.content.transform);
+            StageButton btn = stageObject.GetComponent<StageButton>();
             _stagesBtn.Add(btn);
 
             // Set the name
-            m.name = i.ToString();
+            stageObject.name = i.ToString();
 
             if (i > 1)
             {
@@ -473,16 +473,16 @@ public class ScrCampaign : Scr {
         int count;
         result.VirtualCurrency.TryGetValue("CN", out count);
 
-        PlayFab.ClientModels.VirtualCurrencyRechargeTime t;
-        if (result.VirtualCurrencyRechargeTimes.TryGetValue("CN", out t))
+        PlayFab.ClientModels.VirtualCurrencyRechargeTime campaignRecharge;
+        if (result.VirtualCurrencyRechargeTimes.TryGetValue("CN", out campaignRecharge))
         {
-            if (count < t.RechargeMax)
+            if (count < campaignRecharge.RechargeMax)
             {
                 _nextCampaignCounter.Show();
-                var timeLeft =  t.RechargeTime - Loader.Instance.GetCurrentDateTime();
+                var timeLeft =  campaignRecharge.RechargeTime - Loader.Instance.GetCurrentDateTime();
                 _nextCampaignCounter.Init(timeLeft, Reset);
             }
-            ProfileManager.GetCurrentProfile().AppendCurrency(CurrencyType.CampaignCap, count, t.RechargeTime, t.RechargeMax);
+            ProfileManager.GetCurrentProfile().AppendCurrency(CurrencyType.CampaignCap, count, campaignRecharge.RechargeTime, campaignRecharge.RechargeMax);
 
         }
 
@@ -494,11 +494,11 @@ public class ScrCampaign : Scr {
         int countLife;
         result.VirtualCurrency.TryGetValue("LS", out countLife);
 
-        PlayFab.ClientModels.VirtualCurrencyRechargeTime t2;
-        if (result.VirtualCurrencyRechargeTimes.TryGetValue("LS", out t2))
+        PlayFab.ClientModels.VirtualCurrencyRechargeTime livesRecharge;
+        if (result.VirtualCurrencyRechargeTimes.TryGetValue("LS", out livesRecharge))
         {
         
-            ProfileManager.GetCurrentProfile().AppendCurrency(CurrencyType.Lives, countLife, t2.RechargeTime, t2.RechargeMax);
+            ProfileManager.GetCurrentProfile().AppendCurrency(CurrencyType.Lives, countLife, livesRecharge.RechargeTime, livesRecharge.RechargeMax);
 
             if (ProfileManager.GetCurrentProfile().Currencies[CurrencyType.Lives].Count > 0)
             {
