@@ -53,13 +53,13 @@ public class PlayerManager : MonoBehaviour
         return Instance._playersList;
     }
 
-    public static void RegisterPlayer(PlayerObject obj)
+    public static void RegisterPlayer(PlayerObject playerObject)
     {
         // Registering the same PlayerObject twice is ignored.
-        if (Instance._playersList.Any(x => x.Object == obj)) return;
+        if (Instance._playersList.Any(x => x.Object == playerObject)) return;
 
-        Debug.Log("@RegisterPlayer: " + obj.PlayerName);
-        Player player = new Player(obj);
+        Debug.Log("@RegisterPlayer: " + playerObject.PlayerName);
+        Player player = new Player(playerObject);
         Instance._playersList.Add(player);
 
         // The match starts once every expected seat is registered: room size online, or opponents
@@ -206,8 +206,7 @@ public class PlayerManager : MonoBehaviour
     public static List<Player> GetScoreboard()
     {
         // OrderByDescending is stable, so tied scores keep seat order.
-        List<Player> players = Instance._playersList.OrderByDescending(x => x.Score).ToList();
-        return players;
+        return Instance._playersList.OrderByDescending(x => x.Score).ToList();
     }
 
     public static int GetStartPlayerId()
