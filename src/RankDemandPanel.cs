@@ -41,11 +41,10 @@ public class RankDemandPanel : MonoBehaviour {
             Btn.enabled = false;
         }
 
-        public void SetBtnAlpha(float a)
+        public void SetBtnAlpha(float alpha)
         {
-            Color c = new Color(_btnColor.r, _btnColor.g, _btnColor.b, a);
-            Btn.image.color = c;
-            Text.color = new Color(_textColor.r, _textColor.g, _textColor.b, a);
+            Btn.image.color = new Color(_btnColor.r, _btnColor.g, _btnColor.b, alpha);
+            Text.color = new Color(_textColor.r, _textColor.g, _textColor.b, alpha);
         }
 
         public void Reset()
@@ -60,7 +59,7 @@ public class RankDemandPanel : MonoBehaviour {
     public void Init()
     {
         _canvas = GetComponent<Canvas>();
-        for (int i = 0; i < 13; i++)
+        for (int i = 0; i < (int)Rank.COUNT; i++)
         {
             Rank rank = (Rank)i;
             if (GameRulesController.CanRankBeDemanded(rank))
@@ -81,15 +80,15 @@ public class RankDemandPanel : MonoBehaviour {
     public void OnDemandClick(Rank rank)
     {
         UIManager.Instance.OnRankRequestButtonClick(rank);
-        foreach (RankBtn b in _buttons)
+        foreach (RankBtn rankBtn in _buttons)
         {
-            if (b.Rank == rank)
+            if (rankBtn.Rank == rank)
             {
-                b.Reset();
+                rankBtn.Reset();
             }
             else
             {
-                b.SetBtnAlpha(0.5f);
+                rankBtn.SetBtnAlpha(0.5f);
             }
         }
         StopAllCoroutines();
@@ -113,25 +112,25 @@ public class RankDemandPanel : MonoBehaviour {
         _canvas.enabled = true;
         float overTime = 0.25f;
         GetComponent<AnimationExtension>().PlayBouncyOn(Vector2.zero, Vector2.one, overTime, 1.2f);
-        foreach(RankBtn b in _buttons)
+        foreach(RankBtn rankBtn in _buttons)
         {
-            b.Reset();
+            rankBtn.Reset();
         }
     }
 
     public void UnlockDemand(Rank rank, bool playAnim)
     {
-        foreach (RankBtn b in _buttons)
+        foreach (RankBtn rankBtn in _buttons)
         {
-            if (b.Rank == rank)
+            if (rankBtn.Rank == rank)
             {
-                b.Enable();
+                rankBtn.Enable();
 
                 if(playAnim)
-                    PlayPopAnimation(b.Btn.transform);
+                    PlayPopAnimation(rankBtn.Btn.transform);
             }
             else
-                b.Disable();
+                rankBtn.Disable();
         }
     }
 
