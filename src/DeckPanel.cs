@@ -32,7 +32,7 @@ public class DeckPanel : MonoBehaviour {
         // Reset first; any card not yet reached in progress, or a missing progress entry, locks
         // the whole deck.
         _locked = _lockedImg.enabled = false;
-        for (int i = 0; i < 4; i++) {
+        for (int i = 0; i < (int)DeckProgressRanks.COUNT; i++) {
             CardObject card = PrefabManager.GetCardObject(transform);
             CardObject.CardSide side = CardObject.CardSide.Back;
             if (deckProgress != null) {
