@@ -31,27 +31,27 @@ public class ParticleAttractionFx : MonoBehaviour
 
         // Only particles alive at this moment are moved; any emitted later are dropped by
         // SetParticles.
-        ParticleSystem.Particle[] ps = new ParticleSystem.Particle[particles.particleCount];
+        ParticleSystem.Particle[] liveParticles = new ParticleSystem.Particle[particles.particleCount];
 
-        particles.GetParticles(ps);
+        particles.GetParticles(liveParticles);
 
         float startTime = Time.time;
-        Vector2[] startPositions = new Vector2[ps.Length];
+        Vector2[] startPositions = new Vector2[liveParticles.Length];
 
-        for (int c = 0; c < ps.Length; c++)
+        for (int c = 0; c < liveParticles.Length; c++)
         {
-            startPositions[c] = ps[c].position;
+            startPositions[c] = liveParticles[c].position;
         }
 
         while (Time.time < startTime + overTime)
         {
-            for (int c = 0; c < ps.Length; c++)
+            for (int c = 0; c < liveParticles.Length; c++)
             {
                 // Positions go through Vector2, so the z of each particle is set to 0.
-                ps[c].position = Vector2.Lerp(startPositions[c], endPosition, (Time.time - startTime) / overTime);
+                liveParticles[c].position = Vector2.Lerp(startPositions[c], endPosition, (Time.time - startTime) / overTime);
             }
 
-            particles.SetParticles(ps, ps.Length);
+            particles.SetParticles(liveParticles, liveParticles.Length);
 
             yield return null;
         }
