@@ -136,10 +136,10 @@ public class ScrFriends : ScrTab
         {
             // Every listed room is expected to carry "fl" and "rl" custom properties, which are
             // set in OnConnect.
-            string userID = roomInfo[i].CustomProperties["fl"].ToString();
+            string joinedIds = roomInfo[i].CustomProperties["fl"].ToString();
             string roomType = roomInfo[i].CustomProperties["rl"].ToString();
             // "fl" holds friend names joined with '~', e.g. "ann~bob" becomes ["ann", "bob"].
-            string[] separateIds = userID.Split('~');
+            string[] separateIds = joinedIds.Split('~');
             List<string> ids = separateIds.ToList();
             if (GameRulesController.GetCurrentGameRules()._rulesType.ToString() == roomType)
             {
