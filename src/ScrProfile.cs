@@ -44,12 +44,12 @@ public class ScrProfile : ScrTab {
         // Загружаем по 3 костюма Бандоса
         List<CostumePreset> presets = new List<CostumePreset>();
         // Costume presets 0 to 44 are listed, then sorted by rarity.
-        for (int i = 0; i < 45; i++) {
+        for (int i = 0; i < (int)CostumePreset.Count; i++) {
             presets.Add((CostumePreset)i);
         }
         presets = presets.OrderBy(x => PrefabManager.GetCostumeRarity(x)).ToList<CostumePreset>();
 
-        int j = 0;
+        int shelfIndex = 0;
         for (int i = 0; i < presets.Count; i++) {
 
             // A shelf is placed every three items, 390 units apart from a first offset of -362.5,
@@ -57,9 +57,9 @@ public class ScrProfile : ScrTab {
             if (i % 3 == 0) {
                 GameObject shelf = Instantiate(CatalogShelfPrefab, content);
                 shelf.AddComponent<LayoutElement>().ignoreLayout = true;
-                Vector2 pos = new Vector2(0, -362.5f - j * 390);
+                Vector2 pos = new Vector2(0, -362.5f - shelfIndex * 390);
                 shelf.GetComponent<RectTransform>().anchoredPosition = pos;
-                j++;
+                shelfIndex++;
             }
 
             GameObject item = Instantiate(AvatarCatalogPrefab, content);
@@ -253,14 +253,14 @@ public class ScrProfile : ScrTab {
         CheckToggle(part, val);
     }
 
-    private void CheckToggle(CostumePart part, bool toggle) {
+    private void CheckToggle(CostumePart part, bool selected) {
 
-        Toggle t = Toggles.Find(x => x.Type == part).Toggle;
-        Image toggleBtnImg = t.GetComponent<Image>();
+        Toggle partToggle = Toggles.Find(x => x.Type == part).Toggle;
+        Image toggleBtnImg = partToggle.GetComponent<Image>();
 
         // Only a newly selected part resets the cycling index, so re-toggling the same part keeps
         // the position.
-        if(toggle && _selectedCostumePart != part) {
+        if(selected && _selectedCostumePart != part) {
             _selectedCostumePart = part;
             _currId = ProfileManager.GetCurrentProfile().CostumeProgress.IndexOf(Avatar.ImageContainers.Find(x => x.Type == part).Preset);
             AudioManager.PlaySound(Sounds.Click2);
@@ -268,7 +268,7 @@ public class ScrProfile : ScrTab {
 
         Color col = toggleBtnImg.color;
         // Unselected part toggles are drawn at 40% opacity.
-        col.a = (toggle) ? 1f : 0.4f;
+        col.a = (selected) ? 1f : 0.4f;
         toggleBtnImg.color = col;
     }
 
