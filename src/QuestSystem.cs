@@ -80,10 +80,10 @@ public class QuestPanel : MonoBehaviour
         _progress.fillAmount = (float)quest.currProgress / quest.cap;
 
         // Glows only on exact equality, while the button also unlocks when progress exceeds cap.
-        var check = quest.currProgress == quest.cap;
+        var progressAtCap = quest.currProgress == quest.cap;
         _glowFx.gameObject.SetActive(true);
 
-        if (check)
+        if (progressAtCap)
         {
             StartCoroutine(Flash(_glowFx, 0.4f));
         }
