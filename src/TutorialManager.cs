@@ -70,14 +70,14 @@ public class TutorialManager : MonoBehaviour
             _mask.transform.localPosition = Vector2.zero;
         }
         float startTime = Time.time;
-        RectTransform tr = _mask.GetComponent<RectTransform>();
+        RectTransform maskRect = _mask.GetComponent<RectTransform>();
         // An overTime of zero or less skips the loop and snaps straight to destination.
         while (Time.time < startTime + overTime)
         {
-            tr.sizeDelta = Vector2.one * Mathf.Lerp(source, destination, (Time.time - startTime) / overTime);
+            maskRect.sizeDelta = Vector2.one * Mathf.Lerp(source, destination, (Time.time - startTime) / overTime);
             yield return null;
         }
-        tr.sizeDelta = Vector2.one * destination;
+        maskRect.sizeDelta = Vector2.one * destination;
         // World position is kept, so the mask stays over the element after it leaves it.
         _mask.transform.SetParent(UIManager.Instance.transform, true);
     }
