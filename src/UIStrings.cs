@@ -287,20 +287,18 @@ public static class UIStrings
         // GetProperty matches names case-sensitively, and every key here is upper case, so the
         // input is upper-cased first: "btn_play" and "Btn_Play" both find BTN_PLAY. A null source
         // throws here.
-        string param = source.ToUpper();
+        string key = source.ToUpper();
         // With no binding flags, only public properties are found. That includes these static
         // ones, so a key has to stay public to remain reachable.
-        PropertyInfo prop = typeof(UIStrings).GetProperty(param);
+        PropertyInfo prop = typeof(UIStrings).GetProperty(key);
         if (prop == null)
             return string.Empty;
 
         // For a static property the target object passed to GetValue is ignored, so the string
         // given here has no effect on the result. The null is the index argument, which these
         // non-indexed properties need.
-        object text = prop.GetValue(param, null);
-        // The same variable is reused to hold the result text in place of the upper-cased key.
-        param = text.ToString();
-        return param;
+        object text = prop.GetValue(key, null);
+        return text.ToString();
     }
 
     /// <summary>
