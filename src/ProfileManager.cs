@@ -304,15 +304,15 @@ public class Profile
         LifeSaver--;
     }
 
-    public bool CanPay(CurrencyType type, int cost)
+    public bool CanPay(CurrencyType type, int i)
     {
         if (type == CurrencyType.Gold)
         {
-            return cost <= GoldCoins;
+            return i <= GoldCoins;
         }
         else if (type == CurrencyType.Silver)
         {
-            return cost <= SilverCoins;
+            return i <= SilverCoins;
         }
 
         return false;
