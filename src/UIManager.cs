@@ -494,9 +494,8 @@ public class UIManager : Photon.PunBehaviour
             if (ProfileManager.GetCurrentProfile().AdsViewed <= 8)
             {
                 Debug.Log("Show ad!");
-                // CardWaitAnimTime (0.25) is reused here as the odds of a rewarded video, and only
-                // when music is not muted.
-                if (Random.Range(0f, 1f) < CardWaitAnimTime && Settings.MusicVolume != 0)
+                // A rewarded video has a 25% chance, and only when music is not muted.
+                if (Random.Range(0f, 1f) < 0.25f && Settings.MusicVolume != 0)
                 {
                     placement = "rewardedVideo";
                 }
