@@ -87,8 +87,8 @@ public class MenuTutorialManager : MonoBehaviour
     }
 
     /// <summary>
-    /// These names are inverted relative to what they do: Unlock disables the raycaster and Lock
-    /// enables it.
+    /// Lock enables the tutorial's raycaster, so the tutorial takes the input of the screen below;
+    /// Unlock disables it.
     /// </summary>
     public void UnlockRaycast()
     {
